@@ -1,0 +1,9 @@
+using Xamarin.Forms;
+
+namespace SolriTor.Views.Pages
+
+{
+    public partial class PartyInvoicePage : ContentPage
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using SolriTor.Services;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Print;
+
+namespace SolriTor.Droid
+{
+    public class VersionAndBuild_Android : IAppVersionAndBuild
+    {
+        public string GetVersionNumber()
+        {
+            var context = Android.App.Application.Context;
+            // Flag 0 requests no extra package details; only the basic fields are needed.
+            var info = context.PackageManager.GetPackageInfo(context.PackageName, 0);
+            return info.VersionName;
+        }
+        public string GetBuildNumber()
+        {
+            // Returns the device's OS release string, such as "10", not this app's version code.
+            return Android.OS.Build.VERSION.Release;
+        }
+    }
+}
