@@ -92,7 +92,7 @@ namespace SolriTor.Droid
                 // it around NewPage.
                 cb.BeginText();
 
-                writeTextCenter(cb, "This is computer generated document Created by JALBEVEX SOFTWARE Mobile Application.", 300, 12, f_cn, 8, Color.DARK_GRAY);
+                writeTextCenter(cb, "This is computer generated document Created by JALBEVEX SOFTWARE Mobile Application.", 300, 12, f_cn, 8, BaseColor.DarkGray);
                 // The watermark is added through the Document, not the direct content, so it
                 // appears only on pages where DrawWaterMark is called: the first page here, plus
                 // every page started by PageBreak.
@@ -1076,11 +1076,11 @@ namespace SolriTor.Droid
                         DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
                         modelTable_Top_margin = modelTable_Top_margin - 12;
                         writeTextRight(cb, Formula.FormatRupee(lstOfInvBill.Sum( t => t.Interest)),
-                             lblIntWidth, modelTable_Top_margin, f_Bold, 12, Color.RED);
+                             lblIntWidth, modelTable_Top_margin, f_Bold, 12, BaseColor.Red);
                         // The balance for each group is bill amount minus paid, returned and TDS
                         // amounts. For example, 10000 - 6000 - 500 - 100 gives 3400.
                         writeTextRight(cb, Formula.FormatRupee(lstOfInvBill.Sum(t => t.BillAmount - t.PaidAmount - t.ReturnAmount - t.TdsAmt)),
-                            560, modelTable_Top_margin, f_Bold, 12, Color.RED);
+                            560, modelTable_Top_margin, f_Bold, 12, BaseColor.Red);
                     }
 
 
@@ -1146,7 +1146,7 @@ namespace SolriTor.Droid
                     foreach (var uComp in GrouppedCompany)
                     {
                         modelTable_Top_margin = modelTable_Top_margin - 10;
-                        writeGroupHeader(cb, uComp.CompanyName, 35, modelTable_Top_margin, f_Bold, 12, Color.BLUE);
+                        writeGroupHeader(cb, uComp.CompanyName, 35, modelTable_Top_margin, f_Bold, 12, BaseColor.Blue);
                         modelTable_Top_margin = modelTable_Top_margin - 5;
                         DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
                         modelTable_Top_margin = modelTable_Top_margin - 13;
@@ -1157,7 +1157,7 @@ namespace SolriTor.Droid
                         foreach (var uParty in GrouppedParties)
                         {
                             modelTable_Top_margin = modelTable_Top_margin - 10;
-                            writeText(cb, uParty.PartyName + "(" + uParty.PartyCode + ")", 35, modelTable_Top_margin, f_Bold, 10, Color.RED);
+                            writeText(cb, uParty.PartyName + "(" + uParty.PartyCode + ")", 35, modelTable_Top_margin, f_Bold, 10, BaseColor.Red);
                             modelTable_Top_margin = modelTable_Top_margin - 5;
                             DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
                             modelTable_Top_margin = modelTable_Top_margin - 13;
@@ -1234,27 +1234,27 @@ namespace SolriTor.Droid
         /// </summary>
         private void DrawOSPageHeader<T>(PdfContentByte cb, HtmlTempModel<T> _model)
         {
-            writeText(cb, _model.CompNM, 35, 812, f_Bold, 18, Color.BLACK);
-            writeText(cb, _model.TitleNM, 35, 795, f_Bold, 12, Color.BLUE);
+            writeText(cb, _model.CompNM, 35, 812, f_Bold, 18, BaseColor.Black);
+            writeText(cb, _model.TitleNM, 35, 795, f_Bold, 12, BaseColor.Blue);
             writeText(cb, "Contact No : " + _model.PartyMob, 380, 795, f_cn, 12);
-            if (_model.WiseBy == Constant.WiseReport.Party)
+            if (_model.WiseBy == Constant.WiseReport.PartyWise)
             {
                 if (!string.IsNullOrWhiteSpace(_model.PartyNM))
-                    writeText(cb, "Party Name :- " + _model.PartyNM, 35, 782, f_Bold, 12, Color.RED);
+                    writeText(cb, "Party Name :- " + _model.PartyNM, 35, 782, f_Bold, 12, BaseColor.Red);
                 if (!string.IsNullOrWhiteSpace(_model.BrokerNm))
                     writeText(cb, "Broker :- " + _model.BrokerNm, 35, 769, f_cn, 10);
                 if (!string.IsNullOrWhiteSpace(_model.PartyAdd))
                     writeText(cb, "Address :- " + _model.PartyAdd, 35, 759, f_cn, 8);
             }
-            else if (_model.WiseBy == Constant.WiseReport.Broker)
+            else if (_model.WiseBy == Constant.WiseReport.BrokerWise)
             {
                 writeText(cb, "Broker :- " + _model.WiseName, 35, 782, f_cn, 12);
             }
-            else if (_model.WiseBy == Constant.WiseReport.Area)
+            else if (_model.WiseBy == Constant.WiseReport.AreaWise)
             {
                 writeText(cb, "Area :- " + _model.WiseName, 35, 782, f_cn, 12);
             }
-            else if (_model.WiseBy == Constant.WiseReport.PartyGroup)
+            else if (_model.WiseBy == Constant.WiseReport.PaeryGroupWise)
             {
                 writeText(cb, "Party Group :- " + _model.WiseName, 35, 782, f_cn, 12);
             }
@@ -1268,7 +1268,7 @@ namespace SolriTor.Droid
         /// </summary>
         public void SalesToPdf<T>(string pdfPath, HtmlTempModel<T> model)
         {
-            Font font_b = new Font(f_cb, 10, Font.BOLD, iTextSharp.text.Color.BLACK);
+            Font font_b = new Font(f_cb, 10, Font.BOLD, iTextSharp.text.BaseColor.Black);
             try
             {
                 FileStream fileStream = new FileStream(pdfPath, FileMode.Create);
@@ -1379,7 +1379,7 @@ namespace SolriTor.Droid
         /// </summary>
         public void BillsToPdf<T>(string pdfPath, HtmlTempModel<T> model, List<TableTempModel> lstColumns)
         {
-            Font font_b = new Font(f_cb, 10, Font.BOLD, iTextSharp.text.Color.BLACK);
+            Font font_b = new Font(f_cb, 10, Font.BOLD, iTextSharp.text.BaseColor.Black);
             try
             {
                 FileStream fileStream = new FileStream(pdfPath, FileMode.Create);
@@ -1639,7 +1639,7 @@ namespace SolriTor.Droid
         /// </summary>
         public void OrderToPdf<T>(string pdfPath, HtmlTempModel<T> model)
         {
-            Font font_b = new Font(f_cb, 10, Font.BOLD, iTextSharp.text.Color.BLACK);
+            Font font_b = new Font(f_cb, 10, Font.BOLD, iTextSharp.text.BaseColor.Black);
             try
             {
                 FileStream fileStream = new FileStream(pdfPath, FileMode.Create);
@@ -1673,7 +1673,7 @@ namespace SolriTor.Droid
                     foreach (var uParty in GrouppedData)
                     {
                         modelTable_Top_margin = modelTable_Top_margin - 10;
-                        writeText(cb, uParty.PartyName ?? "", 35, modelTable_Top_margin, f_Bold, 10, Color.RED);
+                        writeText(cb, uParty.PartyName ?? "", 35, modelTable_Top_margin, f_Bold, 10, BaseColor.Red);
                         modelTable_Top_margin = modelTable_Top_margin - 5;
                         DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
 
@@ -1744,19 +1744,19 @@ namespace SolriTor.Droid
                             // Totals are matched to columns by upper-cased PropName, so a template
                             // whose property names differ only in case still gets its totals.
                             if (temp.PropName.ToUpper() == "ONOS")
-                                writeTextRight(cb, lstOfOrders.Sum(t => t.ONos).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, Color.RED);
+                                writeTextRight(cb, lstOfOrders.Sum(t => t.ONos).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, BaseColor.Red);
                             if (temp.PropName.ToUpper() == "OQNTY")
-                                writeTextRight(cb, lstOfOrders.Sum(t => t.OQnty).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, Color.RED);
+                                writeTextRight(cb, lstOfOrders.Sum(t => t.OQnty).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, BaseColor.Red);
                             if (temp.PropName.ToUpper() == "DSPNOS")
-                                writeTextRight(cb, lstOfOrders.Sum(t => t.DSPNos).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, Color.RED);
+                                writeTextRight(cb, lstOfOrders.Sum(t => t.DSPNos).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, BaseColor.Red);
                             if (temp.PropName.ToUpper() == "DSPQTY")
-                                writeTextRight(cb, lstOfOrders.Sum(t => t.DSPQty).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, Color.RED);
+                                writeTextRight(cb, lstOfOrders.Sum(t => t.DSPQty).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, BaseColor.Red);
                             if (temp.PropName.ToUpper() == "DISBALNOS")
-                                writeTextRight(cb, lstOfOrders.Sum(t => t.DisBalNos).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, Color.RED);
+                                writeTextRight(cb, lstOfOrders.Sum(t => t.DisBalNos).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, BaseColor.Red);
                             if (temp.PropName.ToUpper() == "DISBALQTY")
-                                writeTextRight(cb, lstOfOrders.Sum(t => t.DisBalQty).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, Color.RED);
+                                writeTextRight(cb, lstOfOrders.Sum(t => t.DisBalQty).ToString(), modelTable_Left_margin, modelTable_Top_margin, f_Bold, 10, BaseColor.Red);
                             if (temp.PropName.ToUpper() == "DISPLAYORDERDATE")
-                                writeText(cb, "Totals", modelTable_Left_margin, modelTable_Top_margin, f_cn, 10, Color.RED);
+                                writeText(cb, "Totals", modelTable_Left_margin, modelTable_Top_margin, f_cn, 10, BaseColor.Red);
 
                             modelTable_Left_margin = modelTable_Left_margin + temp.colWidth;
                         }
@@ -2293,14 +2293,14 @@ namespace SolriTor.Droid
         /// Writes left-aligned text in an optional colour and then resets the fill to black, so a
         /// coloured heading does not tint the text after it.
         /// </summary>
-        private void writeGroupHeader(PdfContentByte cb, string Text, int X, int Y, BaseFont font, int Size, iTextSharp.text.Color clr = null)
+        private void writeGroupHeader(PdfContentByte cb, string Text, int X, int Y, BaseFont font, int Size, iTextSharp.text.BaseColor clr = null)
         {
             if(clr != null)
                     cb.SetColorFill(clr);
             cb.SetFontAndSize(font, Size);
             cb.ShowTextAligned(Element.ALIGN_LEFT, Text, X, Y, 0);
             if (clr != null)
-                cb.SetColorFill(iTextSharp.text.Color.BLACK);
+                cb.SetColorFill(iTextSharp.text.BaseColor.Black);
         }
 
         /// <summary>
@@ -2382,14 +2382,14 @@ namespace SolriTor.Droid
             DrawOSPageHeader(cb, model);
         }
 
-        private void writeText(PdfContentByte cb, string Text, int X, int Y, BaseFont font, int Size, iTextSharp.text.Color clr = null)
+        private void writeText(PdfContentByte cb, string Text, int X, int Y, BaseFont font, int Size, iTextSharp.text.BaseColor clr = null)
         {
             if (clr != null)
                 cb.SetColorFill(clr);
             cb.SetFontAndSize(font, Size);
             cb.ShowTextAligned(Element.ALIGN_LEFT, Text, X, Y, 0);
             if (clr != null)
-                cb.SetColorFill(iTextSharp.text.Color.BLACK);
+                cb.SetColorFill(iTextSharp.text.BaseColor.Black);
         }
 
         private void AddMetadata(iTextSharp.text.Document document)
@@ -2400,24 +2400,24 @@ namespace SolriTor.Droid
             document.AddTitle("Jalbevex Soft Reporting");
         }
 
-        private void writeTextRight(PdfContentByte cb, string Text, int X, int Y, BaseFont font, int Size, iTextSharp.text.Color clr = null)
+        private void writeTextRight(PdfContentByte cb, string Text, int X, int Y, BaseFont font, int Size, iTextSharp.text.BaseColor clr = null)
         {
             if (clr != null)
                 cb.SetColorFill(clr);
             cb.SetFontAndSize(font, Size);
             cb.ShowTextAligned(Element.ALIGN_RIGHT, Text, X, Y, 0);
             if (clr != null)
-                cb.SetColorFill(iTextSharp.text.Color.BLACK);
+                cb.SetColorFill(iTextSharp.text.BaseColor.Black);
         }
 
-        private void writeTextCenter(PdfContentByte cb, string Text, int X, int Y, BaseFont font, int Size, iTextSharp.text.Color clr = null)
+        private void writeTextCenter(PdfContentByte cb, string Text, int X, int Y, BaseFont font, int Size, iTextSharp.text.BaseColor clr = null)
         {
             if (clr != null)
                 cb.SetColorFill(clr);
             cb.SetFontAndSize(font, Size);
             cb.ShowTextAligned(Element.ALIGN_CENTER, Text, X, Y, 0);
             if (clr != null)
-                cb.SetColorFill(iTextSharp.text.Color.BLACK);
+                cb.SetColorFill(iTextSharp.text.BaseColor.Black);
         }
 
         /// <summary>

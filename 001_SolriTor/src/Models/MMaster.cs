@@ -65,7 +65,7 @@ namespace SolriTor.Models
             {
                 // The command is created once and cached for later bindings.
                 return onBtnActive ?? (onBtnActive = new Command(
-                    delegate
+                    () =>
                     {
                         ActiveMember(IMEINumber);
                     }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using SolriTor.Models;
 using SolriTor.Models.TempModel;
-using SolriTor.Utility.Constant;
+using static SolriTor.Utility.Constant;
 
 namespace SolriTor.Services
 {

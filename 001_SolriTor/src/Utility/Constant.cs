@@ -528,7 +528,9 @@ namespace SolriTor.Utility
             BrokerWise,
             AreaWise,
             PaeryGroupWise,
-            CollPersonWise
+            CollPersonWise,
+            All,
+            Ledger
         }
 
         public enum LedgerType

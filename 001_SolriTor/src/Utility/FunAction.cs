@@ -21,6 +21,15 @@ namespace SolriTor.Utility
             return Task.WhenAll(from item in source select body(item));
         }
         /// <summary>
+        /// Cuts the text into consecutive pieces of at most partLength characters, for wrapping
+        /// long text onto rows.
+        /// </summary>
+        public static IEnumerable<string> SplitInParts(this string s, int partLength)
+        {
+            for (var i = 0; i < s.Length; i += partLength)
+                yield return s.Substring(i, Math.Min(partLength, s.Length - i));
+        }
+        /// <summary>
         /// Formats as "yyyy-MM-dd HH:mm:ss" so that dates stored as text sort and compare in date
         /// order.
         /// </summary>

@@ -122,7 +122,7 @@ namespace SolriTor.Utility
                       join daybook db ON db.BkAccountCd = pt.Code 
                       WHERE db.BBook In ('15','11')";
             }
-            else if (LGoption == Constant.LedgerType.LGTradingParty)
+            else if (LGoption == Constant.LedgerType.LGParty)
             {
                 // Codes starting with 36 are excluded from trading parties. The alias pt is needed
                 // because the shared search and GROUP BY refer to pt.
@@ -349,7 +349,7 @@ namespace SolriTor.Utility
                 {
                     Groupby2 = "ItemName, PartyName" ;
                 }
-                else if (WiseType == Constant.ItemStockWiseType.ItemWise)
+                else if (WiseType == Constant.ItemStockWiseType.QltyWise)
                 {
                     Groupby2 = "ItemName";
                 }
@@ -359,7 +359,7 @@ namespace SolriTor.Utility
                 }
 
 
-                if (WiseType == Constant.ItemStockWiseType.ItemWise)
+                if (WiseType == Constant.ItemStockWiseType.QltyWise)
                 {
                     Groupby = "ItemName";
                 }

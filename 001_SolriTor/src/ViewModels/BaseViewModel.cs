@@ -6,7 +6,7 @@ namespace SolriTor.ViewModels
     /// <summary>
     /// Base view model for all other view models in app
     /// </summary>
-    public class BaseViewModel : ObservableObject
+    public class BaseViewModel : Models.TempModel.ViewModelBase
     {
         public BaseViewModel()
         {            

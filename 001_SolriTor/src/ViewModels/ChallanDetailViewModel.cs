@@ -5,7 +5,6 @@ using SolriTor.Models.SQLite;
 using SolriTor.Models.TempModel;
 using SolriTor.Services;
 using SolriTor.Utility;
-using SolriTor.Views.Challan;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -27,6 +27,7 @@ namespace SolriTor.ViewModels
         private string _selFolderName;
         private bool _IsnoticeVisible;
         private string _noticeText;
+        private Color _noticeBg;
         private string _uploadSyncStatus;
 
         #region ObservableProperty

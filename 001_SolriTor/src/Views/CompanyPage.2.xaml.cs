@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SolriTor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CompanyPage : ContentPage
     {
         private bool mIsBusy;

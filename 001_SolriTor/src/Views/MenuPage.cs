@@ -68,13 +68,13 @@ namespace SolriTor.Views
 
 		private async void BtnMultiCId_Clicked(object sender, EventArgs e)
 		{
-			int id = (int)Models.MenuItemType.TestPage;
+			int id = (int)Models.MenuItemType.ChnageCId;
 			await RootPage.NavigateFromMenu(id);
 		}
 
 		private async void ChangeSoft_Clicked(object sender, EventArgs e)
 		{
-			int id = (int)Models.MenuItemType.SelectFolder;
+			int id = (int)Models.MenuItemType.Software;
 			await RootPage.NavigateFromMenu(id);
 		}
 

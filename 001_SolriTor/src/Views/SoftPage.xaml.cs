@@ -1,6 +1,5 @@
 using SolriTor.Models;
 using SolriTor.Utility;
-using SolriTor.ViewModel;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

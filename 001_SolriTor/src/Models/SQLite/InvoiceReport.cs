@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using SolriTor.Utility;
-using SolriTor.Utility.Constant;
+using static SolriTor.Utility.Constant;
 
 namespace SolriTor.Models.SQLite
 {

@@ -1,5 +1,5 @@
 using SolriTor.Utility;
-using SolriTor.Utility.Constant;
+using static SolriTor.Utility.Constant;
 using SQLite;
 using System;
 

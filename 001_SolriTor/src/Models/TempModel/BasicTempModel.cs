@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SolriTor.Helpers;
 using SolriTor.Models.SQLite;
 using SolriTor.Utility;
 using Newtonsoft.Json;

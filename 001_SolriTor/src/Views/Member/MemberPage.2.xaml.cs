@@ -3,6 +3,11 @@ namespace SolriTor.Views.Member {
     using Xamarin.Forms;
 
     public partial class MemberPage : ContentPage {
+        private CollectionView lstMember;
+        private ActivityIndicator ActivityIndi;
+        private ContentView adminPopupView, popupView, AccessListpopupView;
+        private ListView adminlstCompany, lstCompany, lstMenues;
+        private SolriTor.Controls.CheckBox CheckAll, MemCheckAll, PrmsnCheckAll;
 
         /// <summary>
         /// Overlays are added after the list so they draw above it; later children cover earlier
@@ -32,9 +37,7 @@ namespace SolriTor.Views.Member {
                 VerticalScrollBarVisibility = ScrollBarVisibility.Never,
                 VerticalOptions = LayoutOptions.Start
             };
-            var memberTemplateLoader = new he { root = this };
-            var memberTemplate = new DataTemplate(memberTemplateLoader.LoadDataTemplate);
-            memberTemplateLoader.parentValues = new object[] { memberTemplate, lstMember, memberLayout, rootLayout, this };
+            var memberTemplate = new DataTemplate(LoadMemberTemplate);
             lstMember.ItemTemplate = memberTemplate;
             memberLayout.Children.Add(lstMember);
             rootLayout.Children.Add(memberLayout);
@@ -87,9 +90,7 @@ namespace SolriTor.Views.Member {
                 HasUnevenRows = true,
                 IsPullToRefreshEnabled = false
             };
-            var adminCompanyTemplateLoader = new hf { root = this };
-            var adminCompanyTemplate = new DataTemplate(adminCompanyTemplateLoader.LoadDataTemplate);
-            adminCompanyTemplateLoader.parentValues = new object[] { adminCompanyTemplate, adminlstCompany, adminBody, adminPopupLayout, adminPopupView, rootLayout, this };
+            var adminCompanyTemplate = new DataTemplate(LoadFirstListCell);
             adminlstCompany.ItemTemplate = adminCompanyTemplate;
             adminBody.Children.Add(adminlstCompany);
 
@@ -169,9 +170,7 @@ namespace SolriTor.Views.Member {
                 HasUnevenRows = true,
                 IsPullToRefreshEnabled = false
             };
-            var companyTemplateLoader = new hg { root = this };
-            var companyTemplate = new DataTemplate(companyTemplateLoader.LoadDataTemplate);
-            companyTemplateLoader.parentValues = new object[] { companyTemplate, lstCompany, popupBody, popupLayout, popupView, rootLayout, this };
+            var companyTemplate = new DataTemplate(LoadSecondListCell);
             lstCompany.ItemTemplate = companyTemplate;
             popupBody.Children.Add(lstCompany);
 
@@ -251,9 +250,7 @@ namespace SolriTor.Views.Member {
                 HasUnevenRows = true,
                 IsPullToRefreshEnabled = false
             };
-            var menuTemplateLoader = new hh { root = this };
-            var menuTemplate = new DataTemplate(menuTemplateLoader.LoadDataTemplate);
-            menuTemplateLoader.parentValues = new object[] { menuTemplate, lstMenues, accessBody, accessLayout, AccessListpopupView, rootLayout, this };
+            var menuTemplate = new DataTemplate(LoadThirdListCell);
             lstMenues.ItemTemplate = menuTemplate;
             accessBody.Children.Add(lstMenues);
 

@@ -4,16 +4,11 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using SolriTor.Classes;
-using SolriTor.Helpers;
-using SolriTor.IServices;
 using SolriTor.Views.Member;
-using SolriTor.ViewModels.Member;
 
 
 namespace SolriTor.Views.Member
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MemberPage : ContentPage
     {
         private string GetCustomFont()

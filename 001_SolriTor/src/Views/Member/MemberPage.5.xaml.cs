@@ -1,11 +1,5 @@
-using SolriTor.Api;
-using SolriTor.DbHelper;
-using SolriTor.Extensions;
 using SolriTor.Models;
 using SolriTor.ViewModels;
-using SolriTor.Views.Bill;
-using SolriTor.Views.Broker;
-using SolriTor.Views.Items;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

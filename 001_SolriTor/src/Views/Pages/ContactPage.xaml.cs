@@ -37,7 +37,7 @@ namespace SolriTor.Views.Pages
             {
                 ActivatorProcess(true);
 
-                lstContact = await _database.GetContactsCSoftAsync("");
+                lstContact = await _database.GetContactsZenvaLiaAsync("");
                 lstAccount.ItemsSource = lstContact;
                 ActivatorProcess(false);
             }
@@ -57,9 +57,9 @@ namespace SolriTor.Views.Pages
             // Empty text reloads every contact; other text is lowercased before it is passed to
             // the query.
             if (string.IsNullOrEmpty(e.NewTextValue))
-                lstAccount.ItemsSource = await _database.GetContactsCSoftAsync("");
+                lstAccount.ItemsSource = await _database.GetContactsZenvaLiaAsync("");
             else
-                lstAccount.ItemsSource = await _database.GetContactsCSoftAsync(e.NewTextValue.ToLower());
+                lstAccount.ItemsSource = await _database.GetContactsZenvaLiaAsync(e.NewTextValue.ToLower());
             ActivatorProcess(false);
         }
         private async void CallButton_Clicked(object sender, EventArgs e)

@@ -11,7 +11,6 @@ using SolriTor.Models.SQLite;
 using SolriTor.Models.TempModel;
 using SolriTor.Services;
 using SolriTor.Utility;
-using SolriTor.Views.Popups;
 using Xamarin.Forms;
 
 namespace SolriTor.Views.Pages {
@@ -20,13 +19,13 @@ namespace SolriTor.Views.Pages {
         Party _partyModel;
         SQLiteUtil _database;
         String path = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
-        ObservableCollection<Ledger> ledgerList;
+        ObservableCollection<Models.SQLite.Ledger> ledgerList;
 
         public LedgerPage(Party partyModel) {
             InitializeComponent();
             _partyModel = partyModel;
             _database = new SQLiteUtil(Utility.Constant.CompanyPath);
-            ledgerList = new ObservableCollection<Ledger>();
+            ledgerList = new ObservableCollection<Models.SQLite.Ledger>();
             DateIcon.Source = Utility.Constant.DateImg;
             // Setting the index raises SelectedIndexChanged, which fills the dates and does the
             // first load.
@@ -69,7 +68,7 @@ namespace SolriTor.Views.Pages {
                 lgrColl = await _database.GetLedgerAsync(_partyModel.Code, FromDate.Date, ToDate.Date);
                 if (lgrColl.Count > 0) {
                     for (int i = 0; i < lgrColl.Count; i++) {
-                        var lgItemObj = (Ledger) lgrColl[i];
+                        var lgItemObj = (Models.SQLite.Ledger) lgrColl[i];
                         // Running balance starts at the opening balance; a "C" entry subtracts and
                         // any other type adds. With an opening of 1,000 Dr, a 300 credit leaves
                         // 700 and a 200 debit makes 900.
@@ -93,7 +92,7 @@ namespace SolriTor.Views.Pages {
             } catch(Exception) { }
         }
         bool iscall = true;
-        List<Ledger> lgrColl = new List<Ledger>();
+        List<Models.SQLite.Ledger> lgrColl = new List<Models.SQLite.Ledger>();
 
         public void FromDate_DateSelected(object sender, EventArgs e) {
             if (iscall)
@@ -134,7 +133,7 @@ namespace SolriTor.Views.Pages {
                 }
             }
 
-            var htmlTemp = new HtmlTempModel<Ledger>() {
+            var htmlTemp = new HtmlTempModel<Models.SQLite.Ledger>() {
                 AuthBy = "Bluebird Systems",
                 CompNM = Constant.objCurrenCom.CompanyName,
                 PartyNM = _partyModel.DisplayPartyName,

@@ -1,6 +1,6 @@
 using SolriTor.Models.SQLite;
 using SolriTor.Utility;
-using SolriTor.Utility.Constant;
+using static SolriTor.Utility.Constant;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,12 +1,9 @@
 using SolriTor.Controls;
 using SolriTor.Models;
-using SolriTor.Models.NonPersistant;
 using SolriTor.Models.SQLite;
 using SolriTor.Models.TempModel;
-using SolriTor.Models.Transaction;
 using SolriTor.Services;
 using SolriTor.Utility;
-using SolriTor.Utility.PrintDesign;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -20,13 +17,6 @@ namespace SolriTor.Views.Pages
 {
     public partial class PartyInvoicePage : ContentPage
     {
-        bool sortDated;
-        bool SortDueDay;
-        bool sortAmount;
-        string msgTotalInterest;
-        string msgNetAmount;
-        string txntype;
-
         #region View events
         void Date_Tapped(object sender, EventArgs e)
         {

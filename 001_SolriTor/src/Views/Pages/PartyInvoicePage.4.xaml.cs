@@ -1,9 +1,4 @@
 using SolriTor.Controls;
-using SolriTor.DependencyServices;
-using SolriTor.DtoModels;
-using SolriTor.Enums;
-using SolriTor.Extensions;
-using SolriTor.Helpers;
 using SolriTor.Interfaces;
 using SolriTor.ViewModels;
 using System;

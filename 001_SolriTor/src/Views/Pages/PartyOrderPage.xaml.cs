@@ -3,7 +3,6 @@ using SolriTor.Models;
 using SolriTor.Models.TempModel;
 using SolriTor.Services;
 using SolriTor.Utility;
-using SolriTor.Views.Pages.Report;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -5,7 +5,6 @@ using SolriTor.Models;
 using SolriTor.Utility;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Xamarin.Essentials.Permissions;
 using Xamarin.Essentials;
 using Newtonsoft.Json.Linq;
 

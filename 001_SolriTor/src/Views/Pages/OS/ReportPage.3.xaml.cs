@@ -6,9 +6,17 @@ using Xamarin.Forms.Xaml;
 
 namespace SolriTor.Views.Pages.OS
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ReportPage : ContentPage
     {
+        private Label lblTitle, FBroker, totalAmtInvoice, totalCalc, NetAmount;
+        private ImageButton pdfBtn, ApplyBtn;
+        private Picker BillPicker, CalcOnPicker;
+        private ListView lstInventory;
+        private SolriTor.Controls.CheckBox checkAll;
+        private ContentView popupView;
+        private Entry BillAmount, UnPaidAmount, TaxableAmount, InsertRate, tbDays, tbFixDays;
+        private DatePicker LastDate;
+        private ActivityIndicator ActivityIndi;
         /// <summary>
         /// Builds the page in code; every named control is registered so FindByName and StyleId
         /// resolve.
@@ -230,10 +238,7 @@ namespace SolriTor.Views.Pages.OS
             listHeader.Children.Add(amountHeader);
             lstInventory.Header = listHeader;
 
-            var templateLoader = new ListItemTemplateLoader();
-            templateLoader.root = this;
-            var itemTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
-            templateLoader.parentValues = new object[] { itemTemplate, lstInventory, mainStack, rootLayout, this };
+            var itemTemplate = new DataTemplate(new BillItemTemplate().LoadDataTemplate);
             lstInventory.ItemTemplate = itemTemplate;
             mainStack.Children.Add(lstInventory);
             rootLayout.Children.Add(mainStack);

@@ -137,7 +137,7 @@ namespace SolriTor.Views.Pages.OS
                 // title therefore shows the company of the last path in CompPath.
                 _company = await _database.GetCompanyNameAsync();
                 lblTitle.Text = _company.CompanyName;
-                FindByName<Label>("FBroker").Text = String.Format("{0} : {1}", WiseBy, _PartyModel.WiseName);
+                this.FindByName<Label>("FBroker").Text = String.Format("{0} : {1}", WiseBy, _PartyModel.WiseName);
 
                 var height = lstInventory.Height;
                 lstInventory.HeightRequest = Application.Current.MainPage.Height - 170;

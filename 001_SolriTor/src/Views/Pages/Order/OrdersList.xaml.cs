@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SolriTor.Models.POCO;
 using SolriTor.Utility;
 using SolriTor.ViewModels;
 
