@@ -4,6 +4,8 @@ using SolriTor.Views.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
+
 namespace SolriTor
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
