@@ -66,6 +66,8 @@ namespace Android.App
         public Activity()
         {
             Application.Context = this;
+            // Android gives every app its data folder before it starts.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify));
         }
 
         protected virtual void OnCreate(OS.Bundle savedInstanceState)

@@ -55,15 +55,23 @@ namespace Xamarin.Forms.Platform.Android
             application.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == nameof(Application.MainPage))
+                {
+                    foreach (var element in Enumerable.Prepend(application.MainPage.Descendants(), application.MainPage))
+                        Track(element);
                     HeadlessPlatform.Appear();
+                }
             };
             foreach (var element in application.Descendants())
                 Track(element);
             HeadlessPlatform.Appear();
         }
 
+        static readonly HashSet<Element> tracked = new HashSet<Element>();
+
         static void Track(Element element)
         {
+            if (!tracked.Add(element))
+                return;
             if (element is VisualElement visual)
                 visual.IsPlatformEnabled = true;
             if (element is NavigationPage navigation)
@@ -291,11 +299,13 @@ namespace Xamarin.Forms.Platform.Android
             return Task.FromResult(properties);
         }
 
-        public Task SerializePropertiesAsync(IDictionary<string, object> properties)
+        static readonly object writing = new object();
+
+        /// <summary>Written on a worker thread, as Android does, from the values at that time.</summary>
+        public Task SerializePropertiesAsync(IDictionary<string, object> properties) => Task.Run(() =>
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(properties.ToDictionary(p => p.Key, p => p.Value?.ToString())));
-            return Task.CompletedTask;
-        }
+            lock (writing)
+                File.WriteAllText(FilePath, JsonConvert.SerializeObject(properties.ToDictionary(p => p.Key, p => p.Value?.ToString())));
+        });
     }
 }

@@ -74,7 +74,8 @@ namespace SolriTor.Device
         {
             public Element Element;
             public int Depth;
-            public string Row;
+            public View List;
+            public int Row;
         }
 
         static IEnumerable<Shown> Walk(Page page)
@@ -205,8 +206,21 @@ namespace SolriTor.Device
         {
             var shown = Walk(Top).ToList();
             foreach (var list in shown.Select(s => s.Element).OfType<View>().Where(e => e is ListView || e is ItemsView).ToList())
+            {
+                var n = 0;
                 foreach (var row in Rows(list).Where(r => !r.Header))
-                    shown.AddRange(Walk(row.View, 0));
+                {
+                    foreach (var inRow in Walk(row.View, 0))
+                    {
+                        inRow.List = list;
+                        inRow.Row = n;
+                        shown.Add(inRow);
+                    }
+                    n++;
+                }
+            }
+            // A finger can't use a disabled control.
+            shown.RemoveAll(s => s.Element is VisualElement v && !v.IsEnabled && !(v is Layout));
             return shown.FirstOrDefault(s => s.Element.StyleId == target)
                 ?? shown.FirstOrDefault(s => Text(s.Element)?.Contains(target) == true)
                 ?? shown.FirstOrDefault(s => s.Element.GetType().Name == target)
@@ -235,8 +249,10 @@ namespace SolriTor.Device
                 default:
                     // A tap lands on the nearest parent that takes it.
                     var parent = shown.Element.Parent;
-                    while (parent != null && !Tappable(parent))
+                    while (parent != null && !Tappable(parent) && parent != shown.List)
                         parent = parent.Parent;
+                    if (parent != null && parent == shown.List)
+                        return Row(new Shown { Element = shown.List }, shown.Row);
                     if (parent == null)
                         throw new InvalidOperationException($"{shown.Element.GetType().Name} takes no tap");
                     return Tap(new Shown { Element = parent });

@@ -1,10 +1,13 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using SolriTor.Services;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Xamarin.Forms;
 
 namespace SolriTor.Utility
@@ -37,12 +40,24 @@ namespace SolriTor.Utility
         }
 
         /// <summary>
-        /// Posts data as JSON; reference loops (a model's ImageSource getters) are skipped.
+        /// Posts data as JSON. A model's view members (images, colours, commands) are left out:
+        /// the server takes only data, and the images' getters loop.
         /// </summary>
         public Task<KeyValuePair<bool, ApiResponse>> PostAsync(string url, object data)
         {
-            var json = JsonConvert.SerializeObject(data, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore });
+            var json = JsonConvert.SerializeObject(data, new JsonSerializerSettings { ContractResolver = new DataOnlyResolver() });
             return SendAsync(client => client.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")));
+        }
+
+        class DataOnlyResolver : DefaultContractResolver
+        {
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var property = base.CreateProperty(member, memberSerialization);
+                if (property.PropertyType.Namespace == typeof(Color).Namespace || typeof(ICommand).IsAssignableFrom(property.PropertyType))
+                    property.ShouldSerialize = _ => false;
+                return property;
+            }
         }
 
         async Task<KeyValuePair<bool, ApiResponse>> SendAsync(Func<HttpClient, Task<HttpResponseMessage>> send)

@@ -15,11 +15,11 @@ namespace SolriTor.Views.Member
         {
             object value;
             // Page resources are checked first. Without a page entry, the application dictionary
-            // indexer throws if "CustomFont" is missing there too. The cast fails if the stored
-            // value is not a string.
-            if (Resources != null && Resources.TryGetValue("CustomFont", out value))
-                return (string)value;
-            return (string)Application.Current.Resources["CustomFont"];
+            // indexer throws if "CustomFont" is missing there too. App.xaml keeps it as an
+            // OnPlatform<string>, whose implicit conversion gives this platform's value.
+            if (Resources == null || !Resources.TryGetValue("CustomFont", out value))
+                value = Application.Current.Resources["CustomFont"];
+            return value is OnPlatform<string> onPlatform ? onPlatform : (string)value;
         }
 
         /// <summary>
