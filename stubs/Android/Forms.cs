@@ -44,7 +44,9 @@ namespace Xamarin.Forms.Platform.Android
         /// </summary>
         protected void LoadApplication(Application application)
         {
-            MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, alert) =>
+            // One screen answers alerts, whichever activity shows the app now.
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(typeof(HeadlessPlatform), Page.AlertSignalName);
+            MessagingCenter.Subscribe<Page, AlertArguments>(typeof(HeadlessPlatform), Page.AlertSignalName, (page, alert) =>
             {
                 var answer = alert.Cancel == null || HeadlessPlatform.AlertAnswer;
                 HeadlessPlatform.Alerts.Add($"{alert.Title}: {alert.Message}");
@@ -97,6 +99,7 @@ namespace Xamarin.Forms.Platform.Android
         static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
         static int mainThreadId = -1;
         static int busy;
+        static int pending;
 
         /// <summary>How alerts with a cancel button are answered: true is the accept button.</summary>
         public static bool AlertAnswer { get; set; } = true;
@@ -149,14 +152,18 @@ namespace Xamarin.Forms.Platform.Android
 
         public static void Run(Action action) => Run(() => { action(); return true; });
 
-        /// <summary>Waits until the main thread has had nothing to do for a short while.</summary>
+        /// <summary>
+        /// Waits until the main thread has had nothing to do for a short while and no event
+        /// handler it started is still running (at most a minute).
+        /// </summary>
         public static void WaitIdle(int quietMilliseconds = 100)
         {
             var quietSince = DateTime.UtcNow;
-            while ((DateTime.UtcNow - quietSince).TotalMilliseconds < quietMilliseconds)
+            var limit = DateTime.UtcNow.AddMinutes(1);
+            while ((DateTime.UtcNow - quietSince).TotalMilliseconds < quietMilliseconds && DateTime.UtcNow < limit)
             {
                 Thread.Sleep(10);
-                if (queue.Count > 0 || busy > 0)
+                if (queue.Count > 0 || busy > 0 || pending > 0)
                     quietSince = DateTime.UtcNow;
             }
         }
@@ -199,6 +206,9 @@ namespace Xamarin.Forms.Platform.Android
                 else Run(() => d(state));
             }
             public override SynchronizationContext CreateCopy() => this;
+            // An async void handler counts from its start to its end.
+            public override void OperationStarted() => Interlocked.Increment(ref pending);
+            public override void OperationCompleted() => Interlocked.Decrement(ref pending);
         }
     }
 

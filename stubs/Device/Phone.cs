@@ -153,7 +153,8 @@ namespace SolriTor.Device
                 bindable.BindingContext = item;
             if (content is TextCell bound)
                 element = new Label { Text = bound.Text + (string.IsNullOrEmpty(bound.Detail) ? "" : " " + bound.Detail) };
-            element.Parent = list;
+            // The cell keeps the template's name scope; it hangs under the list as on screen.
+            ((Element)content).Parent = list;
             element.BindingContext = item;
             return element;
         }

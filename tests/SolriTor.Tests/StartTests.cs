@@ -9,11 +9,11 @@ namespace SolriTor.Tests
         [Fact]
         public void NewInstallShowsTheSplashThenTheLoginPageAlone()
         {
-            App.Start();
+            using var app = new App().Start();
 
             var root = Assert.IsType<NavigationPage>(Application.Current.MainPage);
             Assert.IsType<LoginPage>(Assert.Single(root.Navigation.NavigationStack));
-            var screen = App.Do("screen");
+            var screen = app.Do("screen");
             Assert.Contains("== LoginPage", screen);
             Assert.Contains("ClientEntry Entry", screen);
             Assert.Contains("PasswordEntry Entry", screen);
