@@ -58,6 +58,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 if (e.PropertyName == nameof(Application.MainPage))
                 {
+                    FillScreen(application.MainPage);
                     foreach (var element in Enumerable.Prepend(application.MainPage.Descendants(), application.MainPage))
                         Track(element);
                     HeadlessPlatform.Appear();
@@ -65,8 +66,12 @@ namespace Xamarin.Forms.Platform.Android
             };
             foreach (var element in application.Descendants())
                 Track(element);
+            FillScreen(application.MainPage);
             HeadlessPlatform.Appear();
         }
+
+        /// <summary>The page shown takes the whole screen.</summary>
+        static void FillScreen(Page page) => page?.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
 
         static readonly HashSet<Element> tracked = new HashSet<Element>();
 
@@ -139,6 +144,8 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>Runs the function on the main thread and waits for it and for the work it posts to finish.</summary>
         public static T Run<T>(Func<T> function)
         {
+            if (IsMainThread)
+                return function();
             var result = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
             Post(() =>
             {
@@ -312,10 +319,11 @@ namespace Xamarin.Forms.Platform.Android
         static readonly object writing = new object();
 
         /// <summary>Written on a worker thread, as Android does, from the values at that time.</summary>
-        public Task SerializePropertiesAsync(IDictionary<string, object> properties) => Task.Run(() =>
+        public Task SerializePropertiesAsync(IDictionary<string, object> properties) => Task.Run(async () =>
         {
+            var values = await Device.InvokeOnMainThreadAsync(() => properties.ToDictionary(p => p.Key, p => p.Value?.ToString()));
             lock (writing)
-                File.WriteAllText(FilePath, JsonConvert.SerializeObject(properties.ToDictionary(p => p.Key, p => p.Value?.ToString())));
+                File.WriteAllText(FilePath, JsonConvert.SerializeObject(values));
         });
     }
 }

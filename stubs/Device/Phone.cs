@@ -174,15 +174,34 @@ namespace SolriTor.Device
                 case CheckBox check: return (check.IsChecked ? "[x] " : "[ ] ") + check.GetType().GetProperty("Text")?.GetValue(check);
                 case ToolbarItem tool: return tool.Text;
                 case ActivityIndicator busy: return busy.IsRunning ? "running" : null;
+                case Image image: return Picture(image.Source);
+                case ImageButton button: return Picture(button.Source);
                 default: return null;
             }
         }
 
+        /// <summary>What a picture shows: its file, or the name of the resource it is read from.</summary>
+        static string Picture(ImageSource source)
+        {
+            if (source is FileImageSource file)
+                return $"[{file.File}]";
+            // FromResource keeps the resource's name in the closures behind the stream.
+            object closure = (source as StreamImageSource)?.Stream;
+            for (var depth = 0; depth < 3 && closure is Delegate function; depth++)
+            {
+                var captured = function.Target?.GetType().GetFields().Select(f => f.GetValue(function.Target)).ToList() ?? new List<object>();
+                if (captured.OfType<string>().FirstOrDefault() is string name)
+                    return $"[{name.Split('.').Reverse().Skip(1).First()}]";
+                closure = captured.OfType<Delegate>().FirstOrDefault();
+            }
+            return null;
+        }
+
         static bool Tappable(Element element) => element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
-        static bool Worth(Element element) => Text(element) != null || Tappable(element) || element is ImageButton || element is ListView || element is ItemsView;
+        static bool Worth(Element element) => element is Image ? Tappable(element) : Text(element) != null || Tappable(element) || element is ImageButton || element is ListView || element is ItemsView;
 
-        static string RowText(Element row) => string.Join(" | ", Walk(row, 0).Select(s => Text(s.Element)).Where(t => !string.IsNullOrWhiteSpace(t)));
+        static string RowText(Element row) => string.Join(" | ", Walk(row, 0).Where(s => !(s.Element is Image)).Select(s => Text(s.Element)).Where(t => !string.IsNullOrWhiteSpace(t)));
 
         static string Screen()
         {

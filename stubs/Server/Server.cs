@@ -73,7 +73,7 @@ namespace SolriTor.Server
             builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
             var app = builder.Build();
             var accounts = JsonSerializer.Deserialize<Accounts>(File.ReadAllText(Path.Combine(dataFolder, "accounts.json")), json);
-            Map(app, accounts);
+            Map(app, accounts, new CompanyFiles(Path.Combine(dataFolder, "companies")));
             return app;
         }
 
@@ -82,7 +82,7 @@ namespace SolriTor.Server
 
         static Version Parse(string version) => Version.TryParse((version ?? "").TrimStart('V', 'v'), out var v) ? v : new Version(0, 0);
 
-        static void Map(WebApplication app, Accounts accounts)
+        static void Map(WebApplication app, Accounts accounts, CompanyFiles files)
         {
             Client ClientOf(HttpRequest request) => accounts.Clients.FirstOrDefault(c => c.ClientId == request.Query["clientId"]);
             Member MemberOf(HttpRequest request) => accounts.Members.FirstOrDefault(m => m.ClientId == request.Query["clientId"] && m.IMEINumber == request.Query["imeiNumber"]);
@@ -169,6 +169,34 @@ namespace SolriTor.Server
                 member.ModifiedDate = DateTime.Now;
                 return Ok(message: message);
             }
+            string Url(HttpRequest r, string relative) => $"{r.Scheme}://{r.Host}/files/{Uri.EscapeDataString(relative).Replace("%2F", "/")}";
+            app.MapGet("/files/{**path}", (string path) =>
+                files.ServedFile(path) is string file ? Results.File(file, "application/zip") : Results.NotFound());
+            app.MapGet("/api/Download", (HttpRequest r) =>
+            {
+                var client = ClientOf(r);
+                string folder = r.Query["folder"];
+                if (client == null || !client.Folders.Contains(folder))
+                    return Fail(404, "Data folder not found.");
+                return Ok(Url(r, files.Zip(client.ClientId, folder)));
+            });
+            app.MapGet("/api/MemberDownload", (HttpRequest r) =>
+            {
+                var member = MemberOf(r);
+                string folder = r.Query["folder"];
+                if (member == null || !member.IsActive)
+                    return Fail(403, "Your membership is not active. Please contact your admin.");
+                if (!accounts.Clients.Any(c => c.ClientId == member.ClientId && c.Folders.Contains(folder)))
+                    return Fail(404, "Data folder not found.");
+                member.LstSynched = DateTime.Now;
+                return Ok(Url(r, files.Zip(member.ClientId, folder, member.Companies.GetValueOrDefault(folder) ?? new List<string>(), $"{folder}-{member.IMEINumber}")));
+            });
+            app.MapGet("/api/LastSync", (HttpRequest r) =>
+                ClientOf(r) != null && files.LastUpload(r.Query["clientId"], r.Query["folder"]) is DateTime last
+                    ? Ok(last.ToString("yyyy-MM-dd HH:mm:ss")) : Fail(404, "No data uploaded."));
+            app.MapGet("/api/DeleteCompany", (HttpRequest r) =>
+                ClientOf(r) != null && files.Delete(r.Query["clientId"], r.Query["folder"], r.Query["company"])
+                    ? Ok(message: "Company deleted.") : Fail(404, "Company not found."));
             app.MapGet("/api/GetAccessList", (HttpRequest r) =>
             {
                 var member = MemberOf(r);

@@ -38,6 +38,7 @@ namespace SolriTor.Tests
 
             Home = Directory.CreateTempSubdirectory("solritor-home").FullName;
             Environment.SetEnvironmentVariable("HOME", Home);
+            Directory.CreateDirectory(Documents);
             HeadlessPlatform.Alerts.Clear();
             HeadlessPlatform.AlertAnswer = true;
             Console.SetOut(output);
@@ -67,6 +68,35 @@ namespace SolriTor.Tests
         public App LoginAsAdmin(string clientId = "DEMO", string password = "demo123")
         {
             Do($"type ClientEntry {clientId}", $"type PasswordEntry {password}", "tap btnLogin", "wait 0.5");
+            return this;
+        }
+
+        public static void WaitFor(Func<bool> condition)
+        {
+            var limit = DateTime.UtcNow.AddSeconds(10);
+            while (!HeadlessPlatform.Run(condition) && DateTime.UtcNow < limit)
+                System.Threading.Thread.Sleep(50);
+        }
+
+        public static ViewModels.CompanyViewModel Companies => (ViewModels.CompanyViewModel)HeadlessPlatform.Run(() => Top.BindingContext);
+
+        /// <summary>
+        /// Syncs as a paid-up client would: once the server's Expired answer has arrived, the
+        /// test itself lifts the check, then taps the sync button.
+        /// </summary>
+        public App SyncBehindTheCheck()
+        {
+            WaitFor(() => Companies.IsnoticeVisible);
+            HeadlessPlatform.Run(() => Constant.clientSubscription = Constant.ClientStatus.Paid);
+            Do("tap [sync]");
+            return this;
+        }
+
+        /// <summary>Joins as a member with the given device id.</summary>
+        public App JoinAs(string deviceId, string clientId = "DEMO")
+        {
+            File.WriteAllText(Path.Combine(Documents, ".android_id"), deviceId);
+            Do("tap lblJoin", $"type clientId {clientId}", "type userName Ravi", "type phoneNo 9800000001", "tap btnSent");
             return this;
         }
 

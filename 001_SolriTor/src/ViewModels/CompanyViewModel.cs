@@ -60,6 +60,16 @@ namespace SolriTor.ViewModels
                 OnPropertyChanged(nameof(IsActivityVisible));
             }
         }
+        public List<ToolbarItem> FasYearItems
+        {
+            get { return _fasYearItems; }
+            set
+            {
+                _fasYearItems = value;
+                OnPropertyChanged(nameof(FasYearItems));
+            }
+        }
+        private List<ToolbarItem> _fasYearItems = new List<ToolbarItem>();
         public string FasYearName
         {
             get { return _fasYearName; }
@@ -207,6 +217,7 @@ namespace SolriTor.ViewModels
                 if (Constant.clientSubscription == Constant.ClientStatus.Expired)
                 {
                     await _messageService.ShowAsync("Trial is expired. Please contact jalbevex Software.");
+                    ActivatorProcess(false);
                     return;
                 }
 
@@ -574,6 +585,7 @@ namespace SolriTor.ViewModels
 
                 if (Constant.FilterCompanyList != null && Constant.FilterCompanyList.Count > 0)
                 {
+                    var fasYearItems = new List<ToolbarItem>();
                     for (int i = 0; i < Constant.FilterCompanyList.Count; i++)
                     {
                         var fasyears = new ToolbarItem
@@ -582,7 +594,11 @@ namespace SolriTor.ViewModels
                             Priority = 1,
                             Order = ToolbarItemOrder.Secondary,
                         };
+                        // One item per year, for the page's toolbar.
+                        if (!fasYearItems.Any(t => t.Text == fasyears.Text))
+                            fasYearItems.Add(fasyears);
                     }
+                    FasYearItems = fasYearItems;
                     if (Constant.FilterCompanyList != null && Constant.FilterCompanyList.Count > 0 && Constant.FilterCompanyList.FirstOrDefault().FAsYear > 0)
                     {
                         selectedFasYear = Constant.FilterCompanyList.FirstOrDefault().FAsYear;

@@ -21,6 +21,18 @@ namespace SolriTor.Views
                 Padding = new Thickness(0, 0, 0, 20);
             }
             lst.ItemTapped += Lst_ItemTapped;
+            var viewModel = (CompanyViewModel)BindingContext;
+            ShowFasYears(viewModel.FasYearItems);
+            viewModel.PropertyChanged += (s, e) => { if (e.PropertyName == nameof(CompanyViewModel.FasYearItems)) ShowFasYears(viewModel.FasYearItems); };
+        }
+        void ShowFasYears(System.Collections.Generic.List<ToolbarItem> items)
+        {
+            ToolbarItems.Clear();
+            foreach (var item in items)
+            {
+                item.Clicked += SubCompFas_Clicked;
+                ToolbarItems.Add(item);
+            }
         }
         protected override void OnAppearing()
         {
@@ -33,7 +45,7 @@ namespace SolriTor.Views
         {
             // The toolbar item's text must begin with two digits; Parse throws on anything else,
             // e.g. "21-22" gives 21.
-            selectedFasYear = int.Parse(((MenuItem)((ToolbarItem)sender)).Text.Substring(0, 2));
+            (BindingContext as CompanyViewModel).selectedFasYear = int.Parse(((MenuItem)((ToolbarItem)sender)).Text.Substring(0, 2));
             (BindingContext as CompanyViewModel).FilterJSon();
         }
         void Lst_ItemTapped(object sender, ItemTappedEventArgs e)
