@@ -83,9 +83,10 @@ namespace Xamarin.Forms.Platform.Android
                 visual.IsPlatformEnabled = true;
             if (element is NavigationPage navigation)
             {
-                navigation.Pushed += (s, e) => HeadlessPlatform.Appear();
-                navigation.Popped += (s, e) => HeadlessPlatform.Appear();
-                navigation.PoppedToRoot += (s, e) => HeadlessPlatform.Appear();
+                // As on Android, the pages learn of a push or pop once its transition is over.
+                navigation.Pushed += (s, e) => HeadlessPlatform.AfterTransition(HeadlessPlatform.Appear);
+                navigation.Popped += (s, e) => HeadlessPlatform.AfterTransition(HeadlessPlatform.Appear);
+                navigation.PoppedToRoot += (s, e) => HeadlessPlatform.AfterTransition(HeadlessPlatform.Appear);
             }
             if (element is FlyoutPage flyout)
                 flyout.PropertyChanged += (s, e) =>
@@ -140,6 +141,17 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         public static void Post(Action action) => queue.Add(action);
+
+        /// <summary>Runs the action on the main thread once a page transition (250 ms) is over.</summary>
+        public static void AfterTransition(Action action)
+        {
+            Interlocked.Increment(ref pending);
+            Task.Delay(250).ContinueWith(_ => Post(() =>
+            {
+                Interlocked.Decrement(ref pending);
+                action();
+            }));
+        }
 
         /// <summary>Runs the function on the main thread and waits for it and for the work it posts to finish.</summary>
         public static T Run<T>(Func<T> function)

@@ -91,13 +91,25 @@ namespace SolriTor.Device
                     yield return shown;
         }
 
+        /// <summary>Marks where a list with a header shows its rows.</summary>
+        const int RowsMark = -1;
+
         static IEnumerable<Shown> Walk(Element element, int depth)
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 yield break;
             yield return new Shown { Element = element, Depth = depth };
             if (element is ListView || element is ItemsView)
+            {
+                // A list's header scrolls with it, above its rows.
+                if ((element as ListView)?.Header is View header)
+                {
+                    foreach (var shown in Walk(header, depth + 1))
+                        yield return shown;
+                    yield return new Shown { Element = element, Depth = RowsMark };
+                }
                 yield break;
+            }
             IEnumerable<Element> children = element is ContentView view ? new[] { view.Content }
                 : element is ScrollView scroll ? new[] { scroll.Content }
                 : element is Frame frame ? new[] { frame.Content }
@@ -210,9 +222,12 @@ namespace SolriTor.Device
             foreach (var shown in Walk(page).Where(s => Worth(s.Element)))
             {
                 var element = shown.Element;
-                text += $"  {element.StyleId ?? "-"} {element.GetType().Name}{(Text(element) is string t ? " \"" + t + "\"" : "")}\n";
+                if (shown.Depth != RowsMark)
+                    text += $"  {element.StyleId ?? "-"} {element.GetType().Name}{(Text(element) is string t ? " \"" + t + "\"" : "")}\n";
                 if (element is ListView || element is ItemsView)
                 {
+                    if ((element as ListView)?.Header is View && shown.Depth != RowsMark)
+                        continue;
                     var n = 0;
                     foreach (var row in Rows((View)element))
                         text += row.Header ? $"    # {RowText(row.View)}\n" : $"    {n++}: {RowText(row.View)}\n";
@@ -224,7 +239,7 @@ namespace SolriTor.Device
         /// <summary>By x:Name, else the first element whose text holds the target, else the first of that type.</summary>
         static Shown Find(string target)
         {
-            var shown = Walk(Top).ToList();
+            var shown = Walk(Top).Where(s => s.Depth != RowsMark).ToList();
             foreach (var list in shown.Select(s => s.Element).OfType<View>().Where(e => e is ListView || e is ItemsView).ToList())
             {
                 var n = 0;

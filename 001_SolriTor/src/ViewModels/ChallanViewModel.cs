@@ -96,7 +96,7 @@ namespace SolriTor.ViewModels
         void Show(List<Challan> challans)
         {
             LVItemSource = challans;
-            Nos = challans.Count.ToString();
+            Nos = challans.Sum(t => t.Nos).ToString();
             TQnty = challans.Sum(t => t.Quantity).ToString("0.00");
         }
     }

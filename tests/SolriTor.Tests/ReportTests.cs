@@ -1,0 +1,200 @@
+using System;
+using System.Linq;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace SolriTor.Tests
+{
+    /// <summary>The reports of Solri Textiles (ST) 2026-27, the sample company, after a sync.</summary>
+    public class ReportTests
+    {
+        static App OpenCompany()
+        {
+            var app = new App().Start().LoginAsAdmin().SyncBehindTheCheck();
+            app.Do("tap 26 - 27", "row lst 1");
+            return app;
+        }
+
+        static string[] Rows(string screen) => screen.Split('\n').Where(l => l.StartsWith("    ")).Select(l => l.Trim()).ToArray();
+
+        [Fact]
+        public void SalesOutstandingListsPartiesThenTheirBillsWithInterest()
+        {
+            using var app = OpenCompany();
+
+            var parties = app.Do("tap [SalesOs]", "tap Generate Report", "screen");
+            Assert.Contains("lblTotAmt Label \"₹85,000.00\"", parties);
+            Assert.Equal(new[] { "0: Asha Fabrics | ₹64,000.00 | 5 Textile Market, Surat", "1: Bharat Traders | ₹21,000.00 | 22 Kalbadevi Road, Mumbai" }, Rows(parties));
+            Assert.Equal(new[] { "0: Bharat Traders | ₹21,000.00 | 22 Kalbadevi Road, Mumbai" }, Rows(app.Do("type txtSearch bhar", "screen")));
+            // Bill 101 of Asha Fabrics is overdue since October 2026.
+            Assert.Contains("0: Asha Fabrics", app.Do("type txtSearch ", "pick BillPicker 1", "screen"));
+
+            var bills = app.Do("pick BillPicker 0", "row DAccount 0", "tap Amount~", "screen");
+            Assert.Equal(new[] { "0: [ ]  | 102 | 20/11/26 | 45", "1: [ ]  | 101 | 10/09/26 | 30" }, Rows(bills).Select(r => string.Join(" | ", r.Split(" | ").Take(4))));
+            Assert.Contains("lastPaidDate Label \"08/12/2026\"", bills);
+            var interest = app.Do("tap checkAll", "tap [calc]", "date LastDate 2026-12-31", "tap Apply", "screen");
+            Assert.Contains("0: [x]", interest);
+            Assert.Contains("UnPaidAmount Entry \"₹64,000.00\"", interest);
+            Assert.Contains("totalCalc Label \"2123.01\"", interest);
+            Assert.Contains("NetAmount Label \"86123.01\"", interest);
+        }
+
+        [Fact]
+        public void BillWiseOutstandingListsEveryUnpaidBill()
+        {
+            using var app = OpenCompany();
+
+            var screen = app.Do("tap [SalesOs]", "pick picker 1", "tap Generate Report", "screen");
+
+            Assert.Equal(new[] { "0: Bharat Traders | SA | 103", "1: Asha Fabrics | SA | 102", "2: Asha Fabrics | SA | 101" }, Rows(screen).Select(r => string.Join(" | ", r.Split(" | ").Take(3))));
+            Assert.Contains("lblTotAmt Label \"₹85,000.00\"", screen);
+        }
+
+        [Fact]
+        public void OutstandingByBrokerAndAreaOpensTheirBills()
+        {
+            using var app = OpenCompany();
+
+            var brokers = app.Do("tap [SalesOs]", "pick picker 2", "tap Generate Report", "screen");
+            Assert.Equal(new[] { "0: Direct | ₹21,000.00", "1: Mahesh Broker | ₹64,000.00" }, Rows(brokers));
+            var bills = app.Do("row DAccount 1", "screen");
+            Assert.Contains("FBroker Label \"BrokerWise : Mahesh Broker\"", bills);
+            Assert.Contains("# Asha Fabrics", bills);
+            Assert.Equal(2, Rows(bills).Count(r => r.Contains("Asha") == false && r.Contains("| 10")));
+
+            var areas = app.Do("back", "back", "pick picker 3", "tap Generate Report", "screen");
+            Assert.Equal(new[] { "0: Kalbadevi | ₹21,000.00", "1: Ring Road | ₹64,000.00" }, Rows(areas));
+            var groups = app.Do("back", "pick picker 4", "tap Generate Report", "screen");
+            Assert.Equal(new[] { "0: Retail | ₹64,000.00", "1: Wholesale | ₹21,000.00" }, Rows(groups));
+            var collectors = app.Do("back", "pick picker 5", "tap Generate Report", "screen");
+            Assert.Equal(new[] { "0: Other | ₹21,000.00", "1: Kiran | ₹64,000.00" }, Rows(collectors));
+        }
+
+        [Fact]
+        public void PurchaseOutstandingOpensTheSuppliersBills()
+        {
+            using var app = OpenCompany();
+
+            var parties = app.Do("tap [PurchaseOs]", "screen");
+            Assert.Equal(new[] { "0: Chetan Silk Mills | ₹32,000.00 | Plot 7 GIDC, Sachin", "1: Deepak Yarns | ₹15,750.00 | 14 Yarn Bazar, Bhiwandi" }, Rows(parties));
+            var bills = app.Do("row DAccount 0", "screen");
+            Assert.Contains("lblSubTitle Label \"Chetan Silk Mills\"", bills);
+            Assert.StartsWith("0: [ ]  | 501 | 05/10/26", Assert.Single(Rows(bills)));
+        }
+
+        [Fact]
+        public void SalesReportGroupsByPartyOrBillAndOpensTheInvoice()
+        {
+            using var app = OpenCompany();
+
+            var bills = app.Do("tap [Sales]", "pick GroupPicker 1", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "screen");
+            Assert.Contains("lblTotAmt Label \"₹1,15,500.00\"", bills);
+            Assert.Equal(4, Rows(bills).Length);
+            var parties = app.Do("pick GroupPicker 0", "screen");
+            Assert.Contains("# Asha Fabrics | T.Qty : 800 | 84000", parties);
+            Assert.Contains("# Bharat Traders | T.Qty : 300 | 31500", parties);
+
+            var invoice = app.Do("row lstTransactions 1", "screen");
+            Assert.Contains("lblTitle Label \"Invoice No : 102\"", invoice);
+            Assert.Contains("0: Cotton Poplin 58in | White, 120 GSM", invoice);
+            Assert.Contains("lblPaid Label \"UnPaid\"", invoice);
+            Assert.Contains("BillAmt Label \"₹31,500.00\"", invoice);
+        }
+
+        [Fact]
+        public void ChallansListThePeriodAndOpenTheirPieces()
+        {
+            using var app = OpenCompany();
+
+            var screen = app.Do("tap [Challan]", "date FromDate 2026-12-01", "date ToDate 2026-12-31", "screen");
+            Assert.Equal(new[] { "0: Bharat Traders | SA | 202 | 11/12/26 | 95.50 | 2", "1: Asha Fabrics | SA | 201 | 09/12/26 | 150.00 | 3" }, Rows(screen));
+            Assert.Contains("Label \"5\"", screen);
+            Assert.Contains("Label \"245.50\"", screen);
+            Assert.Single(Rows(app.Do("type txtSearch asha", "screen")));
+
+            var pieces = app.Do("row lstChallans 0", "screen");
+            Assert.Contains("Challan No : 201", pieces);
+            Assert.Equal(3, Rows(pieces).Length);
+        }
+
+        [Fact]
+        public void ContactsAreSearchable()
+        {
+            using var app = OpenCompany();
+
+            Assert.Equal(6, Rows(app.Do("tap [customers]", "screen")).Length);
+            var found = Rows(app.Do("type SearchBar kalbadevi", "screen"));
+
+            Assert.StartsWith("0: Bharat Traders (P002) | 22 Kalbadevi Road, Mumbai Mumbai 400002", Assert.Single(found));
+        }
+
+        [Fact]
+        public void PartyLedgerRunsFromTheOpeningToTheClosingBalance()
+        {
+            using var app = OpenCompany();
+
+            var parties = app.Do("tap [ledger]", "screen");
+            Assert.Equal(4, Rows(parties).Length);
+            var ledger = app.Do("row lstAccount 0", "date FromDate 2026-10-01", "date ToDate 2026-12-31", "screen");
+
+            Assert.Contains("lblOpBal Label \"₹72,500.00 Dr\"", ledger);
+            Assert.Equal(new[] { "0: 7 | 15/10/26 | ₹20,000.00 | (₹52,500.00)", "1: 102 | 20/11/26 | ₹31,500.00 | (₹84,000.00)", "2: 9 | 08/12/26 | ₹10,000.00 | (₹74,000.00)" },
+                Rows(ledger).Select(r => string.Join(" | ", r.Split(" | ").Take(4))));
+            Assert.Contains("lblClBal Label \"₹74,000.00 Dr\"", ledger);
+        }
+
+        [Fact]
+        public void CashAndBankLedgerShowsTheOtherParty()
+        {
+            using var app = OpenCompany();
+
+            var accounts = app.Do("tap [bank]", "screen");
+            Assert.Equal(new[] { "0: Cash | Office   | ₹12,000.00", "1: State Bank Current A/c | Ring Road Branch   | ₹2,40,000.00" }, Rows(accounts));
+            var ledger = app.Do("row lstAccount 1", "date FromDate 2026-04-01", "date ToDate 2026-12-31", "screen");
+
+            Assert.Contains("lblOpBal Label \"₹2,30,000.00 Dr\"", ledger);
+            Assert.StartsWith("0: 7 - 15/10/26 | Asha Fabrics | ₹20,000.00 | (₹2,50,000.00)", Rows(ledger)[0]);
+            Assert.Contains("lblClBal Label \"₹2,50,000.00 Dr\"", ledger);
+        }
+
+        [Fact]
+        public void OrdersShowWhatIsPendingAndTheirDispatches()
+        {
+            using var app = OpenCompany();
+
+            var pending = app.Do("tap [so]", "screen");
+            Assert.StartsWith("0: Asha Fabrics | Chetan Silk Mills | 11 | 01/11/26", Assert.Single(Rows(pending)));
+            Assert.Contains("lblTDisBalQty Label \"700\"", pending);
+            Assert.Equal(2, Rows(app.Do("pick PeriodPicker 0", "screen")).Length);
+            Assert.Contains("0: Bharat Traders", app.Do("pick PeriodPicker 2", "screen"));
+
+            var dispatches = app.Do("pick PeriodPicker 1", "row lstAccount 0", "screen");
+            Assert.Equal("0: 102 | 20/11/26 | 3 | 300 | 300 | 100", Assert.Single(Rows(dispatches)));
+
+            Assert.StartsWith("0: Chetan Silk Mills | 31", Assert.Single(Rows(app.Do("back", "back", "tap [po]", "screen"))));
+        }
+
+        [Fact]
+        public void StockRunsFromOpeningThroughInwardAndOutwardToClosing()
+        {
+            using var app = OpenCompany();
+
+            var stock = app.Do("tap [Stock]", "row lstStock 0", "date FromDate 2026-04-01", "date ToDate 2026-12-31", "screen");
+
+            Assert.Equal(new[] { "0: Cotton Poplin 58in | 20 | 800.000 | 0 | 0.000 | 18 | 700.000 | 2 | 100.000", "1: Rayon Slub | 10 | 500.000 | 8 | 400.000 | 10 | 400.000 | 8 | 500.000" }, Rows(stock));
+            Assert.Contains("totClosingQnty Label \"600.00\"", stock);
+            Assert.Contains("Rayon Slub", app.Do("row lstStockItems 1", "screen"));
+        }
+
+        [Fact]
+        public void BeamsAreListedByWhereTheyAre()
+        {
+            using var app = OpenCompany();
+            app.Do("tap [Beam]");
+
+            Assert.Contains("Bm.No : B001", Assert.Single(Rows(app.Do("pick PeriodPicker 0", "screen"))));
+            Assert.Contains("Bm.No : B002", Assert.Single(Rows(app.Do("pick PeriodPicker 1", "screen"))));
+            Assert.Contains("Bm.No : B003", Assert.Single(Rows(app.Do("pick PeriodPicker 2", "screen"))));
+        }
+    }
+}
