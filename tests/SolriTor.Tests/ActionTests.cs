@@ -1,0 +1,172 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using iTextSharp.text.pdf;
+using SolriTor.Utility;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace SolriTor.Tests
+{
+    /// <summary>PDF, share, e-mail, call and WhatsApp actions on the sample company's reports.</summary>
+    public class ActionTests
+    {
+        static App OpenCompany()
+        {
+            var app = new App().Start().LoginAsAdmin().SyncBehindTheCheck();
+            app.Do("tap 26 - 27", "row lst 1");
+            return app;
+        }
+
+        /// <summary>The text of the file last handed to the share sheet, read back from the PDF.</summary>
+        static string SharedPdf(App app)
+        {
+            var path = Regex.Matches(app.Output, @"\[share\] .*?: (/.*\.pdf)").Last().Groups[1].Value;
+            var reader = new PdfReader(path);
+            var text = new StringBuilder();
+            for (var page = 1; page <= reader.NumberOfPages; page++)
+                foreach (Match shown in Regex.Matches(Encoding.Latin1.GetString(reader.GetPageContent(page)), @"\(((?:\\.|[^\\)])*)\)\s*Tj"))
+                    text.AppendLine(shown.Groups[1].Value.Replace(@"\(", "(").Replace(@"\)", ")").Replace(@"\\", @"\"));
+            return text.ToString();
+        }
+
+        static void ContainsAll(string text, params string[] parts)
+        {
+            foreach (var part in parts)
+                Assert.True(text.Contains(part), part + " not in:\n" + text);
+        }
+
+        [Fact]
+        public void OutstandingBillsOfAPartyGoToPdf()
+        {
+            using var app = OpenCompany();
+
+            app.Do("tap [SalesOs]", "tap Generate Report", "row DAccount 0", "tap checkAll", "tap [pdf]");
+
+            ContainsAll(SharedPdf(app), "Sales Outstanding Report", "Party Name :- Asha Fabrics(2)", "101", "102", "32,500.00", "Total Amount : 64,000.00");
+        }
+
+        [Fact]
+        public void OutstandingBillsOfABrokerGoToPdf()
+        {
+            using var app = OpenCompany();
+
+            app.Do("tap [SalesOs]", "pick picker 2", "tap Generate Report", "row DAccount 1", "tap checkAll", "tap [pdf]");
+
+            ContainsAll(SharedPdf(app), "Broker :- Mahesh Broker", "Asha Fabrics(P001)", "101", "102", "Total Amount : 64,000.00");
+        }
+
+        [Fact]
+        public void BillWiseReportsGoToPdf()
+        {
+            using var app = OpenCompany();
+
+            app.Do("tap [SalesOs]", "pick picker 1", "tap Generate Report", "tap [pdf]");
+            ContainsAll(SharedPdf(app), "Bharat Traders", "103", "101", "52,500.00");
+
+            app.Do("back", "back", "tap [Sales]", "pick GroupPicker 1", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "tap [pdf]");
+            ContainsAll(SharedPdf(app), "104", "10,500.00", "1,15,500.00");
+        }
+
+        [Fact]
+        public void PartyWiseSalesGoToPdf()
+        {
+            using var app = OpenCompany();
+
+            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "tap [pdf]");
+
+            ContainsAll(SharedPdf(app), "Asha Fabrics", "Bharat Traders", "101", "104", "52,500.00");
+        }
+
+        [Fact]
+        public void AnInvoiceGoesToPdfAndByEmail()
+        {
+            using var app = OpenCompany();
+
+            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 1", "tap [pdf]");
+            var text = SharedPdf(app);
+            ContainsAll(text, "#  TAX INVOICE  #", "Asha Fabrics", "Bill No   : ", "102", "Cotton Poplin 58in", "30000.00");
+            Assert.DoesNotContain("TERMS & CONDITIONS :", text);
+
+            app.Do("tap [gmail48]");
+            Assert.Matches(@"\[email\] asha@fabrics.example, Invoice No : 102 from Solri Textiles., /.*\.pdf", app.Output);
+        }
+
+        [Fact]
+        public void TheServiceClientsInvoiceHasItsOwnLayout()
+        {
+            using var app = OpenCompany();
+            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 1");
+
+            HeadlessPlatform.Run(() => Xamarin.Forms.Application.Current.Properties[Constant.strClientId] = "76O003");
+            app.Do("tap [pdf]");
+
+            var text = SharedPdf(app);
+            ContainsAll(text, "Asha Fabrics", "102", "Cotton Poplin 58in", "TERMS & CONDITIONS :");
+        }
+
+        [Fact]
+        public void LedgersGoToPdf()
+        {
+            using var app = OpenCompany();
+
+            app.Do("tap [ledger]", "row lstAccount 0", "date FromDate 2026-10-01", "date ToDate 2026-12-31", "tap [pdf]");
+            ContainsAll(SharedPdf(app), "Party Ledger", "Asha Fabrics", "Opening Balance", "72,500.00 Dr", "Received by cheque", "74,000.00 Dr");
+
+            app.Do("back", "back", "tap [bank]", "row lstAccount 1", "date FromDate 2026-04-01", "date ToDate 2026-12-31", "tap [pdf]");
+            ContainsAll(SharedPdf(app), "State Bank Current A/c", "2,30,000.00 Dr", "Asha Fabrics cheque", "2,50,000.00 Dr");
+        }
+
+        [Fact]
+        public void OrdersGoToPdf()
+        {
+            using var app = OpenCompany();
+
+            app.Do("tap [so]", "tap [pdf]");
+
+            ContainsAll(SharedPdf(app), "Sales Party Order Report", "Asha Fabrics", "11", "1000", "700");
+        }
+
+        [Fact]
+        public void AChallanGoesToPdfAndByEmail()
+        {
+            using var app = OpenCompany();
+
+            app.Do("tap [Challan]", "date FromDate 2026-12-01", "date ToDate 2026-12-31", "row lstChallans 1", "tap [pdf]");
+            ContainsAll(SharedPdf(app), "DELIVERY CHALLAN", "Asha Fabrics", "201", "50.00", "52.00");
+
+            app.Do("tap [gmail48]");
+            Assert.Matches(@"\[email\] asha@fabrics.example, Invoice No : 201 from Solri Textiles., /.*\.pdf", app.Output);
+        }
+
+        [Fact]
+        public void CallAndWhatsAppIconsOpenThePartysNumber()
+        {
+            using var app = OpenCompany();
+
+            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 1", "tap [callwhite]", "tap [wapIcon]");
+
+            Assert.Contains("[open] tel:9811111111", app.Output);
+            Assert.Contains("[open] whatsapp://send/?phone=+919811111111", app.Output);
+        }
+
+        [Fact]
+        public void ContactCardsAndOutstandingMessagesAreShared()
+        {
+            using var app = OpenCompany();
+
+            app.Do("tap [customers]", "tap [Wap]");
+            Assert.Contains("*Contact Person :* Asha Shah", app.Output);
+
+            app.Do("back", "tap [SalesOs]", "tap Generate Report", "row DAccount 0", "tap checkAll", "tap [calc]", "date LastDate 2026-12-31", "tap Apply", "tap Share");
+            var message = WebUtility.UrlDecode(app.Output.Split('\n').Last(l => l.StartsWith("[open] whatsapp")));
+            ContainsAll(message, "*To :* Asha Fabrics", "*Bill No :* 101", "*Total Interest :* 2123.01", "*Net Amount :* 86123.01");
+
+            app.Do("back", "back", "pick picker 2", "tap Generate Report", "row DAccount 1", "tap checkAll", "tap [calc]", "tap Share");
+            message = WebUtility.UrlDecode(app.Output.Split('\n').Last(l => l.StartsWith("[open] whatsapp")));
+            ContainsAll(message, "*To :* Asha Fabrics", "*Bill No :* 102");
+        }
+    }
+}
