@@ -30,7 +30,11 @@ namespace SolriTor
                 InitializeComponent();
                 if (IsUserLoggedIn)
                 {
-                    MainPage = new MainPage();
+                    // With the PIN lock on, a new PIN is registered first, later ones are checked.
+                    if (Utility.Constant.ENABLEPIN)
+                        MainPage = new NavigationPage(string.IsNullOrEmpty(Utility.Constant.AuthPIN) ? (Page)new Views.PinAuth.RegPinPage() : new Views.PinAuth.PinAuthPage());
+                    else
+                        MainPage = new MainPage();
                 }
                 else
                 {

@@ -23,6 +23,7 @@ namespace SolriTor.Views
 				{
 					new Models.HomeMenuItem {Id = Models.MenuItemType.Company, Title="Company",ImageSrc=Constant.HomeImg},
 					new Models.HomeMenuItem {Id = Models.MenuItemType.About, Title="About",ImageSrc=Constant.AboutImg},
+					new Models.HomeMenuItem {Id = Models.MenuItemType.Settings, Title="Settings"},
 				};
 			}
 			else
@@ -32,6 +33,7 @@ namespace SolriTor.Views
 					new Models.HomeMenuItem {Id = Models.MenuItemType.Company, Title="Company",ImageSrc=Constant.HomeImg},
 					new Models.HomeMenuItem {Id = Models.MenuItemType.Member, Title="Member",ImageSrc=Constant.MemberImg},
 					new Models.HomeMenuItem {Id = Models.MenuItemType.About, Title="About",ImageSrc=Constant.AboutImg},
+					new Models.HomeMenuItem {Id = Models.MenuItemType.Settings, Title="Settings"},
 				};
 			}
 
