@@ -1,3 +1,4 @@
+// The server stand-in's company files: SQL text per company and year, built into .sqlite files and zipped.
 using System;
 using System.Collections.Generic;
 using System.IO;

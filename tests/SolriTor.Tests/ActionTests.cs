@@ -13,13 +13,6 @@ namespace SolriTor.Tests
     /// <summary>PDF, share, e-mail, call and WhatsApp actions on the sample company's reports.</summary>
     public class ActionTests
     {
-        static App OpenCompany()
-        {
-            var app = new App().Start().LoginAsAdmin().SyncBehindTheCheck();
-            app.Do("tap 26 - 27", "row lst 1");
-            return app;
-        }
-
         /// <summary>The text of the file last handed to the share sheet, read back from the PDF.</summary>
         static string SharedPdf(App app)
         {
@@ -41,7 +34,7 @@ namespace SolriTor.Tests
         [Fact]
         public void OutstandingBillsOfAPartyGoToPdf()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             app.Do("tap [SalesOs]", "tap Generate Report", "row DAccount 0", "tap checkAll", "tap [pdf]");
 
@@ -51,7 +44,7 @@ namespace SolriTor.Tests
         [Fact]
         public void OutstandingBillsOfABrokerGoToPdf()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             app.Do("tap [SalesOs]", "pick picker 2", "tap Generate Report", "row DAccount 1", "tap checkAll", "tap [pdf]");
 
@@ -61,7 +54,7 @@ namespace SolriTor.Tests
         [Fact]
         public void BillWiseReportsGoToPdf()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             app.Do("tap [SalesOs]", "pick picker 1", "tap Generate Report", "tap [pdf]");
             ContainsAll(SharedPdf(app), "Bharat Traders", "103", "101", "52,500.00");
@@ -73,7 +66,7 @@ namespace SolriTor.Tests
         [Fact]
         public void PartyWiseSalesGoToPdf()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "tap [pdf]");
 
@@ -83,7 +76,7 @@ namespace SolriTor.Tests
         [Fact]
         public void AnInvoiceGoesToPdfAndByEmail()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 1", "tap [pdf]");
             var text = SharedPdf(app);
@@ -97,7 +90,7 @@ namespace SolriTor.Tests
         [Fact]
         public void TheServiceClientsInvoiceHasItsOwnLayout()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
             app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 1");
 
             HeadlessPlatform.Run(() => Xamarin.Forms.Application.Current.Properties[Constant.strClientId] = "76O003");
@@ -110,7 +103,7 @@ namespace SolriTor.Tests
         [Fact]
         public void LedgersGoToPdf()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             app.Do("tap [ledger]", "row lstAccount 0", "date FromDate 2026-10-01", "date ToDate 2026-12-31", "tap [pdf]");
             ContainsAll(SharedPdf(app), "Party Ledger", "Asha Fabrics", "Opening Balance", "72,500.00 Dr", "Received by cheque", "74,000.00 Dr");
@@ -122,7 +115,7 @@ namespace SolriTor.Tests
         [Fact]
         public void OrdersGoToPdf()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             app.Do("tap [so]", "tap [pdf]");
 
@@ -132,7 +125,7 @@ namespace SolriTor.Tests
         [Fact]
         public void AChallanGoesToPdfAndByEmail()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             app.Do("tap [Challan]", "date FromDate 2026-12-01", "date ToDate 2026-12-31", "row lstChallans 1", "tap [pdf]");
             ContainsAll(SharedPdf(app), "DELIVERY CHALLAN", "Asha Fabrics", "201", "50.00", "52.00");
@@ -144,7 +137,7 @@ namespace SolriTor.Tests
         [Fact]
         public void CallAndWhatsAppIconsOpenThePartysNumber()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 1", "tap [callwhite]", "tap [wapIcon]");
 
@@ -155,7 +148,7 @@ namespace SolriTor.Tests
         [Fact]
         public void ContactCardsAndOutstandingMessagesAreShared()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             app.Do("tap [customers]", "tap [Wap]");
             Assert.Contains("*Contact Person :* Asha Shah", app.Output);

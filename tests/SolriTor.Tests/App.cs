@@ -92,6 +92,14 @@ namespace SolriTor.Tests
             return this;
         }
 
+        /// <summary>Opens Solri Textiles (ST) 2026-27, the sample company, after a sync.</summary>
+        public static App OpenSampleCompany()
+        {
+            var app = new App().Start().LoginAsAdmin().SyncBehindTheCheck();
+            app.Do("tap 26 - 27", "row lst 1");
+            return app;
+        }
+
         /// <summary>Joins as a member with the given device id.</summary>
         public App JoinAs(string deviceId, string clientId = "DEMO")
         {

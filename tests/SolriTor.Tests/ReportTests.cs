@@ -8,19 +8,12 @@ namespace SolriTor.Tests
     /// <summary>The reports of Solri Textiles (ST) 2026-27, the sample company, after a sync.</summary>
     public class ReportTests
     {
-        static App OpenCompany()
-        {
-            var app = new App().Start().LoginAsAdmin().SyncBehindTheCheck();
-            app.Do("tap 26 - 27", "row lst 1");
-            return app;
-        }
-
         static string[] Rows(string screen) => screen.Split('\n').Where(l => l.StartsWith("    ")).Select(l => l.Trim()).ToArray();
 
         [Fact]
         public void SalesOutstandingListsPartiesThenTheirBillsWithInterest()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             var parties = app.Do("tap [SalesOs]", "tap Generate Report", "screen");
             Assert.Contains("lblTotAmt Label \"₹85,000.00\"", parties);
@@ -42,7 +35,7 @@ namespace SolriTor.Tests
         [Fact]
         public void BillWiseOutstandingListsEveryUnpaidBill()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             var screen = app.Do("tap [SalesOs]", "pick picker 1", "tap Generate Report", "screen");
 
@@ -53,7 +46,7 @@ namespace SolriTor.Tests
         [Fact]
         public void OutstandingByBrokerAndAreaOpensTheirBills()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             var brokers = app.Do("tap [SalesOs]", "pick picker 2", "tap Generate Report", "screen");
             Assert.Equal(new[] { "0: Direct | ₹21,000.00", "1: Mahesh Broker | ₹64,000.00" }, Rows(brokers));
@@ -73,7 +66,7 @@ namespace SolriTor.Tests
         [Fact]
         public void PurchaseOutstandingOpensTheSuppliersBills()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             var parties = app.Do("tap [PurchaseOs]", "screen");
             Assert.Equal(new[] { "0: Chetan Silk Mills | ₹32,000.00 | Plot 7 GIDC, Sachin", "1: Deepak Yarns | ₹15,750.00 | 14 Yarn Bazar, Bhiwandi" }, Rows(parties));
@@ -85,7 +78,7 @@ namespace SolriTor.Tests
         [Fact]
         public void SalesReportGroupsByPartyOrBillAndOpensTheInvoice()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             var bills = app.Do("tap [Sales]", "pick GroupPicker 1", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "screen");
             Assert.Contains("lblTotAmt Label \"₹1,15,500.00\"", bills);
@@ -104,7 +97,7 @@ namespace SolriTor.Tests
         [Fact]
         public void ChallansListThePeriodAndOpenTheirPieces()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             var screen = app.Do("tap [Challan]", "date FromDate 2026-12-01", "date ToDate 2026-12-31", "screen");
             Assert.Equal(new[] { "0: Bharat Traders | SA | 202 | 11/12/26 | 95.50 | 2", "1: Asha Fabrics | SA | 201 | 09/12/26 | 150.00 | 3" }, Rows(screen));
@@ -120,7 +113,7 @@ namespace SolriTor.Tests
         [Fact]
         public void ContactsAreSearchable()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             Assert.Equal(6, Rows(app.Do("tap [customers]", "screen")).Length);
             var found = Rows(app.Do("type SearchBar kalbadevi", "screen"));
@@ -131,7 +124,7 @@ namespace SolriTor.Tests
         [Fact]
         public void PartyLedgerRunsFromTheOpeningToTheClosingBalance()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             var parties = app.Do("tap [ledger]", "screen");
             Assert.Equal(4, Rows(parties).Length);
@@ -146,7 +139,7 @@ namespace SolriTor.Tests
         [Fact]
         public void CashAndBankLedgerShowsTheOtherParty()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             var accounts = app.Do("tap [bank]", "screen");
             Assert.Equal(new[] { "0: Cash | Office   | ₹12,000.00", "1: State Bank Current A/c | Ring Road Branch   | ₹2,40,000.00" }, Rows(accounts));
@@ -160,7 +153,7 @@ namespace SolriTor.Tests
         [Fact]
         public void OrdersShowWhatIsPendingAndTheirDispatches()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             var pending = app.Do("tap [so]", "screen");
             Assert.StartsWith("0: Asha Fabrics | Chetan Silk Mills | 11 | 01/11/26", Assert.Single(Rows(pending)));
@@ -177,7 +170,7 @@ namespace SolriTor.Tests
         [Fact]
         public void StockRunsFromOpeningThroughInwardAndOutwardToClosing()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
 
             var stock = app.Do("tap [Stock]", "row lstStock 0", "date FromDate 2026-04-01", "date ToDate 2026-12-31", "screen");
 
@@ -189,7 +182,7 @@ namespace SolriTor.Tests
         [Fact]
         public void BeamsAreListedByWhereTheyAre()
         {
-            using var app = OpenCompany();
+            using var app = App.OpenSampleCompany();
             app.Do("tap [Beam]");
 
             Assert.Contains("Bm.No : B001", Assert.Single(Rows(app.Do("pick PeriodPicker 0", "screen"))));
