@@ -49,7 +49,7 @@ namespace SolriTor.Device
                 switch (command)
                 {
                     case "screen": return Screen();
-                    case "type": return Type(Find(target), rest ?? (words.Length > 2 ? "" : ""));
+                    case "type": return Type(Find(target), rest ?? "");
                     case "tap": return Tap(Find(target));
                     case "row": return Row(Find(target), int.Parse(rest));
                     case "pick": ((Picker)Find(target).Element).SelectedIndex = int.Parse(rest); return "";
