@@ -108,8 +108,18 @@ namespace SolriTor.Tests
             return this;
         }
 
+        static App()
+        {
+            // A crash of the test host shows what crashed it.
+            AppDomain.CurrentDomain.UnhandledException += (s, e) => Console.Error.WriteLine("[crash] " + e.ExceptionObject);
+        }
+
         public void Dispose()
         {
+            // The company page's background checks (status, last upload, member) finish before
+            // the next test moves the data folder.
+            System.Threading.Thread.Sleep(300);
+            HeadlessPlatform.WaitIdle();
             server.StopAsync().Wait();
             Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         }
