@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Runtime.Loader;
 using Newtonsoft.Json.Linq;
 using SolriTor.Utility;
 using SolriTor.Views;
@@ -190,7 +191,7 @@ namespace SolriTor.Tests
         }
 
         [Fact]
-        public void TheExpiredSubscriptionShowsARedNotice()
+        public void TheExpiredSubscriptionShowsARedNoticeAndBlocksEvenAnImmediateSync()
         {
             using var app = new App().Start().LoginAsAdmin();
 
@@ -199,6 +200,16 @@ namespace SolriTor.Tests
             Assert.True(vm.IsnoticeVisible);
             Assert.Equal(Color.Red, vm.NoticeBg);
             Assert.Contains("subscription has expired", app.Do("screen"));
+
+            // Started again, signed in, as a new process whose status the server has not
+            // answered yet: sync is the first tap.
+            app.Server.StopAsync().Wait();
+            var fresh = new AssemblyLoadContext(null, true).LoadFromAssemblyPath(typeof(Constant).Assembly.Location);
+            Constant.clientSubscription = (Constant.ClientStatus)(int)fresh.GetType(typeof(Constant).FullName).GetField(nameof(Constant.clientSubscription)).GetValue(null);
+            app.Start().Do("tap [sync]");
+
+            Assert.Contains("Alert: Trial is expired. Please contact jalbevex Software.", HeadlessPlatform.Alerts);
+            Assert.Empty(Directory.GetFiles(app.Documents, "*.sqlite", SearchOption.AllDirectories));
         }
     }
 }

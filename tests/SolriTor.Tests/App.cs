@@ -19,7 +19,7 @@ namespace SolriTor.Tests
     /// </summary>
     public sealed class App : IDisposable
     {
-        readonly WebApplication server;
+        public WebApplication Server { get; }
         readonly StringWriter output = new StringWriter();
 
         /// <param name="appVersion">the current version the server knows, when not the sample's</param>
@@ -32,9 +32,9 @@ namespace SolriTor.Tests
                 File.WriteAllText(Path.Combine(changed, "accounts.json"), File.ReadAllText(Path.Combine(data, "accounts.json")).Replace("\"V1.25\"", $"\"{appVersion}\""));
                 data = changed;
             }
-            server = ServerApp.Build("http://127.0.0.1:0", data);
-            server.StartAsync().Wait();
-            ApiCall.BaseAddress = server.Urls.First() + "/";
+            Server = ServerApp.Build("http://127.0.0.1:0", data);
+            Server.StartAsync().Wait();
+            ApiCall.BaseAddress = Server.Urls.First() + "/";
 
             Home = Directory.CreateTempSubdirectory("solritor-home").FullName;
             Environment.SetEnvironmentVariable("HOME", Home);
@@ -120,7 +120,7 @@ namespace SolriTor.Tests
             // the next test moves the data folder.
             System.Threading.Thread.Sleep(300);
             HeadlessPlatform.WaitIdle();
-            server.StopAsync().Wait();
+            Server.StopAsync().Wait();
             Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         }
     }

@@ -41,7 +41,7 @@ namespace SolriTor.Utility
         public static string UniqueName { get { return DependencyService.Get<IDevice>().GetIdentifier(); } }
 
         // Client subscription details
-        public static ClientStatus clientSubscription = ClientStatus.Paid;
+        public static ClientStatus clientSubscription = ClientStatus.Expired;
 
         public static string TempAuthPIN { get; set; }
         public static int OnlyOverDueIndex = 1;
