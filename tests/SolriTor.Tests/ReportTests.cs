@@ -33,6 +33,31 @@ namespace SolriTor.Tests
         }
 
         [Fact]
+        public void AnOutstandingBillOpensWithItsItems()
+        {
+            using var app = App.OpenSampleCompany();
+
+            var invoice = app.Do("tap [SalesOs]", "tap Generate Report", "row DAccount 0", "row lstInventory 0", "screen");
+
+            Assert.Contains("lblTitle Label \"Invoice No : 101\"", invoice);
+            Assert.Contains("0: Cotton Poplin 58in | White, 120 GSM", invoice);
+            Assert.Contains("1: Rayon Slub | Dyed navy", invoice);
+            Assert.Contains("BillAmt Label \"₹52,500.00\"", invoice);
+        }
+
+        [Fact]
+        public void PurchaseReportOpensTheInvoiceWithItsItems()
+        {
+            using var app = App.OpenSampleCompany();
+
+            var invoice = app.Do("tap [Purchase]", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 0", "screen");
+
+            Assert.Contains("lblTitle Label \"Invoice No : 502\"", invoice);
+            Assert.Contains("0: Viscose Yarn 30s | Raw white", invoice);
+            Assert.Contains("BillAmt Label \"₹15,750.00\"", invoice);
+        }
+
+        [Fact]
         public void BillWiseOutstandingListsEveryUnpaidBill()
         {
             using var app = App.OpenSampleCompany();
@@ -142,7 +167,7 @@ namespace SolriTor.Tests
             using var app = App.OpenSampleCompany();
 
             var accounts = app.Do("tap [bank]", "screen");
-            Assert.Equal(new[] { "0: Cash | Office   | ₹12,000.00", "1: State Bank Current A/c | Ring Road Branch   | ₹2,40,000.00" }, Rows(accounts));
+            Assert.Equal(new[] { "0: Cash | Office   | ₹12,000.00", "1: State Bank Current A/c | Ring Road Branch   | ₹2,50,000.00" }, Rows(accounts));
             var ledger = app.Do("row lstAccount 1", "date FromDate 2026-04-01", "date ToDate 2026-12-31", "screen");
 
             Assert.Contains("lblOpBal Label \"₹2,30,000.00 Dr\"", ledger);

@@ -313,8 +313,9 @@ namespace SolriTor.Views.Pages
                 var viewModel = (Invoice)e.Item;
                 var party = await _database.GetPartyByCodeAsync(viewModel.PartyCode);
                 // The company database path is the one whose name holds "_" plus the company name
-                // with "/" removed, and the current company id in brackets.
-                viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains($"_{viewModel.CompanyName.Replace("/", string.Empty)}") && t.Contains($"({Constant.objCurrenCom.ComId})")).FirstOrDefault();
+                // with "/" removed, and the current company id in brackets; the open company's file
+                // (the year the bill was read from) comes first.
+                viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains($"_{viewModel.CompanyName.Replace("/", string.Empty)}") && t.Contains($"({Constant.objCurrenCom.ComId})")).OrderBy(t => Path.GetFileName(t) != Path.GetFileName(Constant.CompanyPath)).FirstOrDefault();
                 // This replaces the page's _database, so later party lookups on this page read
                 // from the tapped bill's company database.
                 _database = new SQLiteUtil(viewModel.ICompPath);

@@ -5,6 +5,7 @@ using SolriTor.Models.TempModel;
 using SolriTor.Utility;
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -60,9 +61,9 @@ namespace SolriTor.Views.Pages.OS
             // The party is read from whichever database _database points at before it is reopened
             // below.
             Party party = await _database.GetPartyByCodeAsync(viewModel.PartyCode);
-            // Picks the first company path containing the bill's company name with "/" removed,
-            // then reopens _database on it so the company details come from that bill's own file.
-            viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains(viewModel.CompanyName.Replace("/", string.Empty))).FirstOrDefault();
+            // Picks the open company's file, else the first company path, containing the bill's
+            // company name with "/" removed, then reopens _database on it so the company details come from that bill's own file.
+            viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains(viewModel.CompanyName.Replace("/", string.Empty))).OrderBy(t => Path.GetFileName(t) != Path.GetFileName(Constant.CompanyPath)).FirstOrDefault();
             _database = new SQLiteUtil(viewModel.ICompPath);
             Company m = await _database.GetCompanyAsync();
             await Navigation.PushAsync(new InvoiceItemPage(viewModel, party.PartyName, party.Address, m) { Title = "Invoice : " + viewModel.InvoiceNumber });

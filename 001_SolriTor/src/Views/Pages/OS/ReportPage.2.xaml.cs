@@ -308,8 +308,8 @@ namespace SolriTor.Views.Pages.OS
 
             Party biltyParty = await _database.GetPartyByCodeAsync(viewModel.PartyCode);
             // The company database is picked by matching the company name, with slashes removed,
-            // against the known company paths.
-            viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains(viewModel.CompanyName.Replace("/", string.Empty))).FirstOrDefault();
+            // against the known company paths, the open company's file first.
+            viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains(viewModel.CompanyName.Replace("/", string.Empty))).OrderBy(t => Path.GetFileName(t) != Path.GetFileName(Constant.CompanyPath)).FirstOrDefault();
             // This replaces the page's shared _database, so later queries on the page go to the
             // tapped bill's company.
             _database = new SQLiteUtil(viewModel.ICompPath);

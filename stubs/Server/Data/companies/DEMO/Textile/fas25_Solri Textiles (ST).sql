@@ -21,3 +21,7 @@ INSERT INTO Ledger VALUES
  ('SALSA', '2026-02-14 00:00:00', '61', 'SA', 'P001', 'P001', 'D', 20000, 'Sale bill 61', ''),
  ('PURPU', '2025-11-02 00:00:00', '41', 'PU', 'P003', 'P003', 'C', 26250, 'Purchase bill 41', ''),
  ('BNKPMT', '2025-11-30 00:00:00', '5', 'BK', 'P003', '3602', 'D', 26250, 'Paid by cheque', '117950');
+
+INSERT INTO DayBook VALUES
+ ('SA', 'Sales', '', '01', '', '', '', ''),
+ ('PU', 'Purchase', '', '02', '', '', '', '');

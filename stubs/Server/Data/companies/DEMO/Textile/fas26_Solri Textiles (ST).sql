@@ -7,7 +7,7 @@ INSERT INTO Party VALUES
  ('P003', 'Chetan Silk Mills', 'Plot 7 GIDC, Sachin', 'Surat', '394230', 'Gujarat', '9833333333', 'chetan@silk.example', 'Chetan Patel', '24CCCCC3333C1Z3', 'TIN003', 'C', -32000, 'Mills', 'Sachin', 'Ramesh'),
  ('P004', 'Deepak Yarns', '14 Yarn Bazar, Bhiwandi', 'Bhiwandi', '421302', 'Maharashtra', '9844444444', 'deepak@yarns.example', 'Deepak Rao', '27DDDDD4444D1Z4', 'TIN004', 'C', -15750, 'Suppliers', 'Bhiwandi', 'Ramesh'),
  ('3601', 'Cash', 'Office', 'Surat', '395002', 'Gujarat', '', '', '', '', '', 'D', 12000, '', '', ''),
- ('3602', 'State Bank Current A/c', 'Ring Road Branch', 'Surat', '395002', 'Gujarat', '', '', '', '', '', 'D', 240000, '', '', '');
+ ('3602', 'State Bank Current A/c', 'Ring Road Branch', 'Surat', '395002', 'Gujarat', '', '', '', '', '', 'D', 250000, '', '', '');
 
 INSERT INTO Invoice VALUES
  ('SAL', 'SA', '101', '2026-09-10 00:00:00', 'P001', 'P001', 'Solri Textiles', 'Mahesh Broker', '9855555555', 500, 50000, 2.5, 1250, 2.5, 1250, 0, 0, 0, 0, 52500, 20000, 0, 0, 32500, 30, '2026-10-10 00:00:00', '2026-10-15 00:00:00', 'N', 'LR101', '2026-09-11 00:00:00', 'Fast Transport', '2026-09-10 00:00:00', 'EWB101'),
@@ -54,6 +54,8 @@ INSERT INTO DayBook VALUES
  ('CA', 'Cash Book', '3601', '11', '', '', '', ''),
  ('BK', 'Bank Book', '3602', '15', '', '', '', ''),
  ('SA', 'Sales', '', '01', '', '', '', ''),
+ ('PU', 'Purchase', '', '02', '', '', '', ''),
+ ('PG', 'Grey Purchase', '', '02', '', '', '', ''),
  ('SO', 'Sale Orders', '', '06', '1', 'Nos', 'Mtrs', ''),
  ('PO', 'Purchase Orders', '', '06', '1', 'Nos', 'Mtrs', '');
 
