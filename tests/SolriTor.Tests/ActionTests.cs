@@ -36,7 +36,7 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [SalesOs]", "tap Generate Report", "row DAccount 0", "tap checkAll", "tap [pdf]");
+            app.Do("tap [SalesOs]", "tap Generate Report", "shows 0: Asha Fabrics", "row DAccount 0", "shows 1: [ ]  | 102", "tap checkAll", "tap [pdf]");
 
             ContainsAll(SharedPdf(app), "Sales Outstanding Report", "Party Name :- Asha Fabrics(2)", "101", "102", "32,500.00", "Total Amount : 64,000.00");
         }
@@ -46,7 +46,7 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [SalesOs]", "pick picker 2", "tap Generate Report", "row DAccount 1", "tap checkAll", "tap [pdf]");
+            app.Do("tap [SalesOs]", "pick picker 2", "tap Generate Report", "shows 1: Mahesh Broker", "row DAccount 1", "shows | 102", "tap checkAll", "tap [pdf]");
 
             ContainsAll(SharedPdf(app), "Broker :- Mahesh Broker", "Asha Fabrics(P001)", "101", "102", "Total Amount : 64,000.00");
         }
@@ -56,10 +56,10 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [SalesOs]", "pick picker 1", "tap Generate Report", "tap [pdf]");
+            app.Do("tap [SalesOs]", "pick picker 1", "tap Generate Report", "shows 2: Asha Fabrics", "tap [pdf]");
             ContainsAll(SharedPdf(app), "Bharat Traders", "103", "101", "52,500.00");
 
-            app.Do("back", "back", "tap [Sales]", "pick GroupPicker 1", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "tap [pdf]");
+            app.Do("back", "back", "tap [Sales]", "pick GroupPicker 1", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "shows ₹1,15,500.00", "tap [pdf]");
             ContainsAll(SharedPdf(app), "104", "10,500.00", "1,15,500.00");
         }
 
@@ -68,7 +68,7 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "tap [pdf]");
+            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "shows # Bharat Traders", "tap [pdf]");
 
             ContainsAll(SharedPdf(app), "Asha Fabrics", "Bharat Traders", "101", "104", "52,500.00");
         }
@@ -78,7 +78,7 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 1", "tap [pdf]");
+            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "shows # Bharat Traders", "row lstTransactions 1", "shows 0: Cotton Poplin 58in", "tap [pdf]");
             var text = SharedPdf(app);
             ContainsAll(text, "#  TAX INVOICE  #", "Asha Fabrics", "Bill No   : ", "102", "Cotton Poplin 58in", "30000.00");
             Assert.DoesNotContain("TERMS & CONDITIONS :", text);
@@ -91,7 +91,7 @@ namespace SolriTor.Tests
         public void TheServiceClientsInvoiceHasItsOwnLayout()
         {
             using var app = App.OpenSampleCompany();
-            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 1");
+            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "shows # Bharat Traders", "row lstTransactions 1", "shows 0: Cotton Poplin 58in");
 
             HeadlessPlatform.Run(() => Xamarin.Forms.Application.Current.Properties[Constant.strClientId] = "76O003");
             app.Do("tap [pdf]");
@@ -105,10 +105,10 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [ledger]", "row lstAccount 0", "date FromDate 2026-10-01", "date ToDate 2026-12-31", "tap [pdf]");
+            app.Do("tap [ledger]", "shows 3: ", "row lstAccount 0", "date FromDate 2026-10-01", "date ToDate 2026-12-31", "shows ₹74,000.00 Dr", "tap [pdf]");
             ContainsAll(SharedPdf(app), "Party Ledger", "Asha Fabrics", "Opening Balance", "72,500.00 Dr", "Received by cheque", "74,000.00 Dr");
 
-            app.Do("back", "back", "tap [bank]", "row lstAccount 1", "date FromDate 2026-04-01", "date ToDate 2026-12-31", "tap [pdf]");
+            app.Do("back", "back", "tap [bank]", "shows 1: State Bank", "row lstAccount 1", "date FromDate 2026-04-01", "date ToDate 2026-12-31", "shows 0: 7 - 15/10/26", "tap [pdf]");
             ContainsAll(SharedPdf(app), "State Bank Current A/c", "2,30,000.00 Dr", "Asha Fabrics cheque", "2,50,000.00 Dr");
         }
 
@@ -117,7 +117,7 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [so]", "tap [pdf]");
+            app.Do("tap [so]", "shows 0: Asha Fabrics", "tap [pdf]");
 
             ContainsAll(SharedPdf(app), "Sales Party Order Report", "Asha Fabrics", "11", "1000", "700");
         }
@@ -127,7 +127,7 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [Challan]", "date FromDate 2026-12-01", "date ToDate 2026-12-31", "row lstChallans 1", "tap [pdf]");
+            app.Do("tap [Challan]", "date FromDate 2026-12-01", "date ToDate 2026-12-31", "shows 1: Asha Fabrics", "row lstChallans 1", "shows Challan No : 201", "tap [pdf]");
             ContainsAll(SharedPdf(app), "DELIVERY CHALLAN", "Asha Fabrics", "201", "50.00", "52.00");
 
             app.Do("tap [gmail48]");
@@ -139,7 +139,7 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 1", "tap [callwhite]", "tap [wapIcon]");
+            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "shows # Bharat Traders", "row lstTransactions 1", "shows 0: Cotton Poplin 58in", "tap [callwhite]", "tap [wapIcon]");
 
             Assert.Contains("[open] tel:9811111111", app.Output);
             Assert.Contains("[open] whatsapp://send/?phone=+919811111111", app.Output);
@@ -150,14 +150,14 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [customers]", "tap [Wap]");
+            app.Do("tap [customers]", "shows 5: ", "tap [Wap]");
             Assert.Contains("*Contact Person :* Asha Shah", app.Output);
 
-            app.Do("back", "tap [SalesOs]", "tap Generate Report", "row DAccount 0", "tap checkAll", "tap [calc]", "date LastDate 2026-12-31", "tap Apply", "tap Share");
+            app.Do("back", "tap [SalesOs]", "tap Generate Report", "shows 0: Asha Fabrics", "row DAccount 0", "shows 1: [ ]  | 102", "tap checkAll", "tap [calc]", "date LastDate 2026-12-31", "tap Apply", "tap Share");
             var message = WebUtility.UrlDecode(app.Output.Split('\n').Last(l => l.StartsWith("[open] whatsapp")));
             ContainsAll(message, "*To :* Asha Fabrics", "*Bill No :* 101", "*Total Interest :* 2123.01", "*Net Amount :* 86123.01");
 
-            app.Do("back", "back", "pick picker 2", "tap Generate Report", "row DAccount 1", "tap checkAll", "tap [calc]", "tap Share");
+            app.Do("back", "back", "pick picker 2", "tap Generate Report", "shows 1: Mahesh Broker", "row DAccount 1", "shows | 102", "tap checkAll", "tap [calc]", "tap Share");
             message = WebUtility.UrlDecode(app.Output.Split('\n').Last(l => l.StartsWith("[open] whatsapp")));
             ContainsAll(message, "*To :* Asha Fabrics", "*Bill No :* 102");
         }

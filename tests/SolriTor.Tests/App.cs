@@ -58,8 +58,31 @@ namespace SolriTor.Tests
             return this;
         }
 
-        /// <summary>Runs phone commands, one a line, and returns what they print.</summary>
-        public string Do(params string[] commands) => string.Concat(commands.Select(Phone.Execute));
+        /// <summary>
+        /// Runs phone commands, one a line, and returns what they print; "shows TEXT" waits until
+        /// the screen shows the text.
+        /// </summary>
+        public string Do(params string[] commands) => string.Concat(commands.Select(Run));
+
+        string Run(string command)
+        {
+            if (!command.StartsWith("shows "))
+                return Phone.Execute(command);
+            Screen(command.Substring("shows ".Length));
+            return "";
+        }
+
+        /// <summary>
+        /// The screen once it shows every text: a page's query can still be running on another
+        /// thread when the phone's main thread is idle.
+        /// </summary>
+        public string Screen(params string[] shows)
+        {
+            var screen = "";
+            WaitFor(() => shows.All((screen = Phone.Execute("screen")).Contains));
+            Assert.All(shows, text => Assert.Contains(text, screen));
+            return screen;
+        }
 
         public static Page Top => HeadlessPlatform.Run(() => HeadlessPlatform.CurrentPage(Application.Current.MainPage));
 
@@ -121,6 +144,7 @@ namespace SolriTor.Tests
             System.Threading.Thread.Sleep(300);
             HeadlessPlatform.WaitIdle();
             Server.StopAsync().Wait();
+            Server.DisposeAsync().AsTask().Wait();
             Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
         }
     }

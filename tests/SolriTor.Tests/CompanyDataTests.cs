@@ -88,7 +88,8 @@ namespace SolriTor.Tests
         {
             using var app = new App().Start().LoginAsAdmin().SyncBehindTheCheck();
 
-            var screen = app.Do("tap 26 - 27", "row lst 1", "screen");
+            app.Do("tap 26 - 27", "row lst 1");
+            var screen = app.Screen("₹37,250.00 Rec.");
 
             Assert.IsType<CompanyMenuPage>(App.Top);
             Assert.Contains("₹85,000.00", screen);

@@ -15,17 +15,21 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var parties = app.Do("tap [SalesOs]", "tap Generate Report", "screen");
-            Assert.Contains("lblTotAmt Label \"₹85,000.00\"", parties);
+            app.Do("tap [SalesOs]", "tap Generate Report");
+            var parties = app.Screen("lblTotAmt Label \"₹85,000.00\"", "1: Bharat Traders");
             Assert.Equal(new[] { "0: Asha Fabrics | ₹64,000.00 | 5 Textile Market, Surat", "1: Bharat Traders | ₹21,000.00 | 22 Kalbadevi Road, Mumbai" }, Rows(parties));
-            Assert.Equal(new[] { "0: Bharat Traders | ₹21,000.00 | 22 Kalbadevi Road, Mumbai" }, Rows(app.Do("type txtSearch bhar", "screen")));
+            app.Do("type txtSearch bhar");
+            Assert.Equal(new[] { "0: Bharat Traders | ₹21,000.00 | 22 Kalbadevi Road, Mumbai" }, Rows(app.Screen("0: Bharat Traders")));
             // Bill 101 of Asha Fabrics is overdue since October 2026.
-            Assert.Contains("0: Asha Fabrics", app.Do("type txtSearch ", "pick BillPicker 1", "screen"));
+            app.Do("type txtSearch ", "pick BillPicker 1");
+            app.Screen("0: Asha Fabrics");
 
-            var bills = app.Do("pick BillPicker 0", "row DAccount 0", "tap Amount~", "screen");
+            app.Do("pick BillPicker 0", "row DAccount 0", "tap Amount~");
+            var bills = app.Screen("1: [ ]  | 101", "lastPaidDate Label \"08/12/2026\"");
             Assert.Equal(new[] { "0: [ ]  | 102 | 20/11/26 | 45", "1: [ ]  | 101 | 10/09/26 | 30" }, Rows(bills).Select(r => string.Join(" | ", r.Split(" | ").Take(4))));
             Assert.Contains("lastPaidDate Label \"08/12/2026\"", bills);
-            var interest = app.Do("tap checkAll", "tap [calc]", "date LastDate 2026-12-31", "tap Apply", "screen");
+            app.Do("tap checkAll", "tap [calc]", "date LastDate 2026-12-31", "tap Apply");
+            var interest = app.Screen("NetAmount Label \"86123.01\"");
             Assert.Contains("0: [x]", interest);
             Assert.Contains("UnPaidAmount Entry \"₹64,000.00\"", interest);
             Assert.Contains("totalCalc Label \"2123.01\"", interest);
@@ -37,7 +41,12 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var invoice = app.Do("tap [SalesOs]", "tap Generate Report", "row DAccount 0", "row lstInventory 0", "screen");
+            app.Do("tap [SalesOs]", "tap Generate Report");
+            app.Screen("0: Asha Fabrics");
+            app.Do("row DAccount 0");
+            app.Screen("0: [ ]  | 101");
+            app.Do("row lstInventory 0");
+            var invoice = app.Screen("1: Rayon Slub");
 
             Assert.Contains("lblTitle Label \"Invoice No : 101\"", invoice);
             Assert.Contains("0: Cotton Poplin 58in | White, 120 GSM", invoice);
@@ -50,7 +59,10 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var invoice = app.Do("tap [Purchase]", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "row lstTransactions 0", "screen");
+            app.Do("tap [Purchase]", "date FromDate 2026-04-01", "date ToDate 2027-03-31");
+            app.Screen("0: Deepak Yarns | PG | 502");
+            app.Do("row lstTransactions 0");
+            var invoice = app.Screen("0: Viscose Yarn 30s");
 
             Assert.Contains("lblTitle Label \"Invoice No : 502\"", invoice);
             Assert.Contains("0: Viscose Yarn 30s | Raw white", invoice);
@@ -62,7 +74,8 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var screen = app.Do("tap [SalesOs]", "pick picker 1", "tap Generate Report", "screen");
+            app.Do("tap [SalesOs]", "pick picker 1", "tap Generate Report");
+            var screen = app.Screen("2: Asha Fabrics | SA | 101", "lblTotAmt Label \"₹85,000.00\"");
 
             Assert.Equal(new[] { "0: Bharat Traders | SA | 103", "1: Asha Fabrics | SA | 102", "2: Asha Fabrics | SA | 101" }, Rows(screen).Select(r => string.Join(" | ", r.Split(" | ").Take(3))));
             Assert.Contains("lblTotAmt Label \"₹85,000.00\"", screen);
@@ -73,18 +86,23 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var brokers = app.Do("tap [SalesOs]", "pick picker 2", "tap Generate Report", "screen");
+            app.Do("tap [SalesOs]", "pick picker 2", "tap Generate Report");
+            var brokers = app.Screen("1: Mahesh Broker");
             Assert.Equal(new[] { "0: Direct | ₹21,000.00", "1: Mahesh Broker | ₹64,000.00" }, Rows(brokers));
-            var bills = app.Do("row DAccount 1", "screen");
+            app.Do("row DAccount 1");
+            var bills = app.Screen("# Asha Fabrics", "| 102");
             Assert.Contains("FBroker Label \"BrokerWise : Mahesh Broker\"", bills);
             Assert.Contains("# Asha Fabrics", bills);
             Assert.Equal(2, Rows(bills).Count(r => r.Contains("Asha") == false && r.Contains("| 10")));
 
-            var areas = app.Do("back", "back", "pick picker 3", "tap Generate Report", "screen");
+            app.Do("back", "back", "pick picker 3", "tap Generate Report");
+            var areas = app.Screen("1: Ring Road");
             Assert.Equal(new[] { "0: Kalbadevi | ₹21,000.00", "1: Ring Road | ₹64,000.00" }, Rows(areas));
-            var groups = app.Do("back", "pick picker 4", "tap Generate Report", "screen");
+            app.Do("back", "pick picker 4", "tap Generate Report");
+            var groups = app.Screen("1: Wholesale");
             Assert.Equal(new[] { "0: Retail | ₹64,000.00", "1: Wholesale | ₹21,000.00" }, Rows(groups));
-            var collectors = app.Do("back", "pick picker 5", "tap Generate Report", "screen");
+            app.Do("back", "pick picker 5", "tap Generate Report");
+            var collectors = app.Screen("1: Kiran");
             Assert.Equal(new[] { "0: Other | ₹21,000.00", "1: Kiran | ₹64,000.00" }, Rows(collectors));
         }
 
@@ -93,9 +111,11 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var parties = app.Do("tap [PurchaseOs]", "screen");
+            app.Do("tap [PurchaseOs]");
+            var parties = app.Screen("1: Deepak Yarns");
             Assert.Equal(new[] { "0: Chetan Silk Mills | ₹32,000.00 | Plot 7 GIDC, Sachin", "1: Deepak Yarns | ₹15,750.00 | 14 Yarn Bazar, Bhiwandi" }, Rows(parties));
-            var bills = app.Do("row DAccount 0", "screen");
+            app.Do("row DAccount 0");
+            var bills = app.Screen("0: [ ]  | 501");
             Assert.Contains("lblSubTitle Label \"Chetan Silk Mills\"", bills);
             Assert.StartsWith("0: [ ]  | 501 | 05/10/26", Assert.Single(Rows(bills)));
         }
@@ -105,14 +125,17 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var bills = app.Do("tap [Sales]", "pick GroupPicker 1", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "screen");
+            app.Do("tap [Sales]", "pick GroupPicker 1", "date FromDate 2026-04-01", "date ToDate 2027-03-31");
+            var bills = app.Screen("lblTotAmt Label \"₹1,15,500.00\"", "3: ");
             Assert.Contains("lblTotAmt Label \"₹1,15,500.00\"", bills);
             Assert.Equal(4, Rows(bills).Length);
-            var parties = app.Do("pick GroupPicker 0", "screen");
+            app.Do("pick GroupPicker 0");
+            var parties = app.Screen("# Asha Fabrics", "# Bharat Traders");
             Assert.Contains("# Asha Fabrics | T.Qty : 800 | 84000", parties);
             Assert.Contains("# Bharat Traders | T.Qty : 300 | 31500", parties);
 
-            var invoice = app.Do("row lstTransactions 1", "screen");
+            app.Do("row lstTransactions 1");
+            var invoice = app.Screen("0: Cotton Poplin 58in");
             Assert.Contains("lblTitle Label \"Invoice No : 102\"", invoice);
             Assert.Contains("0: Cotton Poplin 58in | White, 120 GSM", invoice);
             Assert.Contains("lblPaid Label \"UnPaid\"", invoice);
@@ -124,13 +147,16 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var screen = app.Do("tap [Challan]", "date FromDate 2026-12-01", "date ToDate 2026-12-31", "screen");
+            app.Do("tap [Challan]", "date FromDate 2026-12-01", "date ToDate 2026-12-31");
+            var screen = app.Screen("1: Asha Fabrics", "Label \"245.50\"");
             Assert.Equal(new[] { "0: Bharat Traders | SA | 202 | 11/12/26 | 95.50 | 2", "1: Asha Fabrics | SA | 201 | 09/12/26 | 150.00 | 3" }, Rows(screen));
             Assert.Contains("Label \"5\"", screen);
             Assert.Contains("Label \"245.50\"", screen);
-            Assert.Single(Rows(app.Do("type txtSearch asha", "screen")));
+            app.Do("type txtSearch asha");
+            Assert.Single(Rows(app.Screen("0: Asha Fabrics")));
 
-            var pieces = app.Do("row lstChallans 0", "screen");
+            app.Do("row lstChallans 0");
+            var pieces = app.Screen("Challan No : 201", "2: ");
             Assert.Contains("Challan No : 201", pieces);
             Assert.Equal(3, Rows(pieces).Length);
         }
@@ -140,8 +166,10 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            Assert.Equal(6, Rows(app.Do("tap [customers]", "screen")).Length);
-            var found = Rows(app.Do("type SearchBar kalbadevi", "screen"));
+            app.Do("tap [customers]");
+            Assert.Equal(6, Rows(app.Screen("5: ")).Length);
+            app.Do("type SearchBar kalbadevi");
+            var found = Rows(app.Screen("0: Bharat Traders"));
 
             Assert.StartsWith("0: Bharat Traders (P002) | 22 Kalbadevi Road, Mumbai Mumbai 400002", Assert.Single(found));
         }
@@ -151,9 +179,11 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var parties = app.Do("tap [ledger]", "screen");
+            app.Do("tap [ledger]");
+            var parties = app.Screen("3: ");
             Assert.Equal(4, Rows(parties).Length);
-            var ledger = app.Do("row lstAccount 0", "date FromDate 2026-10-01", "date ToDate 2026-12-31", "screen");
+            app.Do("row lstAccount 0", "date FromDate 2026-10-01", "date ToDate 2026-12-31");
+            var ledger = app.Screen("2: 9 | 08/12/26", "lblClBal Label \"₹74,000.00 Dr\"");
 
             Assert.Contains("lblOpBal Label \"₹72,500.00 Dr\"", ledger);
             Assert.Equal(new[] { "0: 7 | 15/10/26 | ₹20,000.00 | (₹52,500.00)", "1: 102 | 20/11/26 | ₹31,500.00 | (₹84,000.00)", "2: 9 | 08/12/26 | ₹10,000.00 | (₹74,000.00)" },
@@ -166,9 +196,11 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var accounts = app.Do("tap [bank]", "screen");
+            app.Do("tap [bank]");
+            var accounts = app.Screen("1: State Bank");
             Assert.Equal(new[] { "0: Cash | Office   | ₹12,000.00", "1: State Bank Current A/c | Ring Road Branch   | ₹2,50,000.00" }, Rows(accounts));
-            var ledger = app.Do("row lstAccount 1", "date FromDate 2026-04-01", "date ToDate 2026-12-31", "screen");
+            app.Do("row lstAccount 1", "date FromDate 2026-04-01", "date ToDate 2026-12-31");
+            var ledger = app.Screen("0: 7 - 15/10/26", "lblClBal Label \"₹2,50,000.00 Dr\"");
 
             Assert.Contains("lblOpBal Label \"₹2,30,000.00 Dr\"", ledger);
             Assert.StartsWith("0: 7 - 15/10/26 | Asha Fabrics | ₹20,000.00 | (₹2,50,000.00)", Rows(ledger)[0]);
@@ -180,16 +212,23 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var pending = app.Do("tap [so]", "screen");
+            app.Do("tap [so]");
+            var pending = app.Screen("0: Asha Fabrics", "lblTDisBalQty Label \"700\"");
             Assert.StartsWith("0: Asha Fabrics | Chetan Silk Mills | 11 | 01/11/26", Assert.Single(Rows(pending)));
             Assert.Contains("lblTDisBalQty Label \"700\"", pending);
-            Assert.Equal(2, Rows(app.Do("pick PeriodPicker 0", "screen")).Length);
-            Assert.Contains("0: Bharat Traders", app.Do("pick PeriodPicker 2", "screen"));
+            app.Do("pick PeriodPicker 0");
+            Assert.Equal(2, Rows(app.Screen("1: ")).Length);
+            app.Do("pick PeriodPicker 2");
+            app.Screen("0: Bharat Traders");
 
-            var dispatches = app.Do("pick PeriodPicker 1", "row lstAccount 0", "screen");
+            app.Do("pick PeriodPicker 1");
+            app.Screen("0: Asha Fabrics");
+            app.Do("row lstAccount 0");
+            var dispatches = app.Screen("0: 102");
             Assert.Equal("0: 102 | 20/11/26 | 3 | 300 | 300 | 100", Assert.Single(Rows(dispatches)));
 
-            Assert.StartsWith("0: Chetan Silk Mills | 31", Assert.Single(Rows(app.Do("back", "back", "tap [po]", "screen"))));
+            app.Do("back", "back", "tap [po]");
+            Assert.StartsWith("0: Chetan Silk Mills | 31", Assert.Single(Rows(app.Screen("0: Chetan Silk Mills"))));
         }
 
         [Fact]
@@ -197,11 +236,15 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            var stock = app.Do("tap [Stock]", "row lstStock 0", "date FromDate 2026-04-01", "date ToDate 2026-12-31", "screen");
+            app.Do("tap [Stock]");
+            app.Screen("0: ");
+            app.Do("row lstStock 0", "date FromDate 2026-04-01", "date ToDate 2026-12-31");
+            var stock = app.Screen("1: Rayon Slub | 10 | 500.000 | 8", "totClosingQnty Label \"600.00\"");
 
             Assert.Equal(new[] { "0: Cotton Poplin 58in | 20 | 800.000 | 0 | 0.000 | 18 | 700.000 | 2 | 100.000", "1: Rayon Slub | 10 | 500.000 | 8 | 400.000 | 10 | 400.000 | 8 | 500.000" }, Rows(stock));
             Assert.Contains("totClosingQnty Label \"600.00\"", stock);
-            Assert.Contains("Rayon Slub", app.Do("row lstStockItems 1", "screen"));
+            app.Do("row lstStockItems 1");
+            app.Screen("Rayon Slub");
         }
 
         [Fact]
@@ -210,9 +253,12 @@ namespace SolriTor.Tests
             using var app = App.OpenSampleCompany();
             app.Do("tap [Beam]");
 
-            Assert.Contains("Bm.No : B001", Assert.Single(Rows(app.Do("pick PeriodPicker 0", "screen"))));
-            Assert.Contains("Bm.No : B002", Assert.Single(Rows(app.Do("pick PeriodPicker 1", "screen"))));
-            Assert.Contains("Bm.No : B003", Assert.Single(Rows(app.Do("pick PeriodPicker 2", "screen"))));
+            app.Do("pick PeriodPicker 0");
+            Assert.Single(Rows(app.Screen("Bm.No : B001")));
+            app.Do("pick PeriodPicker 1");
+            Assert.Single(Rows(app.Screen("Bm.No : B002")));
+            app.Do("pick PeriodPicker 2");
+            Assert.Single(Rows(app.Screen("Bm.No : B003")));
         }
     }
 }
