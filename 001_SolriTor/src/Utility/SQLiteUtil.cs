@@ -1,6 +1,7 @@
 using SolriTor.Models;
 using System.Collections.Generic;
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using SQLite;
 using SolriTor.Models.SQLite;
@@ -11,7 +12,7 @@ namespace SolriTor.Utility
 {
     public class SQLiteUtil
     {
-        private readonly SQLiteAsyncConnection _database;
+        private readonly CompanyConnection _database;
         /// <summary>
         /// Ledger refs left out of every ledger listing and balance. OPBAL is read separately
         /// through GetOpeningBalAsync. The other codes are bank and account entries that these
@@ -23,7 +24,29 @@ namespace SolriTor.Utility
         {
             // The second argument keeps DateTime values stored as ticks. Most methods close the
             // connection after their query, and the next query opens it again.
-            _database = new SQLiteAsyncConnection(dbPath, true);
+            _database = new CompanyConnection(dbPath);
+        }
+
+        /// <summary>
+        /// Every SQLiteUtil of a file shares one pooled connection, so a close must not land while
+        /// another query runs on it: queries and closes take turns.
+        /// </summary>
+        class CompanyConnection : SQLiteAsyncConnection
+        {
+            static readonly SemaphoreSlim turn = new SemaphoreSlim(1);
+
+            public CompanyConnection(string dbPath) : base(dbPath, true) { }
+
+            async Task<T> InTurn<T>(Func<Task<T>> work)
+            {
+                await turn.WaitAsync();
+                try { return await work(); }
+                finally { turn.Release(); }
+            }
+
+            public new Task<List<T>> QueryAsync<T>(string query, params object[] args) where T : new() => InTurn(() => base.QueryAsync<T>(query, args));
+            public new Task<T> ExecuteScalarAsync<T>(string query, params object[] args) => InTurn(() => base.ExecuteScalarAsync<T>(query, args));
+            public new Task CloseAsync() => InTurn(async () => { await base.CloseAsync(); return true; });
         }
 
         #region "Company"
