@@ -62,7 +62,8 @@ namespace SolriTor.Views.Pages.OS
             // below.
             Party party = await _database.GetPartyByCodeAsync(viewModel.PartyCode);
             // Picks the open company's file, else the first company path, containing the bill's
-            // company name with "/" removed, then reopens _database on it so the company details come from that bill's own file.
+            // company name with "/" removed, then reopens _database on it so the company details
+            // come from that bill's own file.
             viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains(viewModel.CompanyName.Replace("/", string.Empty))).OrderBy(t => Path.GetFileName(t) != Path.GetFileName(Constant.CompanyPath)).FirstOrDefault();
             _database = new SQLiteUtil(viewModel.ICompPath);
             Company m = await _database.GetCompanyAsync();
