@@ -41,11 +41,7 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [SalesOs]", "tap Generate Report");
-            app.Screen("0: Asha Fabrics");
-            app.Do("row DAccount 0");
-            app.Screen("0: [ ]  | 101");
-            app.Do("row lstInventory 0");
+            app.Do("tap [SalesOs]", "tap Generate Report", "shows 0: Asha Fabrics", "row DAccount 0", "shows 0: [ ]  | 101", "row lstInventory 0");
             var invoice = app.Screen("1: Rayon Slub");
 
             Assert.Contains("lblTitle Label \"Invoice No : 101\"", invoice);
@@ -59,9 +55,7 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [Purchase]", "date FromDate 2026-04-01", "date ToDate 2027-03-31");
-            app.Screen("0: Deepak Yarns | PG | 502");
-            app.Do("row lstTransactions 0");
+            app.Do("tap [Purchase]", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "shows 0: Deepak Yarns | PG | 502", "row lstTransactions 0");
             var invoice = app.Screen("0: Viscose Yarn 30s");
 
             Assert.Contains("lblTitle Label \"Invoice No : 502\"", invoice);
@@ -221,9 +215,7 @@ namespace SolriTor.Tests
             app.Do("pick PeriodPicker 2");
             app.Screen("0: Bharat Traders");
 
-            app.Do("pick PeriodPicker 1");
-            app.Screen("0: Asha Fabrics");
-            app.Do("row lstAccount 0");
+            app.Do("pick PeriodPicker 1", "shows 0: Asha Fabrics", "row lstAccount 0");
             var dispatches = app.Screen("0: 102");
             Assert.Equal("0: 102 | 20/11/26 | 3 | 300 | 300 | 100", Assert.Single(Rows(dispatches)));
 
@@ -236,9 +228,7 @@ namespace SolriTor.Tests
         {
             using var app = App.OpenSampleCompany();
 
-            app.Do("tap [Stock]");
-            app.Screen("0: ");
-            app.Do("row lstStock 0", "date FromDate 2026-04-01", "date ToDate 2026-12-31");
+            app.Do("tap [Stock]", "shows 0: ", "row lstStock 0", "date FromDate 2026-04-01", "date ToDate 2026-12-31");
             var stock = app.Screen("1: Rayon Slub | 10 | 500.000 | 8", "totClosingQnty Label \"600.00\"");
 
             Assert.Equal(new[] { "0: Cotton Poplin 58in | 20 | 800.000 | 0 | 0.000 | 18 | 700.000 | 2 | 100.000", "1: Rayon Slub | 10 | 500.000 | 8 | 400.000 | 10 | 400.000 | 8 | 500.000" }, Rows(stock));
