@@ -114,13 +114,17 @@ namespace SolriTor.Droid
                         foreach (TableTempModel temp in temps)
                         {
                             // This check runs before every cell, not just before every row, so a
-                            // page break can happen partway through a row. PageBreak draws the
-                            // report-style header, not the invoice header.
+                            // page break can happen partway through a row. The new page gets the
+                            // invoice header and the table header, and the rows go on below them.
                             if (top_mrg <= Bottom_margin)
                             {
-                                PageBreak(cb, document, model);
+                                InvoicePageBreak(cb, document, model);
                                 Hline = 1;
-                                DrawTableHeader(cb, Top_margin, Left_margin, temps, model);
+                                DrawWaterMark(document, "WaterMark.png");
+                                DrawPageBorder(cb);
+                                DrawCSInvPageHeader(cb, model, comp);
+                                DrawTableHeaderAuto(cb, Left_margin, temps, model);
+                                Hline++;
                             }
 
                             // Cell values are read by property name through reflection. A PropName
@@ -215,9 +219,17 @@ namespace SolriTor.Droid
                     }
                 }
 
-                // The totals always start at the fixed row ZENVALIAInvoiceLineCount, whatever the
-                // line-item rows reached. Items that run past row 26 are overwritten by the totals
-                // section instead of moving it down.
+                // The totals always start at the fixed row ZENVALIAInvoiceLineCount. When the
+                // line-item rows ran past it, the totals go to a new page below a fresh header.
+                if (Hline > ZENVALIAInvoiceLineCount)
+                {
+                    InvoicePageBreak(cb, document, model);
+                    Hline = 1;
+                    DrawWaterMark(document, "WaterMark.png");
+                    DrawPageBorder(cb);
+                    DrawCSInvPageHeader(cb, model, comp);
+                    DrawTableHeaderAuto(cb, Left_margin, temps, model);
+                }
                 Hline = ZENVALIAInvoiceLineCount;
                 DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
                 Hline++;
@@ -451,13 +463,11 @@ namespace SolriTor.Droid
             writeText(cb, "Bill Date : ", 435, top_mrg, f_cn, 12);
             writeTextRight(cb, _model.invoice.DisplayBillDate ?? "", 560, top_mrg, f_cn, 12);
 
-            // A party address longer than 72 characters is printed only when DelParty is set. When
-            // DelParty is null, a long address prints nothing and the row counter does not move.
+            // A party address longer than 72 characters is wrapped in 72-character rows.
             if (_model.Party.Address.Trim().Length > 72)
             {
                 List<string> _lstValue = _model.Party.Address.Trim().SplitInParts(72).ToList();
 
-                if (_model.DelParty != null)
                 {
                     var largestCount = _lstValue.Count;
                     for (int i = 0, l = largestCount; i < l; i++)
@@ -515,14 +525,13 @@ namespace SolriTor.Droid
                 document.Open();
                 PdfContentByte cb = writer.DirectContent;
 
-                // An empty TableBody makes dItem null, and the GetType call then throws before
-                // anything is drawn. That leaves a created but empty file.
+                // An empty TableBody makes dItem null; the labels then keep their defaults.
                 T dItem = model.TableBody.FirstOrDefault();
                 
-                PropertyInfo propNosLbl = dItem.GetType().GetProperty("NosLbl");
+                PropertyInfo propNosLbl = dItem?.GetType().GetProperty("NosLbl");
                 var xNosLbl = propNosLbl != null ? propNosLbl.GetValue(dItem) : "Nos";
                 
-                PropertyInfo propQntyLbl = dItem.GetType().GetProperty("QntyLbl");
+                PropertyInfo propQntyLbl = dItem?.GetType().GetProperty("QntyLbl");
                 var xQntyLbl = propQntyLbl != null ? propQntyLbl.GetValue(dItem) : "Quantity";
                 List<TableTempModel> temps = TableTempModel.GetInvLineItemTableTemp(xNosLbl.ToString(), xQntyLbl.ToString());
 
@@ -889,12 +898,12 @@ namespace SolriTor.Droid
             writeText(cb, "Details of Consignee/Shipped to :", lbl2ndColumn, top_mrg, f_Bold, 10);
             writeText(cb, "Invoice Detail :", 435, top_mrg, f_Bold, 10);
             Hline++;
-            // PartyName must not be null. Over 33 characters the name is drawn at size 8 and then
-            // drawn again by the next check at size 10 in the same spot.
+            // PartyName must not be null. Over 33 characters the name is drawn at size 8, over 26
+            // at size 10, else at size 12.
             if(_model.Party.PartyName.Length > 33)
                 writeText(cb, _model.Party.PartyName ?? "", 35, top_mrg, f_cn, 8);
 
-            if (_model.Party.PartyName.Length > 26)
+            else if (_model.Party.PartyName.Length > 26)
                 writeText(cb, _model.Party.PartyName ?? "", 35, top_mrg, f_cn, 10);
             else
                 writeText(cb, _model.Party.PartyName ?? "", 35, top_mrg, f_cn, 12);
@@ -903,7 +912,7 @@ namespace SolriTor.Droid
             // The consignee name's font size follows the billed party's name length, not its own.
             if (_model.Party.PartyName.Length > 33)
                 writeText(cb, _model.DelParty.PartyName ?? "", lbl2ndColumn, top_mrg, f_cn, 8);
-            if (_model.Party.PartyName.Length > 26)
+            else if (_model.Party.PartyName.Length > 26)
                 writeText(cb, _model.DelParty.PartyName ?? "", lbl2ndColumn, top_mrg, f_cn, 10);
             else
                 writeText(cb, _model.DelParty.PartyName ?? "", lbl2ndColumn, top_mrg, f_cn, 12);
@@ -1804,10 +1813,10 @@ namespace SolriTor.Droid
 
                 T dItem = model.TableBody.FirstOrDefault();
 
-                PropertyInfo propNosLbl = dItem.GetType().GetProperty("NosLbl");
+                PropertyInfo propNosLbl = dItem?.GetType().GetProperty("NosLbl");
                 var xNosLbl = propNosLbl != null ? propNosLbl.GetValue(dItem) : "Nos";
 
-                PropertyInfo propQntyLbl = dItem.GetType().GetProperty("QntyLbl");
+                PropertyInfo propQntyLbl = dItem?.GetType().GetProperty("QntyLbl");
                 var xQntyLbl = propQntyLbl != null ? propQntyLbl.GetValue(dItem) : "Quantity";
                 List<TableTempModel> temps = TableTempModel.GetChnLineItemTableTemp(xNosLbl.ToString(), xQntyLbl.ToString());
 
@@ -1838,7 +1847,7 @@ namespace SolriTor.Droid
                             // the group index times the total template width, plus the column
                             // offset, minus 10.
                             int lineItemStartLM = Convert.ToInt32(((KapadCol * rightAddWidth) + lineItemLeftMargin)) - 10;
-                            if (rightAddWidth <= 4)
+                            if (rightAddWidth < 4)
                             {
                                 // When a group reaches row 50, the next roll starts at the top of
                                 // the next group to the right. After the fifth group, rows keep
@@ -1958,12 +1967,11 @@ namespace SolriTor.Droid
                         }
                         else if (temp.PropName == "Weight")
                         {
-                            // The weight total prints only the first group's sum. Weights in
-                            // groups 2 to 5 are added up above but not shown here.
+                            // The weight total is the sum of all five groups.
                             if (temp.IsRight)
-                                writeTextRight(cb, tWeight1.ToString("0.00"), lineItemLeftMargin, top_mrg, f_cn, 12);
+                                writeTextRight(cb, (tWeight1 + tWeight2 + tWeight3 + tWeight4 + tWeight5).ToString("0.00"), lineItemLeftMargin, top_mrg, f_cn, 12);
                             else
-                                writeText(cb, tWeight1.ToString("0.00"), lineItemLeftMargin, top_mrg, f_cn, 10);
+                                writeText(cb, (tWeight1 + tWeight2 + tWeight3 + tWeight4 + tWeight5).ToString("0.00"), lineItemLeftMargin, top_mrg, f_cn, 10);
                         }
                         lineItemLeftMargin = lineItemLeftMargin + temp.colWidth;
                     }
@@ -2058,7 +2066,7 @@ namespace SolriTor.Droid
             if (_model.Party.PartyName.Length > 33)
                 writeText(cb, _model.Party.PartyName ?? "", 35, top_mrg, f_cn, 8);
 
-            if (_model.Party.PartyName.Length > 26)
+            else if (_model.Party.PartyName.Length > 26)
                 writeText(cb, _model.Party.PartyName ?? "", 35, top_mrg, f_cn, 10);
             else
                 writeText(cb, _model.Party.PartyName ?? "", 35, top_mrg, f_cn, 12);
@@ -2066,7 +2074,7 @@ namespace SolriTor.Droid
                 _model.DelParty = new Party();
             if (_model.Party.PartyName.Length > 33)
                 writeText(cb, _model.DelParty.PartyName ?? "", lbl2ndColumn, top_mrg, f_cn, 8);
-            if (_model.Party.PartyName.Length > 26)
+            else if (_model.Party.PartyName.Length > 26)
                 writeText(cb, _model.DelParty.PartyName ?? "", lbl2ndColumn, top_mrg, f_cn, 10);
             else
                 writeText(cb, _model.DelParty.PartyName ?? "", lbl2ndColumn, top_mrg, f_cn, 12);

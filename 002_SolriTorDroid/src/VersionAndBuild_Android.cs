@@ -17,8 +17,9 @@ namespace SolriTor.Droid
         }
         public string GetBuildNumber()
         {
-            // Returns the device's OS release string, such as "10", not this app's version code.
-            return Android.OS.Build.VERSION.Release;
+            // This app's version code, such as "125".
+            var context = Android.App.Application.Context;
+            return context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionCode.ToString();
         }
     }
 }

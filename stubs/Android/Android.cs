@@ -35,6 +35,7 @@ namespace Android.Content.PM
     public class PackageInfo
     {
         public string VersionName { get; set; }
+        public int VersionCode { get; set; }
     }
 
     public class PackageManager
@@ -48,7 +49,7 @@ namespace Android.Content.PM
             var manifest = Manifest;
             if (manifest.Attribute("package")?.Value != packageName)
                 throw new ArgumentException("Package not installed: " + packageName);
-            return new PackageInfo { VersionName = manifest.Attribute(android + "versionName")?.Value };
+            return new PackageInfo { VersionName = manifest.Attribute(android + "versionName")?.Value, VersionCode = int.Parse(manifest.Attribute(android + "versionCode")?.Value ?? "0") };
         }
     }
 }

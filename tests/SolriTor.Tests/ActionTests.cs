@@ -14,16 +14,33 @@ namespace SolriTor.Tests
     public class ActionTests
     {
         /// <summary>The text of the file last handed to the share sheet, read back from the PDF.</summary>
-        static string SharedPdf(App app)
+        static string SharedPdf(App app) => string.Concat(SharedPdfPages(app));
+
+        /// <summary>The text of each page of the file last handed to the share sheet.</summary>
+        static string[] SharedPdfPages(App app)
         {
             var path = Regex.Matches(app.Output, @"\[share\] .*?: (/.*\.pdf)").Last().Groups[1].Value;
             var reader = new PdfReader(path);
-            var text = new StringBuilder();
+            var pages = new string[reader.NumberOfPages];
             for (var page = 1; page <= reader.NumberOfPages; page++)
+            {
+                var text = new StringBuilder();
                 foreach (Match shown in Regex.Matches(Encoding.Latin1.GetString(reader.GetPageContent(page)), @"\(((?:\\.|[^\\)])*)\)\s*Tj"))
                     text.AppendLine(shown.Groups[1].Value.Replace(@"\(", "(").Replace(@"\)", ")").Replace(@"\\", @"\"));
-            return text.ToString();
+                pages[page - 1] = text.ToString();
+            }
+            return pages;
         }
+
+        /// <summary>Changes the synced company file as the accounting program would have.</summary>
+        static void Sql(App app, string file, string sql)
+        {
+            using var db = new SQLite.SQLiteConnection(System.IO.Path.Combine(app.Documents, "DEMO", "Textile", file));
+            db.Execute(sql);
+        }
+
+        /// <summary>A row source of the numbers 1 to n for INSERT ... SELECT.</summary>
+        static string Numbers(int n) => $"(WITH RECURSIVE c(n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM c WHERE n < {n}) SELECT n FROM c)";
 
         static void ContainsAll(string text, params string[] parts)
         {
@@ -101,6 +118,26 @@ namespace SolriTor.Tests
         }
 
         [Fact]
+        public void ALongServiceInvoiceGoesOnOverFreshPages()
+        {
+            using var app = App.OpenSampleCompany();
+            Sql(app, "fas26_Solri Textiles (ST).sqlite", $"INSERT INTO InvoiceItem SELECT '102', 'SA', 'P001', '2026-11-20 00:00:00', 'IS', 'SALSA', 1 + n, 'Q01', 'Service ' || n, 'Work ' || n, '9988', 1, 1, 1, 100, 5, 100 FROM {Numbers(19)}");
+            Sql(app, "fas26_Solri Textiles (ST).sqlite", "UPDATE Party SET Address = '5 Textile Market, Behind the Old Railway Goods Yard, Ring Road, Surat, Gujarat' WHERE Code = 'P001'");
+            app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "shows # Bharat Traders", "row lstTransactions 1", "shows 19: Service 19");
+
+            HeadlessPlatform.Run(() => Xamarin.Forms.Application.Current.Properties[Constant.strClientId] = "76O003");
+            app.Do("tap [pdf]");
+
+            var pages = SharedPdfPages(app);
+            ContainsAll(pages[0], "5 Textile Market, Behind the Old Railway Goods Yard, Ring Road, Surat, G\nujarat", "Service 1\n");
+            // Each page starts with the invoice's own header; the totals and terms come after the last item.
+            Assert.All(pages, page => Assert.Contains("Billed to : ", page));
+            ContainsAll(pages.Last(), "TERMS & CONDITIONS :");
+            Assert.Contains("Service 19", string.Concat(pages.SkipLast(1)));
+            Assert.DoesNotContain("TERMS & CONDITIONS :", string.Concat(pages.SkipLast(1)));
+        }
+
+        [Fact]
         public void LedgersGoToPdf()
         {
             using var app = App.OpenSampleCompany();
@@ -135,6 +172,21 @@ namespace SolriTor.Tests
         }
 
         [Fact]
+        public void AChallanOfManyRollsCountsEveryRoll()
+        {
+            using var app = App.OpenSampleCompany();
+            Sql(app, "CommonOrder.sqlite", $"INSERT INTO FSCH SELECT 'ST', 'SALSA', '201', '2026-12-09 00:00:00', 'DS', 'P001', 'Q01', 100 + n, 1, 1, 1, 0.5 FROM {Numbers(160)}");
+            Sql(app, "CommonOrder.sqlite", "UPDATE Party SET PartyName = 'Asha Fabrics and Garments Private Ltd' WHERE Code = 'P001'");
+
+            app.Do("tap [Challan]", "date FromDate 2026-12-01", "date ToDate 2026-12-31", "shows 1: Asha Fabrics", "row lstChallans 1", "shows Challan No : 201", "tap [pdf]");
+
+            var pages = SharedPdfPages(app);
+            ContainsAll(pages.Last(), "Total Taka : 163, Total Meters : 310.00");
+            // The long name is drawn once for the billed party and once for the consignee.
+            Assert.Equal(2, Regex.Matches(pages[0], "^Asha Fabrics and Garments Private Ltd$", RegexOptions.Multiline).Count);
+        }
+
+        [Fact]
         public void CallAndWhatsAppIconsOpenThePartysNumber()
         {
             using var app = App.OpenSampleCompany();
@@ -155,7 +207,7 @@ namespace SolriTor.Tests
 
             app.Do("back", "tap [SalesOs]", "tap Generate Report", "shows 0: Asha Fabrics", "row DAccount 0", "shows 1: [ ]  | 102", "tap checkAll", "tap [calc]", "date LastDate 2026-12-31", "tap Apply", "tap Share");
             var message = WebUtility.UrlDecode(app.Output.Split('\n').Last(l => l.StartsWith("[open] whatsapp")));
-            ContainsAll(message, "*To :* Asha Fabrics", "*Bill No :* 101", "*Total Interest :* 2123.01", "*Net Amount :* 86123.01");
+            ContainsAll(message, "*To :* Asha Fabrics", "*Bill No :* 101", "*Total Interest :* ₹2,123.01", "*Net Amount :* ₹86,123.01");
 
             app.Do("back", "back", "pick picker 2", "tap Generate Report", "shows 1: Mahesh Broker", "row DAccount 1", "shows | 102", "tap checkAll", "tap [calc]", "tap Share");
             message = WebUtility.UrlDecode(app.Output.Split('\n').Last(l => l.StartsWith("[open] whatsapp")));

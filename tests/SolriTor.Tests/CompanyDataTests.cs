@@ -84,6 +84,18 @@ namespace SolriTor.Tests
         }
 
         [Fact]
+        public void ACompanyNamedWithoutItsCodeOpens()
+        {
+            using var app = App.OpenSampleCompany();
+            File.Copy(Path.Combine(Folder(app), "fas26_Solri Textiles (ST).sqlite"), Path.Combine(Folder(app), "fas26_Plain Mills.sqlite"));
+
+            app.Do("back", "menu", "row ListViewMenu 0", "tap 26 - 27", "shows 0: Plain Mills", "row lst 0");
+
+            Assert.IsType<CompanyMenuPage>(App.Top);
+            Assert.Equal("Plain Mills", Constant.CurrentCompany);
+        }
+
+        [Fact]
         public void OpeningACompanyShowsItsTotalsAndItsTiles()
         {
             using var app = new App().Start().LoginAsAdmin().SyncBehindTheCheck();

@@ -24,16 +24,22 @@ namespace SolriTor.Tests
             app.Do("type txtSearch ", "pick BillPicker 1");
             app.Screen("0: Asha Fabrics");
 
-            app.Do("pick BillPicker 0", "row DAccount 0", "tap Amount~");
+            // A sort keeps the overdue filter.
+            app.Do("pick BillPicker 0", "row DAccount 0", "shows 1: [ ]  | 102", "pick BillPicker 1", "tap Date~");
+            Assert.StartsWith("0: [ ]  | 101", Assert.Single(Rows(app.Do("screen"))));
+            app.Do("back", "row DAccount 0", "tap Amount~");
             var bills = app.Screen("1: [ ]  | 101", "lastPaidDate Label \"08/12/2026\"");
             Assert.Equal(new[] { "0: [ ]  | 102 | 20/11/26 | 45", "1: [ ]  | 101 | 10/09/26 | 30" }, Rows(bills).Select(r => string.Join(" | ", r.Split(" | ").Take(4))));
             Assert.Contains("lastPaidDate Label \"08/12/2026\"", bills);
             app.Do("tap checkAll", "tap [calc]", "date LastDate 2026-12-31", "tap Apply");
-            var interest = app.Screen("NetAmount Label \"86123.01\"");
+            var interest = app.Screen("NetAmount Label \"₹86,123.01\"");
             Assert.Contains("0: [x]", interest);
             Assert.Contains("UnPaidAmount Entry \"₹64,000.00\"", interest);
-            Assert.Contains("totalCalc Label \"2123.01\"", interest);
-            Assert.Contains("NetAmount Label \"86123.01\"", interest);
+            Assert.Contains("totalCalc Label \"₹2,123.01\"", interest);
+            Assert.Contains("NetAmount Label \"₹86,123.01\"", interest);
+            // A rate that is not a number counts as no interest.
+            app.Do("type InsertRate abc", "tap Apply");
+            Assert.Contains("NetAmount Label \"₹84,000.00\"", app.Screen("totalCalc Label \"₹0.00\""));
         }
 
         [Fact]
@@ -88,8 +94,14 @@ namespace SolriTor.Tests
             Assert.Contains("FBroker Label \"BrokerWise : Mahesh Broker\"", bills);
             Assert.Contains("# Asha Fabrics", bills);
             Assert.Equal(2, Rows(bills).Count(r => r.Contains("Asha") == false && r.Contains("| 10")));
+            app.Do("pick BillPicker 1", "tap Date~");
+            Assert.Equal(new[] { "# Asha Fabrics", "0: [ ]  | 101" }, Rows(app.Do("screen")).Select(r => string.Join(" | ", r.Split(" | ").Take(2))));
 
-            app.Do("back", "back", "pick picker 3", "tap Generate Report");
+            // All companies stay listed when the bill option changes.
+            app.Do("back", "tap switcher", "shows 0: Direct | ₹27,300.00", "pick BillPicker 1");
+            Assert.Equal(new[] { "0: Direct | ₹6,300.00", "1: Mahesh Broker | ₹52,500.00" }, Rows(app.Screen("0: Direct | ₹6,300.00")));
+
+            app.Do("back", "pick picker 3", "tap Generate Report");
             var areas = app.Screen("1: Ring Road");
             Assert.Equal(new[] { "0: Kalbadevi | ₹21,000.00", "1: Ring Road | ₹64,000.00" }, Rows(areas));
             app.Do("back", "pick picker 4", "tap Generate Report");
@@ -249,6 +261,21 @@ namespace SolriTor.Tests
             Assert.Single(Rows(app.Screen("Bm.No : B002")));
             app.Do("pick PeriodPicker 2");
             Assert.Single(Rows(app.Screen("Bm.No : B003")));
+            app.Do("pick PeriodPicker 3");
+            Assert.Equal(2, Rows(app.Screen("Bm.No : B004")).Length);
+        }
+
+        [Fact]
+        public void NextYearAndAllCoverTheirWholeRange()
+        {
+            DateTime from = DateTime.Now, to = DateTime.Now;
+            SolriTor.Utility.FunAction.GetDateRange(5, ref from, ref to);
+            var thisYear = from;
+
+            SolriTor.Utility.FunAction.GetDateRange(6, ref from, ref to);
+            Assert.Equal((thisYear.AddYears(1), thisYear.AddYears(2).AddDays(-1)), (from, to));
+            SolriTor.Utility.FunAction.GetDateRange(7, ref from, ref to);
+            Assert.True(from < thisYear.AddYears(-1));
         }
     }
 }

@@ -63,8 +63,8 @@ namespace SolriTor.Content
                         }
                         OSTableTD += "</tr>";
                     }
-                    table = table.Replace("#TableTD#", OSTableTD);
                 }
+                table = table.Replace("#TableTD#", OSTableTD);
 
                 htmlstr = htmlstr.Replace("#TableNM#", table);
             }

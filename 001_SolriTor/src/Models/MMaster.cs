@@ -30,8 +30,9 @@ namespace SolriTor.Models
     /// Bindable view of a member that adds display text, button state and an activate or deactivate
     /// command.
     /// </summary>
-    public class MemberModel
+    public class MemberModel : System.ComponentModel.INotifyPropertyChanged
     {
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         public int Id { get; set; }
         public string ClientId { get; set; }
         public string UserName { get; set; }
@@ -84,9 +85,10 @@ namespace SolriTor.Models
             var result = await api.GetAsync($"api/IsActiveMember?clientId={Constant.ClientID}&imeiNumber={parameter}");
             if (result.Key)
             {
-                // The local flag flips only on success; no property change is raised, so bound
-                // views do not refresh on their own.
+                // The local flag flips only on success; every property is announced as changed, so
+                // the status text, buttons and colours bound to it refresh.
                 this.IsActive = !this.IsActive;
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(string.Empty));
             }
         }
         /// <summary>

@@ -82,8 +82,8 @@ namespace SolriTor.Utility
         /// </summary>
         public static string BNKPMT = "'BNKPMT'";
         public static string BNKRCT = "'BNKRCT'";
-        public static string CASRCT = "'CASPMT'";
-        public static string CASPMT = "'CASRCT'";
+        public static string CASRCT = "'CASRCT'";
+        public static string CASPMT = "'CASPMT'";
         /// <summary>
         /// Part of each company file name built in GetAllCompanyPath. Changing it means existing
         /// company files will no longer be found.
@@ -448,10 +448,9 @@ namespace SolriTor.Utility
         {
             get
             {
-                // The query string uses "&amp;" in place of "&". For iOS the store id comes from
-                // App_Id.
+                // For iOS the store id comes from App_Id.
                 if (Device.RuntimePlatform == Device.iOS)
-                    return "itms-apps://itunes.apple.com/WebObjects/MZStore.woa/wa/viewContentsUserReviews?id=" + App_Id + "&amp;onlyLatestVersion=true&amp;pageNumber=0&amp;sortOrdering=1&amp;type=Purple+Software";
+                    return "itms-apps://itunes.apple.com/WebObjects/MZStore.woa/wa/viewContentsUserReviews?id=" + App_Id + "&onlyLatestVersion=true&pageNumber=0&sortOrdering=1&type=Purple+Software";
                 else if (Device.RuntimePlatform == Device.Android)
                     return "https://play.google.com/store/apps/details?id=" + App_Id;
                 else

@@ -157,14 +157,13 @@ namespace SolriTor.Utility
                     ToDate = DateTime.Now.Month <= 3 ? new DateTime(DateTime.Now.Year, 3, 31) : new DateTime(DateTime.Now.Year + 1, 3, 31);
                     break;
                 case 6: //"Next Year":
-                    // The start is April of the current calendar year, even when the current month
-                    // is January to March.
-                    FromDate = new DateTime(DateTime.Now.Year, 4, 1);
-                    ToDate = new DateTime(DateTime.Now.Year + 1, 3, 31);
+                    // The financial year after the current one, April to March.
+                    FromDate = DateTime.Now.Month >= 4 ? new DateTime(DateTime.Now.Year + 1, 4, 1) : new DateTime(DateTime.Now.Year, 4, 1);
+                    ToDate = FromDate.AddYears(1).AddDays(-1);
                     break;
                 case 7: //All
-                    FromDate = DateTime.Now.Month >= 4 ? new DateTime(DateTime.Now.Year, 4, 1) : new DateTime(DateTime.Now.Year - 1, 4, 1);
-                    // Runs from the start of the financial year up to now.
+                    FromDate = DateTime.MinValue;
+                    // Runs from the earliest record up to now.
                     ToDate = DateTime.Now;
                     break;
             }

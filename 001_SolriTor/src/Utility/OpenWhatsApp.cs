@@ -72,10 +72,9 @@ namespace SolriTor.Utility
             strPhoneNumber = strPhoneNumber.Replace(".", string.Empty);
             strPhoneNumber = strPhoneNumber.Replace(" ", string.Empty);
             strPhoneNumber = strPhoneNumber.Replace("+", string.Empty);
-            // The split happens before the digit-only cleanup below, so that cleanup has no effect
-            // on the returned list.
+            // Each entry keeps its digits only.
             List<string> allPhoneNumbers = strPhoneNumber.Split(',').ToList();
-            strPhoneNumber = Regex.Replace(strPhoneNumber.Trim(), @"[^0-9]", "");
+            allPhoneNumbers = allPhoneNumbers.Select(t => Regex.Replace(t.Trim(), @"[^0-9]", "")).ToList();
             allPhoneNumbers = allPhoneNumbers.Where(t => t.StartsWith("9") || t.StartsWith("8") || t.StartsWith("7") || t.StartsWith("6")).ToList();
             for (int i = 0; i < allPhoneNumbers.Count; i++)
             {
@@ -86,7 +85,7 @@ namespace SolriTor.Utility
                 }
                 else if (allPhoneNumbers[i].Length == 11)
                 {
-                    // An 11-digit entry is blanked but stays in the list as an empty string.
+                    // An 11-digit entry is blanked and left out of the returned list.
                     allPhoneNumbers[i] = "";
                 }
                 else if (allPhoneNumbers[i].Length == 12)
@@ -95,7 +94,7 @@ namespace SolriTor.Utility
                 }
             }
 
-            return allPhoneNumbers;
+            return allPhoneNumbers.Where(t => t != "").ToList();
         }
     }
 }

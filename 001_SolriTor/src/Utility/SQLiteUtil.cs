@@ -790,6 +790,17 @@ namespace SolriTor.Utility
                                  DueDate,ReturnAmount,SGSTRT,SGSTAM,CGSTRT,CGSTAM,IGSTRT,IGSTAM,TaxableAmount,TxnType,CompanyName,BrokerName,BrokerPhno,FPAID, ? As ICompPath
                                  FROM Party P INNER JOIN Invoice I ON P.Code = I.PartyCode WHERE TxnType= ? AND Date(I.BillDate) BETWEEN Date('{strFrmDt}') AND Date('{strToDt}') AND (BookId != 'PG' OR ({GetInvIsPaidQuery("I")}  AND BookId = 'PG')) ORDER BY Date(I.BillDate)";
                 var combinedInv = await _database.QueryAsync<Invoice>(invQuery, comPath, txntype);
+
+                // One group for each party, with its invoices and their total.
+                PartyList.ForEach(party =>
+                {
+                    var invoices = combinedInv.Where(t => t.PartyCode == party.Code).ToList();
+                    var invReport = new InvoiceReport();
+                    invReport.AddRange(invoices);
+                    invReport.PartyName = party.PartyName;
+                    invReport.Total = invoices.Sum(t => t.BillAmount);
+                    result.Add(invReport);
+                });
             }
             catch (Exception ex)
             {
@@ -1055,7 +1066,7 @@ namespace SolriTor.Utility
                 case Constant.BeamRptType.OnMachine:
                     // On-machine beams are not yet bhidan, have been loaded after the year 2000,
                     // and have a machine number assigned.
-                    query += $" WHERE Trim(Bm.IsBhidan) = 'N' AND strftime('%Y',Bm.LoadDate) > 2000 AND Trim(Bm.McNo) != ''";
+                    query += $" WHERE Trim(Bm.IsBhidan) = 'N' AND CAST(strftime('%Y',Bm.LoadDate) AS INTEGER) > 2000 AND Trim(Bm.McNo) != ''";
                     break;
                 case Constant.BeamRptType.Godown:
                     // 1899-12-30 is treated as the empty date. A godown beam has neither a load
@@ -1066,7 +1077,7 @@ namespace SolriTor.Utility
                     query += $" WHERE Trim(Bm.IsBhidan) = 'Y'";
                     break;
                 case Constant.BeamRptType.Unloaded:
-                    query += $" WHERE Trim(Bm.IsBhidan) = 'N' AND strftime('%Y',Bm.LoadDate) < 2000 AND Trim(Bm.McNo) == ''";
+                    query += $" WHERE Trim(Bm.IsBhidan) = 'N' AND CAST(strftime('%Y',Bm.LoadDate) AS INTEGER) < 2000 AND Trim(Bm.McNo) == ''";
                     break;
             }
 

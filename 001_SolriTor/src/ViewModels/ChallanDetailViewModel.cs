@@ -52,7 +52,7 @@ namespace SolriTor.ViewModels
 
         private async void wapBtn_Clicked(object obj)
         {
-            var phoneNo = _party.PhoneNum;
+            var phoneNo = _party?.PhoneNum;
             if(string.IsNullOrWhiteSpace(phoneNo))
             {
                 await _messageService.ShowAsync("Phone number is not available.");
@@ -68,7 +68,7 @@ namespace SolriTor.ViewModels
         }
         private async void callBtn_Clicked(object obj)
         {
-            var phoneNo = _party.PhoneNum;
+            var phoneNo = _party?.PhoneNum;
             if (string.IsNullOrWhiteSpace(phoneNo))
             {
                 await _messageService.ShowAsync("Phone number is not available.");
@@ -106,10 +106,8 @@ namespace SolriTor.ViewModels
             try
             {
                 // The name is the party name cleaned by FunAction.GetSafePath plus the current
-                // time. The "ddmmyyhhmmss" pattern uses minutes ("mm") in the month slot and a
-                // 12-hour clock, so names are not date-ordered and can repeat within the same
-                // second.
-                var pdfPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(_challan.PartyName)+ "_" + DateTime.Now.ToString("ddmmyyhhmmss") + ".pdf");
+                // date and 24-hour time, to the second.
+                var pdfPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(_challan.PartyName)+ "_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
 
                 // The PDF is written synchronously before sharing; the share request needs the
                 // file to already exist at pdfPath.
@@ -156,7 +154,7 @@ namespace SolriTor.ViewModels
 
             try
             {
-                var pdfPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(_challan.PartyName)  + "_" + DateTime.Now.ToString("ddmmyyhhmmss") + ".pdf");
+                var pdfPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(_challan.PartyName)  + "_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
 
                 DependencyService.Get<ICSPdfSharp>().ChallanToPdf(pdfPath, model, _Company);
 
@@ -184,8 +182,8 @@ namespace SolriTor.ViewModels
         }
         /// <summary>
         /// Runs fire-and-forget from the constructor, so the constructor returns before the items
-        /// and parties load. Until then _party and _Delparty are null and the button handlers read
-        /// them as they are.
+        /// and parties load. Until then _party and _Delparty are null, and the call and WhatsApp
+        /// buttons say that no phone number is available.
         /// </summary>
         private async void GetChallanItems()
         {

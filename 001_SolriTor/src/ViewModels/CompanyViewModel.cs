@@ -235,7 +235,7 @@ namespace SolriTor.ViewModels
                     string myData = apiResponse.Value.Data.ToString();
 
 
-                    if (!myData.Contains(selFolderName))
+                    if (!myData.Split(',').Contains(selFolderName))
                     {
                         Constant.AddUpdateProperties(Constant.SelectedFolder, myData.Split(',')[0]);
                         selFolderName = Constant.GetProperties(Constant.SelectedFolder);
@@ -295,6 +295,7 @@ namespace SolriTor.ViewModels
                             }
                             catch (Exception)
                             {
+                                ActivatorProcess(false);
                             }
 
                         };
@@ -339,10 +340,11 @@ namespace SolriTor.ViewModels
                 Constant.AddUpdateProperties(Constant.lstSoftPaths, apiResponse.Value.Data.ToString());
                 string myData = apiResponse.Value.Data.ToString();
 
-                if (!myData.Contains(selFolderName))
+                if (!myData.Split(',').Contains(selFolderName))
                 {
                     Constant.AddUpdateProperties(Constant.SelectedFolder, myData.Split(',')[0]);
                     selFolderName = Constant.GetProperties(Constant.SelectedFolder);
+                    selFolderPath = Constant.SelFolderPath;
                 }
             }
 
@@ -387,6 +389,13 @@ namespace SolriTor.ViewModels
                         {
                             Constant.AddUpdateProperties(Constant.AccessMenu, accessMenu);
                             apiResponse = await apiRequest.GetAsync(ApiMethod.MemberUrl(selFolderName));
+                        }
+                        else
+                        {
+                            // A member with no rights gets no company data.
+                            RefreshJson();
+                            ActivatorProcess(false);
+                            return;
                         }
                     }
                 }
@@ -618,7 +627,7 @@ namespace SolriTor.ViewModels
 
             Constant.CompanyPath = Path.Combine(sourcePath, companyName);
             Constant.OrderPath = Path.Combine(sourcePath, "CommonOrder" + Constant.FlExt);
-            Constant.CurrentCompany = name.Substring(0, name.LastIndexOf("("));
+            Constant.CurrentCompany = name.Contains("(") ? name.Substring(0, name.LastIndexOf("(")) : name;
             
             await Navigation.PushAsync(new CompanyMenuPage()
             {

@@ -97,8 +97,9 @@ namespace SolriTor.ViewModels
                   .GroupBy(p => p.DisplayOrderDate[0].ToString())
                   .Select(p => new ObservableGroupCollection<string, OrderModel>(p))
                   .ToList();
-            // GroupedData and ItemsCount raise no change notification; only Items does.
             ItemsCount = Items.Count;
+            OnPropertyChanged(nameof(GroupedData));
+            OnPropertyChanged(nameof(ItemsCount));
         }
     }
 }

@@ -164,7 +164,7 @@ namespace SolriTor.Models.SQLite {
         {
             get
             {
-                return _BillDate.ToString("dd/MM/yy");
+                return DateTime.Parse(DueDate).ToString("dd/MM/yy");
             }
         }
         public string DisplayDueAmount

@@ -55,6 +55,8 @@ namespace SolriTor.Views.Login
             var appUrl = await apiRequest.GetAsync(ApiMethod.ChkAppVAsync());
             if (!appUrl.Key)
             {
+                loginIndicator.IsRunning = loginIndicator.IsVisible = false;
+                btnLogin.IsVisible = btnLogin.IsEnabled = true;
                 await Launcher.OpenAsync(new Uri(Constant.App_Url));
                 return;
             }
@@ -68,7 +70,7 @@ namespace SolriTor.Views.Login
                     {
                         Constant.AddUpdateProperties(Constant.strClientId, ClientEntry.Text);
                         Constant.AddUpdateProperties(Constant.csvClids, ClientEntry.Text);
-                        Constant.AddUpdateProperties(Constant.csvPassword, PasswordEntry.Text);
+                        Constant.AddUpdateProperties(Constant.csvPassword, Uri.EscapeDataString(PasswordEntry.Text));
                         Constant.AddUpdateProperties(Constant.lstSoftPaths, fedrxResponse.Value.Data.ToString());
                         string[] arrPaths = fedrxResponse.Value.Data.ToString().Split(',');
                         Constant.AddUpdateProperties(Constant.SelectedFolder, arrPaths[0]);

@@ -146,7 +146,7 @@ namespace SolriTor.Views.Member
                 {
                     // Data arrives as an untyped object. Serializing it and then deserializing it
                     // turns it into typed MemberModel items.
-                    members = JsonConvert.DeserializeObject<List<MemberModel>>(JsonConvert.SerializeObject(res.Value?.Data));
+                    members = JsonConvert.DeserializeObject<List<MemberModel>>(JsonConvert.SerializeObject(res.Value?.Data)) ?? new List<MemberModel>();
                     intCount = members.Where(t => t.IsActive).Count();
                     lstMember.ItemsSource = members;
                 }

@@ -138,7 +138,7 @@ namespace SolriTor.Views.Pages {
             string action = FunAction.GetSafePath(model.Party.PartyName);
             // Each file name has the party name plus a time stamp, so repeated exports of one
             // invoice do not share a name.
-            string filename = System.IO.Path.Combine(folder, action + "_" + System.DateTime.Now.ToString("ddmmyyhhmmss") + ".pdf");
+            string filename = System.IO.Path.Combine(folder, action + "_" + System.DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
             // One client ID gets a different PDF layout. The email handler makes the same choice,
             // so a change here must be made in both places.
             if (Constant.ClientID == "76O003") {
@@ -180,7 +180,7 @@ namespace SolriTor.Views.Pages {
                 };
                 var _company = await new SQLiteUtil(_invoice.ICompPath).GetCompanyAsync();
                 string filename = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments),
-          FunAction.GetSafePath(model.Party.PartyName) + "_" + System.DateTime.Now.ToString("ddmmyyhhmmss") + ".pdf");
+          FunAction.GetSafePath(model.Party.PartyName) + "_" + System.DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
                 if (Constant.ClientID == "76O003") {
                     DependencyService.Get<ICSPdfSharp>().CSInvoiceToPdf<InvoiceItem>(filename, model, _company);
                 }

@@ -87,10 +87,10 @@ namespace SolriTor.Views.Pages
             }
 
             lstPurchase.HeightRequest = Application.Current.MainPage.Height - 120;
-            // Both labels are formatted with the hi-IN culture's currency pattern, so the quantity
-            // label also carries the currency symbol. A new CultureInfo is built on every refresh.
+            // The total is formatted with the hi-IN culture's currency pattern; the quantity is a
+            // plain number. A new CultureInfo is built on every refresh.
             GrandTotalLable.Text = "G.Total : " + string.Format(new System.Globalization.CultureInfo("hi-IN"), "{0:c}", GTotal);
-            lblTotalQnty.Text = "T.Qnty : " + string.Format(new System.Globalization.CultureInfo("hi-IN"), "{0:c}", TQnty);
+            lblTotalQnty.Text = "T.Qnty : " + TQnty.ToString();
             ActivatorProcess(false);
         }
 
@@ -245,10 +245,9 @@ namespace SolriTor.Views.Pages
                 TitleNM = TxnType == "SAL" ? "Sales Report" : "Purchase Report",
                 TableBody = invoiceReport.ToList()
             };
-            // The file name combines the sanitised party name with a timestamp in ddMMyyhhmmss
-            // format. The hh part is a 12-hour clock, so a morning and an evening export at the
-            // same time of day produce the same name.
-            string filePath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(viewModel.Party.PartyName) + "_" + System.DateTime.Now.ToString("ddMMyyhhmmss") + ".pdf");
+            // The file name combines the sanitised party name with a timestamp in ddMMyyHHmmss
+            // format.
+            string filePath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(viewModel.Party.PartyName) + "_" + System.DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
             // The PDF is written before sharing begins, and the share request refers to this same
             // path.
             DependencyService.Get<Services.ICSPdfSharp>().SalesToPdf(filePath, viewModel);

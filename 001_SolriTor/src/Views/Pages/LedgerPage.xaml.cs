@@ -89,7 +89,7 @@ namespace SolriTor.Views.Pages {
                 // loaded instead of sharing the old one.
                 pdfPath = string.Empty;
                 ActivatorProcess(false);
-            } catch(Exception) { }
+            } catch(Exception) { ActivatorProcess(false); }
         }
         bool iscall = true;
         List<Models.SQLite.Ledger> lgrColl = new List<Models.SQLite.Ledger>();
@@ -147,7 +147,7 @@ namespace SolriTor.Views.Pages {
             // An existing file is reused for repeat shares until the ledger reloads; the timestamp
             // in the name keeps earlier exports for the same party from being overwritten.
             if (string.IsNullOrEmpty(pdfPath) || !File.Exists(pdfPath)) {
-                pdfPath = Path.Combine(path, FunAction.GetSafePath(_partyModel.PartyName) + "_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".pdf");
+                pdfPath = Path.Combine(path, FunAction.GetSafePath(_partyModel.PartyName) + "_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
                 DependencyService.Get<ICSPdfSharp>().LedgerToPdf(pdfPath, htmlTemp);
             }
 

@@ -37,10 +37,11 @@ namespace SolriTor.Views.Pages
         public async void LoadOrder()
         {
             ActivatorProcess(true);
-            if (partyOrderList != null) { partyOrderList.Clear(); }
 
             // Only the date parts of both pickers are passed, without any time of day.
             var orderList = await _database.GetOrderAsync(_partyModel.Code, FromDate.Date, ToDate.Date);
+            // Cleared once the rows are in, so two loads that overlap do not both add theirs.
+            if (partyOrderList != null) { partyOrderList.Clear(); }
 
             if (orderList.Count > 0)
             {

@@ -23,9 +23,9 @@ namespace SolriTor.Views.Pages
             ApplyBtn.Source = Constant.CalcIntImg;
             ApplyBtn.IsVisible = true;
             if (!IsAllCompany)
-                lstInventory.ItemsSource = sortDated ? invoiceList.OrderBy(t => t.BillDate) : invoiceList.OrderByDescending(t => t.BillDate);
+                lstInventory.ItemsSource = sortDated ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillDate) : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillDate);
             else
-                AllPartyWiseGroup(sortDated ? invoiceList.OrderBy(t => t.BillDate).ToList() : invoiceList.OrderByDescending(t => t.BillDate).ToList());
+                AllPartyWiseGroup(sortDated ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillDate).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillDate).ToList());
             // The flag flips after sorting. It starts false, so the first tap sorts newest first
             // and the next tap oldest first.
             sortDated = !sortDated;
@@ -39,9 +39,9 @@ namespace SolriTor.Views.Pages
             ApplyBtn.Source = Constant.CalcIntImg;
             ApplyBtn.IsVisible = true;
             if (!IsAllCompany)
-                lstInventory.ItemsSource = SortDueDay ? invoiceList.OrderBy(t => t.DueDays) : invoiceList.OrderByDescending(t => t.DueDays);
+                lstInventory.ItemsSource = SortDueDay ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.DueDays) : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.DueDays);
             else
-                AllPartyWiseGroup(SortDueDay ? invoiceList.OrderBy(t => t.DueDays).ToList() : invoiceList.OrderByDescending(t => t.DueDays).ToList());
+                AllPartyWiseGroup(SortDueDay ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.DueDays).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.DueDays).ToList());
             // Same toggle as the date sort: the first tap puts the largest DueDays first.
             SortDueDay = !SortDueDay;
             this.FindByName<Label>(nameof(FAddress)).Text = _PartyModel.Address;
@@ -52,9 +52,9 @@ namespace SolriTor.Views.Pages
         {
             ApplyBtn.IsVisible = true;
             if (!IsAllCompany)
-                lstInventory.ItemsSource = sortAmount ? invoiceList.OrderBy(t => t.BillAmount) : invoiceList.OrderByDescending(t => t.BillAmount);
+                lstInventory.ItemsSource = sortAmount ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillAmount) : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillAmount);
             else
-                AllPartyWiseGroup(sortAmount ? invoiceList.OrderBy(t => t.BillAmount).ToList() : invoiceList.OrderByDescending(t => t.BillAmount).ToList());
+                AllPartyWiseGroup(sortAmount ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillAmount).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillAmount).ToList());
             // Same toggle as the date sort: the first tap puts the largest amount first.
             sortAmount = !sortAmount;
             this.FindByName<Label>(nameof(FAddress)).Text = _PartyModel.Address;
@@ -209,9 +209,8 @@ namespace SolriTor.Views.Pages
                 toDate = _toDate.ToString("dd/MM/yyyy"),
             };
 
-            // The timestamp makes each file name unique per second. It uses "hh", a 12-hour clock,
-            // so morning and evening times can produce the same name.
-            var filePath = $"{Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), $"{FunAction.GetSafePath(_PartyModel.PartyName)}_{DateTime.Now.ToString("ddMMyyhhmmss")}.pdf")}";
+            // The timestamp, on a 24-hour clock, makes each file name unique per second.
+            var filePath = $"{Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), $"{FunAction.GetSafePath(_PartyModel.PartyName)}_{DateTime.Now.ToString("ddMMyyHHmmss")}.pdf")}";
 
             DependencyService.Get<ICSPdfSharp>().OsToPdf(filePath, htmlmodel);
             try
@@ -311,15 +310,14 @@ namespace SolriTor.Views.Pages
             try
             {
                 var viewModel = (Invoice)e.Item;
-                var party = await _database.GetPartyByCodeAsync(viewModel.PartyCode);
                 // The company database path is the one whose name holds "_" plus the company name
                 // with "/" removed, and the current company id in brackets; the open company's file
                 // (the year the bill was read from) comes first.
                 viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains($"_{viewModel.CompanyName.Replace("/", string.Empty)}") && t.Contains($"({Constant.objCurrenCom.ComId})")).OrderBy(t => Path.GetFileName(t) != Path.GetFileName(Constant.CompanyPath)).FirstOrDefault();
-                // This replaces the page's _database, so later party lookups on this page read
-                // from the tapped bill's company database.
-                _database = new SQLiteUtil(viewModel.ICompPath);
-                Company comp = await _database.GetCompanyAsync();
+                // The party and the company are read from the tapped bill's company database.
+                var billDatabase = new SQLiteUtil(viewModel.ICompPath);
+                var party = await billDatabase.GetPartyByCodeAsync(viewModel.PartyCode);
+                Company comp = await billDatabase.GetCompanyAsync();
                 // go to invoice page
                 await Navigation.PushAsync(new InvoiceItemPage(viewModel, party?.PartyName, party?.Address, comp) { Title = $"Invoice : {viewModel.InvoiceNumber}" });
             }

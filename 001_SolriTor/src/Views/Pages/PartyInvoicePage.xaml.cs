@@ -125,8 +125,8 @@ namespace SolriTor.Views.Pages
                 lblTitle.Text = _company.CompanyName;
                 lblSubTitle.Text = _PartyModel.PartyName;
                 _ = this.FindByName<Label>("FAddress").Text = _PartyModel.Address == null ? "" : _PartyModel.Address;
-                this.FindByName<Label>("FBroker").Text = "Broker : " + invoiceList[0].BrokerName;
-                this.FindByName<Label>("FBroker").Text += (invoiceList[0].BrokerPhno.Replace(",", string.Empty).Trim().Equals(string.Empty)) ? "" : "(" + invoiceList[0].BrokerPhno + ")";
+                this.FindByName<Label>("FBroker").Text = "Broker : " + invoiceList.FirstOrDefault()?.BrokerName;
+                this.FindByName<Label>("FBroker").Text += ((invoiceList.FirstOrDefault()?.BrokerPhno ?? "").Replace(",", string.Empty).Trim().Equals(string.Empty)) ? "" : "(" + invoiceList[0].BrokerPhno + ")";
                 _ = lstInventory.Height;
                 lstInventory.HeightRequest = Application.Current.MainPage.Height - 170;
                 CalcOnPicker.SelectedIndex = 0;
@@ -160,21 +160,21 @@ namespace SolriTor.Views.Pages
             {
                 if (string.IsNullOrEmpty(e.NewTextValue))
                 {
-                    AllPartyWiseGroup(invoiceList);
+                    AllPartyWiseGroup(isOnlyOverDue ? OverDueList : invoiceList);
                     return;
                 }
-                // Search matches anywhere in the invoice number, ignoring case. It always filters
-                // the full list, so an overdue-only view is replaced by every matching bill.
-                AllPartyWiseGroup(new List<Invoice>(invoiceList.Where(x => x.InvoiceNumber.ToLower().Contains(e.NewTextValue.ToLower())).ToList()));
+                // Search matches anywhere in the invoice number, ignoring case, among the bills
+                // the picker shows.
+                AllPartyWiseGroup(new List<Invoice>((isOnlyOverDue ? OverDueList : invoiceList).Where(x => x.InvoiceNumber.ToLower().Contains(e.NewTextValue.ToLower())).ToList()));
             }
             else
             {
                 if (string.IsNullOrEmpty(e.NewTextValue))
                 {
-                    lstInventory.ItemsSource = invoiceList;
+                    lstInventory.ItemsSource = isOnlyOverDue ? OverDueList : invoiceList;
                     return;
                 }
-                lstInventory.ItemsSource = invoiceList.Where(x => x.InvoiceNumber.ToLower().Contains(e.NewTextValue.ToLower()));
+                lstInventory.ItemsSource = (isOnlyOverDue ? OverDueList : invoiceList).Where(x => x.InvoiceNumber.ToLower().Contains(e.NewTextValue.ToLower()));
             }
         }
         public async void Handle_Clicked(object sender, EventArgs e)
@@ -206,16 +206,17 @@ namespace SolriTor.Views.Pages
             // the list is returned unchanged and the totals keep their previous text.
             if (sctdbillAmount > 0)
             {
-                // A blank rate is written back as "0", so the box shows the rate that was used.
-                InsertRate.Text = InsertRate.Text.Trim() == string.Empty ? "0" : InsertRate.Text.Trim();
-                decimal interestRate = Convert.ToDecimal(InsertRate.Text);
-                decimal dueDays = string.IsNullOrWhiteSpace(tbFixDays.Text) ? 0 : Convert.ToDecimal(tbFixDays.Text);
+                // A blank rate is written back as "0", so the box shows the rate that was used; a
+                // rate or day count that is not a number counts as 0.
+                InsertRate.Text = string.IsNullOrWhiteSpace(InsertRate.Text) ? "0" : InsertRate.Text.Trim();
+                decimal.TryParse(InsertRate.Text, out decimal interestRate);
+                decimal.TryParse(tbFixDays.Text, out decimal dueDays);
                 decimal interestAmount = 0;
                 decimal YearlyDays = new decimal(365);
                 // The day basis stays 365 unless a positive number is entered.
-                if (!string.IsNullOrWhiteSpace(tbDays.Text) && Convert.ToDecimal(tbDays.Text) > 0)
+                if (decimal.TryParse(tbDays.Text, out decimal days) && days > 0)
                 {
-                    YearlyDays = Convert.ToDecimal(tbDays.Text);
+                    YearlyDays = days;
                 }
                 selectedList.ForEach(t =>
                 {
@@ -246,10 +247,10 @@ namespace SolriTor.Views.Pages
                         interestAmount += t.Interest;
                     }
                 });
-                msgTotalInterest = totalCalc.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", interestAmount.ToString("0.##"));
+                msgTotalInterest = totalCalc.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", interestAmount);
                 // Net amount adds the interest to the gross bill total of the selection, not to
                 // the unpaid total.
-                msgNetAmount = NetAmount.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", (interestAmount + sctdbillAmount).ToString("0.##"));
+                msgNetAmount = NetAmount.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", interestAmount + sctdbillAmount);
             }
             return selectedList;
         }

@@ -140,9 +140,9 @@ namespace SolriTor.Views.Pages
                 TableBody = OrderColl,
                 PartyAdd = Constant.objCurrenCom.Address
             };
-            // The file name is "Ord_", the sanitised company name and a ddMMyyhhmmss timestamp, so
+            // The file name is "Ord_", the sanitised company name and a ddMMyyHHmmss timestamp, so
             // each export normally gets a new file.
-            pdfPath = Path.Combine(path, "Ord_" + FunAction.GetSafePath(PdfDs.CompNM) + "_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".pdf");
+            pdfPath = Path.Combine(path, "Ord_" + FunAction.GetSafePath(PdfDs.CompNM) + "_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
 
             if (string.IsNullOrEmpty(pdfPath) || !File.Exists(pdfPath))
             {

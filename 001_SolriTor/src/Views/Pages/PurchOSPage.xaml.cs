@@ -34,26 +34,28 @@ namespace SolriTor.Views.Pages
 
         private async void Switcher_Toggled(object sender, ToggledEventArgs e)
         {
-            // The list is reset before loading so that results from a previous toggle are not
-            // added twice.
+            // The list is reset before loading, so no earlier result stays while the new one
+            // loads.
             AllParty = new List<Party>();
             if (e.Value && Directory.Exists(Constant.SelFolderPath))
             {
                 lblSwitch.Text = "All Company";
                 ActivatorProcess(true);
+                // Each load gathers its rows in a list of its own, so loads that overlap do not
+                // add to one another.
+                var loaded = new List<Party>();
                 foreach (string compPath in Constant.GetAllCompanyPath())
                 {
                     _database = new SQLiteUtil(compPath);
-                    // The overdue flag is always false here, so the combined list ignores the Bill
-                    // Type picker.
-                    var result = await _database.GetPartyOSAsync(compPath, Constant.CreditorType, _fromDate, _toDate, Constant.PURCDN, "", false);
-                    AllParty.AddRange(result);
+                    // Index 1 of the picker is "Over Due", as in the single-company load.
+                    var result = await _database.GetPartyOSAsync(compPath, Constant.CreditorType, _fromDate, _toDate, Constant.PURCDN, "", BillPicker.SelectedIndex == 1);
+                    loaded.AddRange(result);
                 }
                 // Sorting by name before grouping by code decides which company's row
                 // FirstOrDefault returns, so the name, address and phone shown come from the
                 // alphabetically first entry. The balances of all companies are summed; for
                 // example 1200 and -200 become 1000.
-                AllParty = AllParty.OrderBy(t => t.PartyName).GroupBy(t => t.Code)
+                AllParty = loaded.OrderBy(t => t.PartyName).GroupBy(t => t.Code)
                                     .Select(t => new Party
                                     {
                                         Code = t.Key,
@@ -161,7 +163,8 @@ namespace SolriTor.Views.Pages
 
         private void BillPicker_SelectedIndexChanged(object sender, EventArgs e)
         {
-            UpdateAccount();
+            if (switcher.IsToggled) Switcher_Toggled(switcher, new ToggledEventArgs(true));
+            else UpdateAccount();
         }
     }
 }

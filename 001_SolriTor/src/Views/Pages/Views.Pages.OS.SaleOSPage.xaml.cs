@@ -41,14 +41,15 @@ namespace SolriTor.Views.Pages {
 
         /// <summary>
         /// This is async void, so it runs fire-and-forget from handlers. A toggle or picker change
-        /// while a load is running starts a second load on the same AllParty list.
+        /// while a load is running starts a second load, which gathers its rows in a list of its
+        /// own.
         /// </summary>
         private async void UpdateAccount()
         {
             try
             {
                 this.ActivatorProcess(true);
-                this.AllParty.Clear();
+                global::System.Collections.Generic.List<global::SolriTor.Models.SQLite.Party> loaded = new global::System.Collections.Generic.List<global::SolriTor.Models.SQLite.Party>();
                 // The mode is decided by the label text, not by the switch. If the company folder
                 // is missing, the switch can be on while the label still shows the current
                 // company.
@@ -62,14 +63,14 @@ namespace SolriTor.Views.Pages {
                         // Picker index 1 is "Over Due", and the search text is also passed to the
                         // query here.
                         global::System.Collections.Generic.List<global::SolriTor.Models.SQLite.Party> list = await this._database.GetPartyOSAsync(current, global::SolriTor.Utility.Constant.DebtorType, this._fromDate, this._toDate, global::SolriTor.Utility.Constant.SALDBN, this.txtSearch.Text, this.BillPicker.SelectedIndex == 1);
-                        this.AllParty.AddRange(list);
+                        loaded.AddRange(list);
                     }
                     // In all-company mode one customer can appear once per company, so rows are
                     // merged by Code. Balance is the sum across companies, and CompPath joins
                     // every source path with "|": paths "A" and "B" give "A|B". All other fields
                     // come from the first row in the group, so the name and address shown are
                     // those of whichever company was read first.
-                    this.AllParty = (from t in (from t in this.AllParty
+                    this.AllParty = (from t in (from t in loaded
                                                 group t by t.Code)
                                      select new global::SolriTor.Models.SQLite.Party
                                      {

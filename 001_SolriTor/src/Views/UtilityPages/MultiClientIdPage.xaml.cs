@@ -54,7 +54,7 @@ namespace SolriTor.Views.UtilityPages
                     string[] ab = csvPassword.Split(',');
                     for (int i = 0; i < rp.Count(); i++)
                     {
-                        lstClientIds.Add(new ClientIdModel() { ClientId = rp[i], csvPassword = ab[i] });
+                        lstClientIds.Add(new ClientIdModel() { ClientId = rp[i], csvPassword = i < ab.Length ? Uri.UnescapeDataString(ab[i]) : "" });
                     }
                     LstCId.ItemsSource = lstClientIds;
                 }
@@ -175,7 +175,7 @@ namespace SolriTor.Views.UtilityPages
                             {
                                 lstsavedcsv = csvPassword.Split(',').ToList();
                             }
-                            lstsavedcsv.Add(PasswordEntry.Text);
+                            lstsavedcsv.Add(Uri.EscapeDataString(PasswordEntry.Text));
                             Constant.AddUpdateProperties(Constant.csvPassword, string.Join(",", lstsavedcsv));
                         }
                         else

@@ -149,7 +149,7 @@ namespace SolriTor.Views.Pages.Ledger
 			// An existing file for the current data is shared again without being rebuilt.
 			if (string.IsNullOrEmpty(pdfPath) || !File.Exists(pdfPath))
 			{
-				pdfPath = Path.Combine(path, FunAction.GetSafePath(_partyModel.PartyName) + "_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".pdf");
+				pdfPath = Path.Combine(path, FunAction.GetSafePath(_partyModel.PartyName) + "_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
 				DependencyService.Get<ICSPdfSharp>().LedgerToPdf<Models.SQLite.Ledger>(pdfPath, htmlMod);
 			}
 			try

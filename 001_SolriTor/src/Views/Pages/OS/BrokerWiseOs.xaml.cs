@@ -49,8 +49,7 @@ namespace SolriTor.Views.Pages.OS
         {
             // The All report ignores the company switch; the list stays on the current company.
             if (WiseRpt == Constant.WiseReport.All) return;
-            // Cleared before the branch, so the per-company loop below starts from an empty list
-            // rather than adding to the previous results.
+            // Cleared before the branch, so no earlier result stays while the new one loads.
             AllBroker = new List<Party>();
             if (e.Value)
                 lblSwitch.Text = "All Company";
@@ -67,18 +66,21 @@ namespace SolriTor.Views.Pages.OS
             if (e.Value && Directory.Exists(Constant.SelFolderPath))
             {
                 ActivatorProcess(true);
+                // Each load gathers its rows in a list of its own, so loads that overlap do not
+                // add to one another.
+                var loaded = new List<Party>();
                 foreach (var compPath in Constant.GetAllCompanyPath())
                 {
                     _database = new SQLiteUtil(compPath);
                     var brokers = await _database.GetBrokerOSAsync(compPath, Constant.DebtorType, Constant.SALDBN,
                         txtSearch.Text, BillPicker.SelectedIndex == 1, WiseRpt, _fromDate, _toDate);
-                    AllBroker.AddRange(brokers);
+                    loaded.AddRange(brokers);
                 }
 
                 // Rows from every company are merged by WiseName: Balance is summed, CompPath
                 // joins each source path with "|" (e.g. two companies give "pathA|pathB"), and all
                 // other fields come from the group's first row only.
-                AllBroker = (from t in AllBroker
+                AllBroker = (from t in loaded
                              group t by t.WiseName into g
                              select new Party
                              {
@@ -202,11 +204,12 @@ namespace SolriTor.Views.Pages.OS
         }
 
         /// <summary>
-        /// Reloads only the current company even when the all-company switch is on.
+        /// Reloads every company while the all-company switch is on, else the current company.
         /// </summary>
         private void BillPicker_SelectedIndexChanged(object sender, EventArgs e)
         {
-            UpdateAccount();
+            if (switcher.IsToggled) Switcher_Toggled(switcher, new ToggledEventArgs(true));
+            else UpdateAccount();
         }
     }
 }

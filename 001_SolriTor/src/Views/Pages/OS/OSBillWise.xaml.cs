@@ -58,14 +58,12 @@ namespace SolriTor.Views.Pages.OS
         private async void lstInventory_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             var viewModel = ((Invoice)e.Item);
-            // The party is read from whichever database _database points at before it is reopened
-            // below.
-            Party party = await _database.GetPartyByCodeAsync(viewModel.PartyCode);
             // Picks the open company's file, else the first company path, containing the bill's
-            // company name with "/" removed, then reopens _database on it so the company details
-            // come from that bill's own file.
+            // company name with "/" removed, then reopens _database on it so the party and the
+            // company details come from that bill's own file.
             viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains(viewModel.CompanyName.Replace("/", string.Empty))).OrderBy(t => Path.GetFileName(t) != Path.GetFileName(Constant.CompanyPath)).FirstOrDefault();
             _database = new SQLiteUtil(viewModel.ICompPath);
+            Party party = await _database.GetPartyByCodeAsync(viewModel.PartyCode);
             Company m = await _database.GetCompanyAsync();
             await Navigation.PushAsync(new InvoiceItemPage(viewModel, party.PartyName, party.Address, m) { Title = "Invoice : " + viewModel.InvoiceNumber });
         }
@@ -150,10 +148,9 @@ namespace SolriTor.Views.Pages.OS
                 toDate = _toDate.ToString("dd/MM/yyyy")
             };
 
-            // The timestamp uses a 12-hour hour with no AM/PM, so the name changes each second but
-            // isn't unique across a day.
+            // The timestamp uses a 24-hour hour, so the name changes each second.
             var newFile = System.IO.Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments),
-                    $"{FunAction.GetSafePath(model.CompNM)}_{DateTime.Now.ToString("ddMMyyhhmmss")}.pdf");
+                    $"{FunAction.GetSafePath(model.CompNM)}_{DateTime.Now.ToString("ddMMyyHHmmss")}.pdf");
 
             DependencyService.Get<Services.ICSPdfSharp>().BillsToPdf(newFile, model, TableTempModel.GetBillWiseOSTableTemp());
             try

@@ -25,11 +25,11 @@ namespace SolriTor.Views.Pages.OS
             {
                 // The flag is read before it is flipped, so each tap reverses the order of the tap
                 // before it.
-                AllPartyWiseGroup(SortDueDay ? invoiceList.OrderBy(t => t.DueDays).ToList() : invoiceList.OrderByDescending(t => t.DueDays).ToList());
+                AllPartyWiseGroup(SortDueDay ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.DueDays).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.DueDays).ToList());
             }
             else
             {
-                AllCompPartyWiseGroup(SortDueDay ? invoiceList.OrderBy(t => t.DueDays).ToList() : invoiceList.OrderByDescending(t => t.DueDays).ToList());
+                AllCompPartyWiseGroup(SortDueDay ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.DueDays).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.DueDays).ToList());
             }
 
             // The due-day and amount flags are separate, so switching between columns keeps each
@@ -44,11 +44,11 @@ namespace SolriTor.Views.Pages.OS
             ApplyBtn.IsVisible = true;
             if (!IsAllCompany)
             {
-                AllPartyWiseGroup(sortAmount ? invoiceList.OrderBy(t => t.BillAmount).ToList() : invoiceList.OrderByDescending(t => t.BillAmount).ToList());
+                AllPartyWiseGroup(sortAmount ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillAmount).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillAmount).ToList());
             }
             else
             {
-                AllCompPartyWiseGroup(sortAmount ? invoiceList.OrderBy(t => t.BillAmount).ToList() : invoiceList.OrderByDescending(t => t.BillAmount).ToList());
+                AllCompPartyWiseGroup(sortAmount ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillAmount).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillAmount).ToList());
             }
             sortAmount = !sortAmount;
             ApplyBtn.Source = Constant.CalcIntImg;
@@ -105,9 +105,8 @@ namespace SolriTor.Views.Pages.OS
                 // whatever was set earlier.
                 msgInvoice = msgInvoice + "*Total Interest :* " + msgTotalInterest + "\n*Net Amount :* " + msgNetAmount;
 
-                // The number is converted to a string here, so a null PhoneNum lands in the catch
-                // block and shows the not-installed alert.
-                if (_PartyModel != null && _PartyModel.PhoneNum.ToString() != string.Empty)
+                // A party with no number gets the not-found alert.
+                if (_PartyModel != null && !string.IsNullOrEmpty(_PartyModel.PhoneNum))
                 {
                     // When the chat app cannot open for this number, the message is still offered
                     // without a recipient.
@@ -132,17 +131,18 @@ namespace SolriTor.Views.Pages.OS
             // the totals text and the share message values stay as they were.
             if (sctdbillAmount > 0)
             {
-                // A blank rate is written back as "0" so the field and the calculation agree.
-                InsertRate.Text = (InsertRate.Text.Trim() == string.Empty ? "0" : InsertRate.Text.Trim());
-                decimal interestRate = Convert.ToDecimal(InsertRate.Text);
-                decimal dueDays = string.IsNullOrWhiteSpace(tbFixDays.Text) ? 0 : Convert.ToDecimal(tbFixDays.Text);
+                // A blank rate is written back as "0" so the field and the calculation agree; a rate
+                // or day count that is not a number counts as 0.
+                InsertRate.Text = (string.IsNullOrWhiteSpace(InsertRate.Text) ? "0" : InsertRate.Text.Trim());
+                decimal.TryParse(InsertRate.Text, out decimal interestRate);
+                decimal.TryParse(tbFixDays.Text, out decimal dueDays);
                 decimal interestAmount = 0;
                 decimal YearlyDays = new decimal(365);
                 // A blank, zero or negative day count falls back to a 365-day year, which also
                 // keeps the divisor from being zero.
-                if (!string.IsNullOrWhiteSpace(tbDays.Text) && Convert.ToDecimal(tbDays.Text) > 0)
+                if (decimal.TryParse(tbDays.Text, out decimal days) && days > 0)
                 {
-                    YearlyDays = Convert.ToDecimal(tbDays.Text);
+                    YearlyDays = days;
                 }
                 selectedList.ForEach(t =>
                 {
@@ -175,12 +175,10 @@ namespace SolriTor.Views.Pages.OS
                     }
                 });
 
-                // The amount is turned into a string before formatting, so the currency specifier
-                // has nothing numeric to apply to and the text comes out as the plain number.
-                msgTotalInterest = totalCalc.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", interestAmount.ToString("0.##"));
+                msgTotalInterest = totalCalc.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", interestAmount);
                 // Net amount is the selected bills' total plus all interest, not the unpaid
                 // balance.
-                msgNetAmount = NetAmount.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", (interestAmount + sctdbillAmount).ToString("0.##"));
+                msgNetAmount = NetAmount.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", interestAmount + sctdbillAmount);
             }
 
             return selectedList;
@@ -254,11 +252,10 @@ namespace SolriTor.Views.Pages.OS
                 toDate = _toDate.ToString("dd/MM/yyyy")
             };
 
-            // A time stamp to the second keeps repeated exports from overwriting one another; the
-            // hh pattern is 12-hour, so the same time in the morning and evening produces the same
-            // name.
+            // A time stamp to the second, on a 24-hour clock, keeps repeated exports from
+            // overwriting one another.
             string targetFile = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments),
-                        reportModel.WiseName + "_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".pdf");
+                        reportModel.WiseName + "_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
 
             // The report is written to the file before it is shared, so the share request needs
             // this call to have produced the file.
@@ -306,14 +303,14 @@ namespace SolriTor.Views.Pages.OS
         {
             Invoice viewModel = (Invoice)e.Item;
 
-            Party biltyParty = await _database.GetPartyByCodeAsync(viewModel.PartyCode);
             // The company database is picked by matching the company name, with slashes removed,
             // against the known company paths, the open company's file first.
             viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains(viewModel.CompanyName.Replace("/", string.Empty))).OrderBy(t => Path.GetFileName(t) != Path.GetFileName(Constant.CompanyPath)).FirstOrDefault();
-            // This replaces the page's shared _database, so later queries on the page go to the
-            // tapped bill's company.
-            _database = new SQLiteUtil(viewModel.ICompPath);
-            var invoiceCompany = await _database.GetCompanyAsync();
+            // The party and the company are read from the tapped bill's company database; the
+            // page's own _database stays as it is.
+            var billDatabase = new SQLiteUtil(viewModel.ICompPath);
+            Party biltyParty = await billDatabase.GetPartyByCodeAsync(viewModel.PartyCode);
+            var invoiceCompany = await billDatabase.GetCompanyAsync();
             await Navigation.PushAsync(new InvoiceItemPage(viewModel, biltyParty.PartyName, biltyParty.Address, invoiceCompany) { Title = "Invoice : " + viewModel.InvoiceNumber });
         }
     }

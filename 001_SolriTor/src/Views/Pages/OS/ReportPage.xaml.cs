@@ -67,8 +67,8 @@ namespace SolriTor.Views.Pages.OS
         }
 
         /// <summary>
-        /// async void, so any exception is caught here and nothing reaches the caller. If a failure
-        /// happens before ActivatorProcess(false), the busy indicator stays on.
+        /// async void, so any exception is caught here, shown in an alert, and the busy indicator is
+        /// turned off.
         /// </summary>
         public async void InitLoad()
         {
@@ -121,10 +121,8 @@ namespace SolriTor.Views.Pages.OS
                     lstInventory.IsGroupingEnabled = true;
                     lstInventory.GroupDisplayBinding = new Binding("GroupKey");
                     lstInventory.GroupHeaderTemplate = BuildAllCompanyHeaderTemplate();
-                    // In the all-company branch the total is only bill amount minus paid amount.
-                    // Returns and TDS are not subtracted here, so this figure can differ from the
-                    // single-company total for the same invoices.
-                    totalAmtInvoice.Text = String.Format(new CultureInfo("hi-IN"), "{0:c}", invoiceList.Sum(t => t.BillAmount) - invoiceList.Sum(t => t.PaidAmount));
+                    // Net due, as in the single-company branch: bills minus returns, payments and TDS.
+                    totalAmtInvoice.Text = String.Format(new CultureInfo("hi-IN"), "{0:c}", invoiceList.Sum(t => t.BillAmount) - invoiceList.Sum(t => t.ReturnAmount + t.PaidAmount + t.TdsAmt));
                     OverDueList = invoiceList?.Where(t => Convert.ToInt32(t.OverDueDays) > 0)?.ToList();
                     if (isOnlyOverDue) { AllCompPartyWiseGroup(OverDueList); BillPicker.SelectedIndex = 1; }
                     else { AllCompPartyWiseGroup(invoiceList); }
@@ -145,9 +143,10 @@ namespace SolriTor.Views.Pages.OS
                 ActivatorProcess(false);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                ActivatorProcess(false);
+                await DisplayAlert("Error", ex.Message, "Ok");
             }
         }
 
@@ -181,9 +180,9 @@ namespace SolriTor.Views.Pages.OS
                 string partyName = list.First().CompanyName ?? "";
                 foreach (var w in list.ToList().GroupBy(t => new { t.PartyName }))
                 {
-                    // This sets a flag on the shared Invoice objects and never clears it.
-                    // Regrouping a sorted or filtered list can leave the flag on an invoice that
-                    // is no longer first for its party.
+                    // The flag is set on the shared Invoice objects; every other invoice of the
+                    // party has it cleared, so a regrouped list shows one header per party.
+                    w.ToList().ForEach(t => t.HeaderVisible = false);
                     w.First().HeaderVisible = true;
                 }
                 wiseInvoice.Add(new Grouping<string, Invoice>(partyName, list.ToList()));
@@ -268,15 +267,14 @@ namespace SolriTor.Views.Pages.OS
             {
                 if (string.IsNullOrEmpty(e.NewTextValue))
                 {
-                    AllPartyWiseGroup(this.invoiceList);
+                    AllPartyWiseGroup(isOnlyOverDue ? OverDueList : this.invoiceList);
                 }
                 else
                 {
                     // The match is case-insensitive and looks for the text anywhere in the bill
                     // number or the party name. A null field is treated as an empty string. The
-                    // search always runs over the full invoiceList, so it ignores the overdue
-                    // filter.
-                    AllPartyWiseGroup(invoiceList.Where(x => (x.InvoiceNumber ?? "").ToLower().Contains(e.NewTextValue.ToLower())
+                    // search runs over the bills the picker shows.
+                    AllPartyWiseGroup((isOnlyOverDue ? OverDueList : invoiceList).Where(x => (x.InvoiceNumber ?? "").ToLower().Contains(e.NewTextValue.ToLower())
                    || (x.PartyName ?? "").ToLower().Contains(e.NewTextValue.ToLower())).ToList());
                 }
             }
@@ -284,11 +282,11 @@ namespace SolriTor.Views.Pages.OS
             {
                 if (string.IsNullOrEmpty(e.NewTextValue))
                 {
-                    AllCompPartyWiseGroup(invoiceList);
+                    AllCompPartyWiseGroup(isOnlyOverDue ? OverDueList : invoiceList);
                 }
                 else
                 {                    
-                    AllCompPartyWiseGroup(invoiceList.Where(x => (x.InvoiceNumber ?? "").ToLower().Contains(e.NewTextValue.ToLower())
+                    AllCompPartyWiseGroup((isOnlyOverDue ? OverDueList : invoiceList).Where(x => (x.InvoiceNumber ?? "").ToLower().Contains(e.NewTextValue.ToLower())
                    || (x.PartyName ?? "").ToLower().Contains(e.NewTextValue.ToLower())).ToList());
                 }
             }
@@ -320,16 +318,15 @@ namespace SolriTor.Views.Pages.OS
 
         /// <summary>
         /// Each tap flips the direction: the first tap sorts oldest first, the next sorts newest
-        /// first. The sort runs over the full invoiceList, so an active search or overdue filter is
-        /// dropped.
+        /// first. The sort runs over the bills the picker shows, so an active search is dropped.
         /// </summary>
         private void Date_Tapped(object sender, EventArgs e)
         {
             ApplyBtn.IsVisible = true;
             if (!IsAllCompany)
-                AllPartyWiseGroup(sortDated ? invoiceList.OrderBy(t => t.BillDate).ToList() : invoiceList.OrderByDescending(t => t.BillDate).ToList()); 
+                AllPartyWiseGroup(sortDated ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillDate).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillDate).ToList()); 
             else
-                AllCompPartyWiseGroup(sortDated ? invoiceList.OrderBy(t => t.BillDate).ToList() : invoiceList.OrderByDescending(t => t.BillDate).ToList());
+                AllCompPartyWiseGroup(sortDated ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillDate).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillDate).ToList());
             
             // Flipped after sorting, so the stored flag gives the direction the next tap will use.
             sortDated = !sortDated;

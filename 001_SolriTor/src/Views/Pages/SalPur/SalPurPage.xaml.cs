@@ -297,7 +297,7 @@ namespace SolriTor.Views.Pages.SalPur
 				};
 				// The file name is the company name made path-safe plus a timestamp to the second,
 				// so exports in the same second share a name.
-				string docPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(data.CompNM) + "_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".pdf");
+				string docPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(data.CompNM) + "_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
 				DependencyService.Get<ICSPdfSharp>().SalesToPdf(docPath, data);
 
 				CustomWebView Htm = new CustomWebView();
@@ -330,7 +330,7 @@ namespace SolriTor.Views.Pages.SalPur
 					TitleNM = _TxnType == "SAL" ? "Billwise Sales Report" : "Purchase Report",
 					TableBody = BillReport.ToList()
 				};
-				string docPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(data.CompNM) + "_" + DateTime.Now.ToString("ddMMyyhhmmss") + ".pdf");
+				string docPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(data.CompNM) + "_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
 				DependencyService.Get<ICSPdfSharp>().BillsToPdf(docPath, data, 
 					Models.TempModel.TableTempModel.GetSaleBillWiseTemp());
 

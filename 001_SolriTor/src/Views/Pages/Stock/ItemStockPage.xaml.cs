@@ -103,9 +103,8 @@ namespace SolriTor.Views.Pages.Stock
 
         void updateTotals()
         {
-            // With an empty source the visibility and ItemsSource step is skipped, so the list
-            // keeps whatever it showed before. The totals below still run and come out as 0.0 and
-            // 0.00.
+            // With an empty source the visibility step is skipped and the list is emptied. The
+            // totals below still run and come out as 0.0 and 0.00.
             if (_currentItemSource.Count > 0)
             {
                 // Only the first row's IsTwoFld is checked, and the choice is then applied to
@@ -113,9 +112,8 @@ namespace SolriTor.Views.Pages.Stock
                 // alive.
                 if (!_currentItemSource.FirstOrDefault().IsTwoFld)
                 {
-                    // IF1 and IF2 are lower-cased before comparing, but RF1 and RF2 are compared
-                    // exactly, so "Nos" in RF1 or RF2 falls through to the else branch.
-                    if ((_objStockMaster.IF1.ToLower() == "nos" && _objStockMaster.IF2.ToLower() == "nos") && (_objStockMaster.RF1 == "nos" && _objStockMaster.RF2 == "nos"))
+                    // The units are compared in lower case.
+                    if ((_objStockMaster.IF1.ToLower() == "nos" && _objStockMaster.IF2.ToLower() == "nos") && (_objStockMaster.RF1.ToLower() == "nos" && _objStockMaster.RF2.ToLower() == "nos"))
                     {
                         totOpeningQnty.IsVisible = false;
                         totProdQnty.IsVisible = false;
@@ -143,6 +141,8 @@ namespace SolriTor.Views.Pages.Stock
                     lstStockItems.ItemsSource = _currentItemSource;
                 }
             }
+            else
+                lstStockItems.ItemsSource = null;
 
             // Totals are written in a posted callback, so they can land after a later search or
             // toggle has already replaced _currentItemSource.
@@ -150,18 +150,16 @@ namespace SolriTor.Views.Pages.Stock
             {
                 if (chkSkipZero.IsChecked)
                 {
-                    // The totals filter each column on only one closing figure, Nos for the Nos
-                    // totals and Qnty for the Qnty totals. The rows shown in the list use an
-                    // either-or test instead, so these totals can differ from the sum of the
-                    // visible rows.
-                    this.totOpeningNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0).Sum(t => t.OpeningNos)).ToString("0.0");
-                    this.totOpeningQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.OpeningQnty)).ToString("0.00");
-                    this.totProdNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0).Sum(t => t.ProdNos)).ToString("0.0");
-                    this.totProdQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.ProdQnty)).ToString("0.00");
-                    this.totDespNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0).Sum(t => t.DespNos)).ToString("0.0");
-                    this.totDespQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.DespQnty)).ToString("0.00");
-                    this.totClosingNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0).Sum(t => t.ClosingNos)).ToString("0.0");
-                    this.totClosingQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.ClosingQnty)).ToString("0.00");
+                    // The totals add up the rows the list shows: those with a closing Nos or
+                    // Qnty.
+                    this.totOpeningNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.OpeningNos)).ToString("0.0");
+                    this.totOpeningQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.OpeningQnty)).ToString("0.00");
+                    this.totProdNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.ProdNos)).ToString("0.0");
+                    this.totProdQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.ProdQnty)).ToString("0.00");
+                    this.totDespNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.DespNos)).ToString("0.0");
+                    this.totDespQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.DespQnty)).ToString("0.00");
+                    this.totClosingNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.ClosingNos)).ToString("0.0");
+                    this.totClosingQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.ClosingQnty)).ToString("0.00");
                 }
                 else
                 {
