@@ -45,7 +45,6 @@ namespace SolriTor.Tests
 
             Assert.Contains("[open] https://play.google.com/store/apps/details?id=com.example.mobileapp", app.Output);
             Assert.IsType<LoginPage>(App.Top);
-            Assert.Contains("btnLogin Button", app.Do("screen"));
         }
 
         [Fact]

@@ -79,6 +79,10 @@ namespace SolriTor.Tests
 
             Assert.Equal(new[] { "0: Bharat Traders | SA | 103", "1: Asha Fabrics | SA | 102", "2: Asha Fabrics | SA | 101" }, Rows(screen).Select(r => string.Join(" | ", r.Split(" | ").Take(3))));
             Assert.Contains("lblTotAmt Label \"₹85,000.00\"", screen);
+
+            // With every company listed, each bill opens with its own company's party.
+            app.Do("tap switcher", "shows 4: Asha Fabrics", "row lstTransactions 0", "shows Mehul Prints", "back", "row lstTransactions 4");
+            Assert.Contains("- Label \"Asha Fabrics\"", app.Screen("Invoice No : 101"));
         }
 
         [Fact]
@@ -100,8 +104,11 @@ namespace SolriTor.Tests
             // All companies stay listed when the bill option changes.
             app.Do("back", "tap switcher", "shows 0: Direct | ₹27,300.00", "pick BillPicker 1");
             Assert.Equal(new[] { "0: Direct | ₹6,300.00", "1: Mahesh Broker | ₹52,500.00" }, Rows(app.Screen("0: Direct | ₹6,300.00")));
+            // After two date sorts, only the party's first bill carries its name.
+            app.Do("row DAccount 1", "shows | 61", "tap Date~", "tap Date~");
+            Assert.StartsWith("0: Asha Fabrics | [ ]  | 101", Assert.Single(Rows(app.Do("screen")), r => r.Contains("Asha Fabrics")));
 
-            app.Do("back", "pick picker 3", "tap Generate Report");
+            app.Do("back", "back", "pick picker 3", "tap Generate Report");
             var areas = app.Screen("1: Ring Road");
             Assert.Equal(new[] { "0: Kalbadevi | ₹21,000.00", "1: Ring Road | ₹64,000.00" }, Rows(areas));
             app.Do("back", "pick picker 4", "tap Generate Report");
