@@ -32,13 +32,6 @@ namespace SolriTor.Tests
             return pages;
         }
 
-        /// <summary>Changes the synced company file as the accounting program would have.</summary>
-        static void Sql(App app, string file, string sql)
-        {
-            using var db = new SQLite.SQLiteConnection(System.IO.Path.Combine(app.Documents, "DEMO", "Textile", file));
-            db.Execute(sql);
-        }
-
         /// <summary>A row source of the numbers 1 to n for INSERT ... SELECT.</summary>
         static string Numbers(int n) => $"(WITH RECURSIVE c(n) AS (SELECT 1 UNION ALL SELECT n + 1 FROM c WHERE n < {n}) SELECT n FROM c)";
 
@@ -121,8 +114,8 @@ namespace SolriTor.Tests
         public void ALongServiceInvoiceGoesOnOverFreshPages()
         {
             using var app = App.OpenSampleCompany();
-            Sql(app, "fas26_Solri Textiles (ST).sqlite", $"INSERT INTO InvoiceItem SELECT '102', 'SA', 'P001', '2026-11-20 00:00:00', 'IS', 'SALSA', 1 + n, 'Q01', 'Service ' || n, 'Work ' || n, '9988', 1, 1, 1, 100, 5, 100 FROM {Numbers(19)}");
-            Sql(app, "fas26_Solri Textiles (ST).sqlite", "UPDATE Party SET Address = '5 Textile Market, Behind the Old Railway Goods Yard, Ring Road, Surat, Gujarat' WHERE Code = 'P001'");
+            app.Sql("fas26_Solri Textiles (ST).sqlite", $"INSERT INTO InvoiceItem SELECT '102', 'SA', 'P001', '2026-11-20 00:00:00', 'IS', 'SALSA', 1 + n, 'Q01', 'Service ' || n, 'Work ' || n, '9988', 1, 1, 1, 100, 5, 100 FROM {Numbers(19)}");
+            app.Sql("fas26_Solri Textiles (ST).sqlite", "UPDATE Party SET Address = '5 Textile Market, Behind the Old Railway Goods Yard, Ring Road, Surat, Gujarat' WHERE Code = 'P001'");
             app.Do("tap [Sales]", "pick GroupPicker 0", "date FromDate 2026-04-01", "date ToDate 2027-03-31", "shows # Bharat Traders", "row lstTransactions 1", "shows 19: Service 19");
 
             HeadlessPlatform.Run(() => Xamarin.Forms.Application.Current.Properties[Constant.strClientId] = "76O003");
@@ -175,8 +168,8 @@ namespace SolriTor.Tests
         public void AChallanOfManyRollsCountsEveryRoll()
         {
             using var app = App.OpenSampleCompany();
-            Sql(app, "CommonOrder.sqlite", $"INSERT INTO FSCH SELECT 'ST', 'SALSA', '201', '2026-12-09 00:00:00', 'DS', 'P001', 'Q01', 100 + n, 1, 1, 1, 0.5 FROM {Numbers(160)}");
-            Sql(app, "CommonOrder.sqlite", "UPDATE Party SET PartyName = 'Asha Fabrics and Garments Private Ltd' WHERE Code = 'P001'");
+            app.Sql("CommonOrder.sqlite", $"INSERT INTO FSCH SELECT 'ST', 'SALSA', '201', '2026-12-09 00:00:00', 'DS', 'P001', 'Q01', 100 + n, 1, 1, 1, 0.5 FROM {Numbers(160)}");
+            app.Sql("CommonOrder.sqlite", "UPDATE Party SET PartyName = 'Asha Fabrics and Garments Private Ltd' WHERE Code = 'P001'");
 
             app.Do("tap [Challan]", "date FromDate 2026-12-01", "date ToDate 2026-12-31", "shows 1: Asha Fabrics", "row lstChallans 1", "shows Challan No : 201", "tap [pdf]");
 

@@ -123,6 +123,13 @@ namespace SolriTor.Tests
             return app;
         }
 
+        /// <summary>Changes a synced company file of the Textile folder as the accounting program would have.</summary>
+        public void Sql(string file, string sql)
+        {
+            using var db = new SQLite.SQLiteConnection(Path.Combine(Documents, "DEMO", "Textile", file));
+            db.Execute(sql);
+        }
+
         /// <summary>Joins as a member with the given device id.</summary>
         public App JoinAs(string deviceId, string clientId = "DEMO")
         {

@@ -40,6 +40,21 @@ namespace SolriTor.Tests
         }
 
         [Fact]
+        public void AFolderTheServerNoLongerHasGivesWayToItsFirstFolder()
+        {
+            using var app = new App().Start().LoginAsAdmin();
+            // "Tex" is part of "Textile", but no folder of the server's.
+            HeadlessPlatform.Run(() => Xamarin.Forms.Application.Current.Properties[Constant.SelectedFolder] = "Tex");
+
+            app.Do("menu", "row ListViewMenu 0");
+            app.SyncBehindTheCheck();
+
+            App.WaitFor(() => Directory.Exists(Folder(app)) && Files(app).Length == 4);
+            Assert.Equal("Textile", App.Property(Constant.SelectedFolder));
+            Assert.Equal(4, Files(app).Length);
+        }
+
+        [Fact]
         public void AMemberSyncGetsOnlyItsCompaniesAndRights()
         {
             using var app = new App().Start().JoinAs("5a0c3e7d91b2f648").SyncBehindTheCheck();

@@ -120,6 +120,31 @@ namespace SolriTor.Tests
         }
 
         [Fact]
+        public void ABrokersBillsOfEveryCompanyNetTheirReturnsAndTds()
+        {
+            using var app = App.OpenSampleCompany();
+            app.Sql("fas26_Solri Textiles (ST).sqlite", "UPDATE Invoice SET ReturnAmount = 1000, TdsAmt = 500 WHERE InvoiceNumber = '101'");
+
+            app.Do("tap [SalesOs]", "pick picker 2", "tap Generate Report", "shows 1: Mahesh Broker", "tap switcher", "shows All Company", "shows 0: Direct | ₹27,300.00", "row DAccount 1");
+
+            // 20,000 + 32,500 + 31,500 due, less the return and the TDS of bill 101.
+            app.Screen("# Solri Textiles", "totalAmtInvoice Label \"₹82,500.00\"");
+        }
+
+        [Fact]
+        public void ABrokersBillsThatCannotLoadSaySoAndStopWaiting()
+        {
+            using var app = App.OpenSampleCompany();
+            app.Sql("fas26_Solri Textiles (ST).sqlite", "DELETE FROM Company");
+
+            app.Do("tap [SalesOs]", "pick picker 2", "tap Generate Report", "shows 1: Mahesh Broker", "row DAccount 1");
+            App.WaitFor(() => HeadlessPlatform.Alerts.Count > 0);
+
+            Assert.StartsWith("Error: ", Assert.Single(HeadlessPlatform.Alerts));
+            Assert.DoesNotContain("ActivityIndi", app.Do("screen"));
+        }
+
+        [Fact]
         public void PurchaseOutstandingOpensTheSuppliersBills()
         {
             using var app = App.OpenSampleCompany();
