@@ -468,14 +468,12 @@ namespace SolriTor.Droid
             {
                 List<string> _lstValue = _model.Party.Address.Trim().SplitInParts(72).ToList();
 
+                var largestCount = _lstValue.Count;
+                for (int i = 0, l = largestCount; i < l; i++)
                 {
-                    var largestCount = _lstValue.Count;
-                    for (int i = 0, l = largestCount; i < l; i++)
-                    {
-                        if (_lstValue.Count >= i + 1)
-                            writeText(cb, _lstValue[i] ?? "", 35, top_mrg, f_cn, 9);
-                        Hline++;
-                    }
+                    if (_lstValue.Count >= i + 1)
+                        writeText(cb, _lstValue[i] ?? "", 35, top_mrg, f_cn, 9);
+                    Hline++;
                 }
             }
             else

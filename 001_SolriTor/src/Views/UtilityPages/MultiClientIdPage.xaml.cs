@@ -408,7 +408,8 @@ namespace SolriTor.Views.UtilityPages
                     if (index >= 0)
                     {
                         sutArr.RemoveAt(index);
-                        passArr.RemoveAt(index);
+                        if (index < passArr.Count)
+                            passArr.RemoveAt(index);
                     }
                     Constant.AddUpdateProperties(Constant.csvClids, string.Join(",", sutArr));
                     Constant.AddUpdateProperties(Constant.csvPassword, string.Join(",", passArr));

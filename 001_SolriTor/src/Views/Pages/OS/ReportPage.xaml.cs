@@ -94,8 +94,8 @@ namespace SolriTor.Views.Pages.OS
                     // it as rupees with Indian digit grouping.
                     totalAmtInvoice.Text = String.Format(new CultureInfo("hi-IN"), "{0:c}", totbillAmount - (totreturnAmount + totpaidAmount + totalTdsAmount));
                     // OverDueList is taken once, at load time. Later searches and sorts rebuild
-                    // from invoiceList, not from this list. Convert.ToInt32 will throw on a value
-                    // that is not numeric, and that exception is swallowed by the catch below.
+                    // from it while the picker shows overdue bills only. Convert.ToInt32 will throw
+                    // on a value that is not numeric, and the catch below reports that exception.
                     OverDueList = invoiceList?.Where(t => Convert.ToInt32(t.OverDueDays) > 0)?.ToList();
                     lstInventory.IsGroupingEnabled = true;
                     lstInventory.GroupDisplayBinding = new Binding("GroupKey");
