@@ -23,9 +23,9 @@ namespace SolriTor.Views.Pages
             ApplyBtn.Source = Constant.CalcIntImg;
             ApplyBtn.IsVisible = true;
             if (!IsAllCompany)
-                lstInventory.ItemsSource = sortDated ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillDate) : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillDate);
+                lstInventory.ItemsSource = sortDated ? shownList.OrderBy(t => t.BillDate) : shownList.OrderByDescending(t => t.BillDate);
             else
-                AllPartyWiseGroup(sortDated ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillDate).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillDate).ToList());
+                AllPartyWiseGroup(sortDated ? shownList.OrderBy(t => t.BillDate).ToList() : shownList.OrderByDescending(t => t.BillDate).ToList());
             // The flag flips after sorting. It starts false, so the first tap sorts newest first
             // and the next tap oldest first.
             sortDated = !sortDated;
@@ -39,9 +39,9 @@ namespace SolriTor.Views.Pages
             ApplyBtn.Source = Constant.CalcIntImg;
             ApplyBtn.IsVisible = true;
             if (!IsAllCompany)
-                lstInventory.ItemsSource = SortDueDay ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.DueDays) : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.DueDays);
+                lstInventory.ItemsSource = SortDueDay ? shownList.OrderBy(t => t.DueDays) : shownList.OrderByDescending(t => t.DueDays);
             else
-                AllPartyWiseGroup(SortDueDay ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.DueDays).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.DueDays).ToList());
+                AllPartyWiseGroup(SortDueDay ? shownList.OrderBy(t => t.DueDays).ToList() : shownList.OrderByDescending(t => t.DueDays).ToList());
             // Same toggle as the date sort: the first tap puts the largest DueDays first.
             SortDueDay = !SortDueDay;
             this.FindByName<Label>(nameof(FAddress)).Text = _PartyModel.Address;
@@ -52,9 +52,9 @@ namespace SolriTor.Views.Pages
         {
             ApplyBtn.IsVisible = true;
             if (!IsAllCompany)
-                lstInventory.ItemsSource = sortAmount ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillAmount) : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillAmount);
+                lstInventory.ItemsSource = sortAmount ? shownList.OrderBy(t => t.BillAmount) : shownList.OrderByDescending(t => t.BillAmount);
             else
-                AllPartyWiseGroup(sortAmount ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillAmount).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillAmount).ToList());
+                AllPartyWiseGroup(sortAmount ? shownList.OrderBy(t => t.BillAmount).ToList() : shownList.OrderByDescending(t => t.BillAmount).ToList());
             // Same toggle as the date sort: the first tap puts the largest amount first.
             sortAmount = !sortAmount;
             this.FindByName<Label>(nameof(FAddress)).Text = _PartyModel.Address;

@@ -26,6 +26,8 @@ namespace SolriTor.Views.Pages
         bool sortDated = true, SortDueDay = true, sortAmount = true, isLoaded = false;
         List<string> options = new List<string>();
         private List<Invoice> OverDueList;
+        /// <summary>The bills the picker shows: the overdue ones only, or all.</summary>
+        private List<Invoice> shownList => isOnlyOverDue ? OverDueList : invoiceList;
         private bool isOnlyOverDue;
         string msgTotalInterest = "";
         string msgNetAmount = "";
@@ -160,21 +162,21 @@ namespace SolriTor.Views.Pages
             {
                 if (string.IsNullOrEmpty(e.NewTextValue))
                 {
-                    AllPartyWiseGroup(isOnlyOverDue ? OverDueList : invoiceList);
+                    AllPartyWiseGroup(shownList);
                     return;
                 }
                 // Search matches anywhere in the invoice number, ignoring case, among the bills
                 // the picker shows.
-                AllPartyWiseGroup(new List<Invoice>((isOnlyOverDue ? OverDueList : invoiceList).Where(x => x.InvoiceNumber.ToLower().Contains(e.NewTextValue.ToLower())).ToList()));
+                AllPartyWiseGroup(new List<Invoice>(shownList.Where(x => x.InvoiceNumber.ToLower().Contains(e.NewTextValue.ToLower())).ToList()));
             }
             else
             {
                 if (string.IsNullOrEmpty(e.NewTextValue))
                 {
-                    lstInventory.ItemsSource = isOnlyOverDue ? OverDueList : invoiceList;
+                    lstInventory.ItemsSource = shownList;
                     return;
                 }
-                lstInventory.ItemsSource = (isOnlyOverDue ? OverDueList : invoiceList).Where(x => x.InvoiceNumber.ToLower().Contains(e.NewTextValue.ToLower()));
+                lstInventory.ItemsSource = shownList.Where(x => x.InvoiceNumber.ToLower().Contains(e.NewTextValue.ToLower()));
             }
         }
         public async void Handle_Clicked(object sender, EventArgs e)

@@ -25,11 +25,11 @@ namespace SolriTor.Views.Pages.OS
             {
                 // The flag is read before it is flipped, so each tap reverses the order of the tap
                 // before it.
-                AllPartyWiseGroup(SortDueDay ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.DueDays).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.DueDays).ToList());
+                AllPartyWiseGroup(SortDueDay ? shownList.OrderBy(t => t.DueDays).ToList() : shownList.OrderByDescending(t => t.DueDays).ToList());
             }
             else
             {
-                AllCompPartyWiseGroup(SortDueDay ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.DueDays).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.DueDays).ToList());
+                AllCompPartyWiseGroup(SortDueDay ? shownList.OrderBy(t => t.DueDays).ToList() : shownList.OrderByDescending(t => t.DueDays).ToList());
             }
 
             // The due-day and amount flags are separate, so switching between columns keeps each
@@ -44,11 +44,11 @@ namespace SolriTor.Views.Pages.OS
             ApplyBtn.IsVisible = true;
             if (!IsAllCompany)
             {
-                AllPartyWiseGroup(sortAmount ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillAmount).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillAmount).ToList());
+                AllPartyWiseGroup(sortAmount ? shownList.OrderBy(t => t.BillAmount).ToList() : shownList.OrderByDescending(t => t.BillAmount).ToList());
             }
             else
             {
-                AllCompPartyWiseGroup(sortAmount ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillAmount).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillAmount).ToList());
+                AllCompPartyWiseGroup(sortAmount ? shownList.OrderBy(t => t.BillAmount).ToList() : shownList.OrderByDescending(t => t.BillAmount).ToList());
             }
             sortAmount = !sortAmount;
             ApplyBtn.Source = Constant.CalcIntImg;

@@ -36,6 +36,8 @@ namespace SolriTor.Views.Pages.OS
 
         List<Invoice> invoiceList { get; set; }
         List<Invoice> OverDueList;
+        /// <summary>The bills the picker shows: the overdue ones only, or all.</summary>
+        List<Invoice> shownList => isOnlyOverDue ? OverDueList : invoiceList;
         bool isOnlyOverDue = false;
         bool sortDated = true;
         bool SortDueDay = true;
@@ -267,14 +269,14 @@ namespace SolriTor.Views.Pages.OS
             {
                 if (string.IsNullOrEmpty(e.NewTextValue))
                 {
-                    AllPartyWiseGroup(isOnlyOverDue ? OverDueList : this.invoiceList);
+                    AllPartyWiseGroup(shownList);
                 }
                 else
                 {
                     // The match is case-insensitive and looks for the text anywhere in the bill
                     // number or the party name. A null field is treated as an empty string. The
                     // search runs over the bills the picker shows.
-                    AllPartyWiseGroup((isOnlyOverDue ? OverDueList : invoiceList).Where(x => (x.InvoiceNumber ?? "").ToLower().Contains(e.NewTextValue.ToLower())
+                    AllPartyWiseGroup(shownList.Where(x => (x.InvoiceNumber ?? "").ToLower().Contains(e.NewTextValue.ToLower())
                    || (x.PartyName ?? "").ToLower().Contains(e.NewTextValue.ToLower())).ToList());
                 }
             }
@@ -282,11 +284,11 @@ namespace SolriTor.Views.Pages.OS
             {
                 if (string.IsNullOrEmpty(e.NewTextValue))
                 {
-                    AllCompPartyWiseGroup(isOnlyOverDue ? OverDueList : invoiceList);
+                    AllCompPartyWiseGroup(shownList);
                 }
                 else
                 {                    
-                    AllCompPartyWiseGroup((isOnlyOverDue ? OverDueList : invoiceList).Where(x => (x.InvoiceNumber ?? "").ToLower().Contains(e.NewTextValue.ToLower())
+                    AllCompPartyWiseGroup(shownList.Where(x => (x.InvoiceNumber ?? "").ToLower().Contains(e.NewTextValue.ToLower())
                    || (x.PartyName ?? "").ToLower().Contains(e.NewTextValue.ToLower())).ToList());
                 }
             }
@@ -324,9 +326,9 @@ namespace SolriTor.Views.Pages.OS
         {
             ApplyBtn.IsVisible = true;
             if (!IsAllCompany)
-                AllPartyWiseGroup(sortDated ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillDate).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillDate).ToList()); 
+                AllPartyWiseGroup(sortDated ? shownList.OrderBy(t => t.BillDate).ToList() : shownList.OrderByDescending(t => t.BillDate).ToList()); 
             else
-                AllCompPartyWiseGroup(sortDated ? (isOnlyOverDue ? OverDueList : invoiceList).OrderBy(t => t.BillDate).ToList() : (isOnlyOverDue ? OverDueList : invoiceList).OrderByDescending(t => t.BillDate).ToList());
+                AllCompPartyWiseGroup(sortDated ? shownList.OrderBy(t => t.BillDate).ToList() : shownList.OrderByDescending(t => t.BillDate).ToList());
             
             // Flipped after sorting, so the stored flag gives the direction the next tap will use.
             sortDated = !sortDated;

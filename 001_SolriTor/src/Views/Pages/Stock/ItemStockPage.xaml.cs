@@ -103,6 +103,9 @@ namespace SolriTor.Views.Pages.Stock
 
         void updateTotals()
         {
+            // With skip-zero checked, the list and the totals keep the rows with a closing Nos or
+            // Qnty.
+            bool shown(StockItemModel t) => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0;
             // With an empty source the visibility step is skipped and the list is emptied. The
             // totals below still run and come out as 0.0 and 0.00.
             if (_currentItemSource.Count > 0)
@@ -134,7 +137,7 @@ namespace SolriTor.Views.Pages.Stock
 
                 if (chkSkipZero.IsChecked)
                 {
-                    lstStockItems.ItemsSource = _currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0);
+                    lstStockItems.ItemsSource = _currentItemSource.Where(shown);
                 }
                 else
                 {
@@ -150,16 +153,14 @@ namespace SolriTor.Views.Pages.Stock
             {
                 if (chkSkipZero.IsChecked)
                 {
-                    // The totals add up the rows the list shows: those with a closing Nos or
-                    // Qnty.
-                    this.totOpeningNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.OpeningNos)).ToString("0.0");
-                    this.totOpeningQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.OpeningQnty)).ToString("0.00");
-                    this.totProdNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.ProdNos)).ToString("0.0");
-                    this.totProdQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.ProdQnty)).ToString("0.00");
-                    this.totDespNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.DespNos)).ToString("0.0");
-                    this.totDespQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.DespQnty)).ToString("0.00");
-                    this.totClosingNos.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.ClosingNos)).ToString("0.0");
-                    this.totClosingQnty.Text = (_currentItemSource.Where(t => Convert.ToDouble(t.DisplayClosingNos) != 0 || Convert.ToDouble(t.DisplayClosingQnty) != 0).Sum(t => t.ClosingQnty)).ToString("0.00");
+                    this.totOpeningNos.Text = (_currentItemSource.Where(shown).Sum(t => t.OpeningNos)).ToString("0.0");
+                    this.totOpeningQnty.Text = (_currentItemSource.Where(shown).Sum(t => t.OpeningQnty)).ToString("0.00");
+                    this.totProdNos.Text = (_currentItemSource.Where(shown).Sum(t => t.ProdNos)).ToString("0.0");
+                    this.totProdQnty.Text = (_currentItemSource.Where(shown).Sum(t => t.ProdQnty)).ToString("0.00");
+                    this.totDespNos.Text = (_currentItemSource.Where(shown).Sum(t => t.DespNos)).ToString("0.0");
+                    this.totDespQnty.Text = (_currentItemSource.Where(shown).Sum(t => t.DespQnty)).ToString("0.00");
+                    this.totClosingNos.Text = (_currentItemSource.Where(shown).Sum(t => t.ClosingNos)).ToString("0.0");
+                    this.totClosingQnty.Text = (_currentItemSource.Where(shown).Sum(t => t.ClosingQnty)).ToString("0.00");
                 }
                 else
                 {
