@@ -1,9 +1,0 @@
-using Xamarin.Forms;
-
-namespace SolriTor.Views.Pages
-
-{
-    public partial class PartyInvoicePage : ContentPage
-    {
-    }
-}
