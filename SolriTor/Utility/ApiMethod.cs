@@ -15,14 +15,14 @@ namespace SolriTor.Utility
         public static string SaveAccessMenuesUrl => "api/SaveAccessMenues";
 
         public static string LoginUrl(string clientId, string password) => $"api/Login?clientId={EscapeDataString(clientId)}&password={EscapeDataString(password)}";
-        public static string ChkAppVAsync() => $"api/CheckAppVersion?{Client}&appVersion={EscapeDataString(Constant.AppVersion)}";
+        public static string CheckAppVersionUrl() => $"api/CheckAppVersion?{Client}&appVersion={EscapeDataString(Constant.AppVersion)}";
         public static string GetSyncPathsUrl() => $"api/GetSyncPaths?{Client}";
         public static string GetSoftPathsUrl() => $"api/GetSoftPaths?{Client}&imeiNumber={EscapeDataString(Constant.IMEINumber)}";
         public static string DownloadUrl(string folder) => $"api/Download?{Client}&folder={EscapeDataString(folder)}";
         public static string MemberUrl(string folder) => $"api/MemberDownload?{Client}&imeiNumber={EscapeDataString(Constant.IMEINumber)}&folder={EscapeDataString(folder)}";
         public static string GetAccessListUrl(string folder) => $"api/GetAccessList?{Client}&imeiNumber={EscapeDataString(Constant.IMEINumber)}&folder={EscapeDataString(folder)}";
         public static string DeleteUrl(string company) => $"api/DeleteCompany?{Client}&folder={EscapeDataString(Constant.GetProperties(Constant.SelectedFolder))}&company={EscapeDataString(company)}";
-        public static string LastAsyncUrl() => $"api/LastSync?{Client}&folder={EscapeDataString(Constant.GetProperties(Constant.SelectedFolder))}";
+        public static string LastSyncUrl() => $"api/LastSync?{Client}&folder={EscapeDataString(Constant.GetProperties(Constant.SelectedFolder))}";
         public static string CheckActiveMemberUrl(string deviceId) => $"api/CheckActiveMember?{Client}&imeiNumber={EscapeDataString(deviceId)}";
         public static string GetClientStatusUrl() => $"api/GetClientStatus?{Client}";
         public static string IsActiveMemberUrl(string imei) => $"api/IsActiveMember?{Client}&imeiNumber={EscapeDataString(imei)}";

@@ -635,7 +635,7 @@ namespace SolriTor.Utility
             return res;
         }
 
-        public async Task<List<Invoice>> GetInvoicebyWiseAsync(string txnType , string FiledValue, Constant.WiseReport wise)
+        public async Task<List<Invoice>> GetInvoicebyWiseAsync(string txnType , string FieldValue, Constant.WiseReport wise)
         {
             var query = $"SELECT * FROM Invoice Inner JOIN Party ON Party.Code = Invoice.PartyCode WHERE {GetInvIsPaidQuery("Invoice")}  AND Invoice.TxnType IN ({txnType})";
             var args = new List<object>();
@@ -643,25 +643,25 @@ namespace SolriTor.Utility
             {
                 case Constant.WiseReport.PartyWise:
                     query += " AND Trim(Invoice.PartyCode) = ?" ;
-                    args.Add(FiledValue.Trim());
+                    args.Add(FieldValue.Trim());
                     break;
 
                 case Constant.WiseReport.BrokerWise:
                     query += " AND Trim(Invoice.BrokerName) = ?";
-                    args.Add(FiledValue.Trim());
+                    args.Add(FieldValue.Trim());
                     break;
                 case Constant.WiseReport.AreaWise:
                     query += " AND Trim(Party.Area) = ?";
-                    args.Add(FiledValue.Trim());
+                    args.Add(FieldValue.Trim());
 
                     break;
                 case Constant.WiseReport.PaeryGroupWise:
                     query += " AND Trim(Party.PartyGroup) = ?";
-                    args.Add(FiledValue.Trim());
+                    args.Add(FieldValue.Trim());
                     break;
                 case Constant.WiseReport.CollPersonWise:
                     query += " AND Trim(Party.CollPerson) = ?";
-                    args.Add(FiledValue.Trim());
+                    args.Add(FieldValue.Trim());
 
                     break;
             }
@@ -809,7 +809,7 @@ namespace SolriTor.Utility
             return result;
         }
 
-        public async Task<List<InvoiceReport>> GetSPReprotAsync(DateTime fromDate, DateTime toDate, string txntype, string _CDType, string comPath)
+        public async Task<List<InvoiceReport>> GetSPReportAsync(DateTime fromDate, DateTime toDate, string txntype, string _CDType, string comPath)
         {
             var result = new List<InvoiceReport>();
 
@@ -864,7 +864,7 @@ namespace SolriTor.Utility
             return result;
         }
 
-        public async Task<List<SPInvoiceModel>> GetSPReprotBillWiseAsync(DateTime fromDate, DateTime toDate, string txntype, string _CDType, string comPath)
+        public async Task<List<SPInvoiceModel>> GetSPReportBillWiseAsync(DateTime fromDate, DateTime toDate, string txntype, string _CDType, string comPath)
         {
             var result = new List<SPInvoiceModel>();
 
@@ -1008,7 +1008,7 @@ namespace SolriTor.Utility
             }
         }
 
-        public async Task<List<Challan>> GetChnReprotChnNoWiseAsync(DateTime fromDate, DateTime toDate, string comPath)
+        public async Task<List<Challan>> GetChnReportChnNoWiseAsync(DateTime fromDate, DateTime toDate, string comPath)
         {
             var result = new List<Challan>();
 
@@ -1097,7 +1097,7 @@ namespace SolriTor.Utility
         #endregion
 
         #region "Order"
-        public async Task<List<OrdDispatch>> GetOrdDishpatchAsync(string inno, int insrNO, string inref)
+        public async Task<List<OrdDispatch>> GetOrdDispatchAsync(string inno, int insrNO, string inref)
         {
             var query = "SELECT * FROM OrdDispatch WHERE INNo = ? AND ISrNo = ? AND INRef= ?";
             return await _database.QueryAsync<OrdDispatch>(query, inno, insrNO.ToString(), inref);
@@ -1186,7 +1186,7 @@ namespace SolriTor.Utility
             await _database.CloseAsync();
         }
 
-        #region " Qyery "
+        #region " Query "
 
         public string GetInvBalanceQuery()
         {

@@ -83,7 +83,7 @@ namespace SolriTor.ViewModels
 
         async void LoadData()
         {
-            _lvItemSourceClone = await _database.GetChnReprotChnNoWiseAsync(FromDate.Date, ToDate.Date, Constant.CompanyPath);
+            _lvItemSourceClone = await _database.GetChnReportChnNoWiseAsync(FromDate.Date, ToDate.Date, Constant.CompanyPath);
             Show(_lvItemSourceClone);
         }
 

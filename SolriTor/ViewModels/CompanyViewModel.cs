@@ -199,15 +199,15 @@ namespace SolriTor.ViewModels
             // Check Member Login
             if (Constant.IsMember)
             {
-                await AsyncMemberCompany();
+                await SyncMemberCompany();
             }
             else
             {
-                await AsyncCompany();
+                await SyncCompany();
             }
 
         }
-        async Task AsyncCompany()
+        async Task SyncCompany()
         {
             if (!string.IsNullOrWhiteSpace(Constant.ClientID))
             {
@@ -321,7 +321,7 @@ namespace SolriTor.ViewModels
             // Call API for Upload Sync Status
             LastUploadStatus();
         }
-        async Task AsyncMemberCompany()
+        async Task SyncMemberCompany()
         {
             if (string.IsNullOrWhiteSpace(Constant.ClientID))
                 return;
@@ -653,7 +653,7 @@ namespace SolriTor.ViewModels
                     await _messageService.ShowAsync(apiResponse.Value.Error);
                 }
 
-                await AsyncCompany();
+                await SyncCompany();
             }
             catch (Exception)
             {
@@ -674,7 +674,7 @@ namespace SolriTor.ViewModels
             if (!FunAction.CheckInternet())
                 return;
 
-            var apiResponse = await apiRequest.GetAsync(ApiMethod.ChkAppVAsync());
+            var apiResponse = await apiRequest.GetAsync(ApiMethod.CheckAppVersionUrl());
             if (!apiResponse.Key)
             {
                 await Launcher.OpenAsync(new Uri(Constant.App_Url));
@@ -682,7 +682,7 @@ namespace SolriTor.ViewModels
             }
 
             // Call API Endpoint Service
-            var response = await apiRequest.GetAsync(ApiMethod.LastAsyncUrl());
+            var response = await apiRequest.GetAsync(ApiMethod.LastSyncUrl());
 
             if (response.Key)
             {

@@ -44,7 +44,7 @@ namespace SolriTor.Views.Login
                 await DisplayAlert("Error", "No Internet Connection", "Ok");
                 return;
             }
-            var res = await apiRequest.GetAsync(ApiMethod.ChkAppVAsync());
+            var res = await apiRequest.GetAsync(ApiMethod.CheckAppVersionUrl());
             // A failed version check sends the user to the app link instead of joining.
             if (!res.Key)
             {

@@ -52,8 +52,8 @@ namespace SolriTor.Views.Login
                 return;
             }
             
-            var appUrl = await apiRequest.GetAsync(ApiMethod.ChkAppVAsync());
-            if (!appUrl.Key)
+            var versionCheck = await apiRequest.GetAsync(ApiMethod.CheckAppVersionUrl());
+            if (!versionCheck.Key)
             {
                 loginIndicator.IsRunning = loginIndicator.IsVisible = false;
                 btnLogin.IsVisible = btnLogin.IsEnabled = true;
@@ -61,28 +61,28 @@ namespace SolriTor.Views.Login
                 return;
             }
 
-            var fedrxResponse = await apiRequest.GetAsync(ApiMethod.LoginUrl(ClientEntry.Text, PasswordEntry.Text.ToUpper()));
+            var loginResponse = await apiRequest.GetAsync(ApiMethod.LoginUrl(ClientEntry.Text, PasswordEntry.Text.ToUpper()));
             try
             {
-                if (fedrxResponse.Key)
+                if (loginResponse.Key)
                 {
-                    if(fedrxResponse.Value.Data != null && !string.IsNullOrWhiteSpace(fedrxResponse.Value.Data.ToString()))
+                    if(loginResponse.Value.Data != null && !string.IsNullOrWhiteSpace(loginResponse.Value.Data.ToString()))
                     {
                         Constant.AddUpdateProperties(Constant.strClientId, ClientEntry.Text);
                         Constant.AddUpdateProperties(Constant.csvClids, ClientEntry.Text);
                         Constant.AddUpdateProperties(Constant.csvPassword, Uri.EscapeDataString(PasswordEntry.Text));
-                        Constant.AddUpdateProperties(Constant.lstSoftPaths, fedrxResponse.Value.Data.ToString());
-                        string[] arrPaths = fedrxResponse.Value.Data.ToString().Split(',');
+                        Constant.AddUpdateProperties(Constant.lstSoftPaths, loginResponse.Value.Data.ToString());
+                        string[] arrPaths = loginResponse.Value.Data.ToString().Split(',');
                         Constant.AddUpdateProperties(Constant.SelectedFolder, arrPaths[0]);
                         Application.Current.MainPage = new MainPage();
                     }
                     else
                     {
-                        await DisplayAlert("Error", fedrxResponse.Value.Message, "Ok");
+                        await DisplayAlert("Error", loginResponse.Value.Message, "Ok");
                     }
                 }
                 else
-                    await DisplayAlert("Error", fedrxResponse.Value.Error, "Ok");
+                    await DisplayAlert("Error", loginResponse.Value.Error, "Ok");
             }
             catch (Exception ex)
             {

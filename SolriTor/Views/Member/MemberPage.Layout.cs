@@ -90,7 +90,7 @@ namespace SolriTor.Views.Member {
                 HasUnevenRows = true,
                 IsPullToRefreshEnabled = false
             };
-            var adminCompanyTemplate = new DataTemplate(LoadFirstListCell);
+            var adminCompanyTemplate = new DataTemplate(LoadAdminCompanyCell);
             adminlstCompany.ItemTemplate = adminCompanyTemplate;
             adminBody.Children.Add(adminlstCompany);
 
@@ -170,7 +170,7 @@ namespace SolriTor.Views.Member {
                 HasUnevenRows = true,
                 IsPullToRefreshEnabled = false
             };
-            var companyTemplate = new DataTemplate(LoadSecondListCell);
+            var companyTemplate = new DataTemplate(LoadMemberCompanyCell);
             lstCompany.ItemTemplate = companyTemplate;
             popupBody.Children.Add(lstCompany);
 
@@ -250,7 +250,7 @@ namespace SolriTor.Views.Member {
                 HasUnevenRows = true,
                 IsPullToRefreshEnabled = false
             };
-            var menuTemplate = new DataTemplate(LoadThirdListCell);
+            var menuTemplate = new DataTemplate(LoadAccessMenuCell);
             lstMenues.ItemTemplate = menuTemplate;
             accessBody.Children.Add(lstMenues);
 

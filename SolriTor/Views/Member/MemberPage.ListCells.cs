@@ -11,17 +11,17 @@ namespace SolriTor.Views.Member
 {
     public partial class MemberPage : ContentPage
     {
-        private object LoadFirstListCell()
+        private object LoadAdminCompanyCell()
         {
             return CreateSelectableCell("CompanyName");
         }
 
-        private object LoadSecondListCell()
+        private object LoadMemberCompanyCell()
         {
             return CreateSelectableCell("CompanyName");
         }
 
-        private object LoadThirdListCell()
+        private object LoadAccessMenuCell()
         {
             return CreateSelectableCell("DisName");
         }

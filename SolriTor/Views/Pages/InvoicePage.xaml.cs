@@ -102,7 +102,7 @@ namespace SolriTor.Views.Pages
         async Task<List<InvoiceReport>> GetCustomerByDate(DateTime fromDate, DateTime toDate)
         {
             _database = new SQLiteUtil(Constant.CompanyPath);
-            return await _database.GetSPReprotAsync(fromDate, toDate, TxnType, CDType, Constant.CompanyPath);
+            return await _database.GetSPReportAsync(fromDate, toDate, TxnType, CDType, Constant.CompanyPath);
         }
 
         async Task<List<InvoiceReport>> GetAllCustomerByDate(DateTime fromDate, DateTime toDate)
@@ -114,7 +114,7 @@ namespace SolriTor.Views.Pages
                 foreach (var c in Constant.GetAllCompanyPath())
                 {
                     _database = new SQLiteUtil(c);
-                    var InvReport = await _database.GetSPReprotAsync(fromDate, toDate, TxnType, CDType, c);
+                    var InvReport = await _database.GetSPReportAsync(fromDate, toDate, TxnType, CDType, c);
                     if (InvReport != null && InvReport.Count > 0)
                     {
                         resultSPReport.AddRange(InvReport);

@@ -33,7 +33,7 @@ namespace SolriTor.Views.Pages
         public async void GetOrderItem()
         {
             List<OrdDispatch> ordDispatches =
-            await _database.GetOrdDishpatchAsync(_partyOrder.ONo, _partyOrder.SrNo, _partyOrder.ItmRef);
+            await _database.GetOrdDispatchAsync(_partyOrder.ONo, _partyOrder.SrNo, _partyOrder.ItmRef);
 
             // On a null or empty result ItemsSource is never set, so the list stays blank.
             if (ordDispatches != null && ordDispatches.Count > 0)

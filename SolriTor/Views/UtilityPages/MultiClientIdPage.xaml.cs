@@ -211,7 +211,7 @@ namespace SolriTor.Views.UtilityPages
                 await DisplayAlert("Error", "No Internet Connection", "Ok");
                 return;
             }
-            var _res = await apiRequest.GetAsync(ApiMethod.ChkAppVAsync());
+            var _res = await apiRequest.GetAsync(ApiMethod.CheckAppVersionUrl());
             if (!_res.Key)
             {
                 loginIndicator.IsRunning = loginIndicator.IsVisible = false;

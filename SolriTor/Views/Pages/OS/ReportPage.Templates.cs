@@ -10,39 +10,39 @@ namespace SolriTor.Views.Pages.OS
         {
             // LoadFromXaml must run before any FindByName call, because the named elements only
             // exist once the markup is loaded; reversing the order leaves every field below null.
-            global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(ReportPage));
+            Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(ReportPage));
             // FindByName returns null when no element has that name, so renaming an element in the
             // markup without updating its string here leaves the field null and fails later at
             // first use.
-            lblTitle = this.FindByName<global::Xamarin.Forms.Label>("lblTitle");
-            pdfBtn = this.FindByName<global::Xamarin.Forms.ImageButton>("pdfBtn");
-            FBroker = this.FindByName<global::Xamarin.Forms.Label>("FBroker");
-            totalAmtInvoice = this.FindByName<global::Xamarin.Forms.Label>("totalAmtInvoice");
-            BillPicker = this.FindByName<global::Xamarin.Forms.Picker>("BillPicker");
-            lstInventory = this.FindByName<global::Xamarin.Forms.ListView>("lstInventory");
-            checkAll = this.FindByName<global::SolriTor.Controls.CheckBox>("checkAll");
-            popupView = this.FindByName<global::Xamarin.Forms.ContentView>("popupView");
-            BillAmount = this.FindByName<global::Xamarin.Forms.Entry>("BillAmount");
-            UnPaidAmount = this.FindByName<global::Xamarin.Forms.Entry>("UnPaidAmount");
-            TaxableAmount = this.FindByName<global::Xamarin.Forms.Entry>("TaxableAmount");
-            InsertRate = this.FindByName<global::Xamarin.Forms.Entry>("InsertRate");
-            tbDays = this.FindByName<global::Xamarin.Forms.Entry>("tbDays");
-            LastDate = this.FindByName<global::Xamarin.Forms.DatePicker>("LastDate");
-            tbFixDays = this.FindByName<global::Xamarin.Forms.Entry>("tbFixDays");
-            CalcOnPicker = this.FindByName<global::Xamarin.Forms.Picker>("CalcOnPicker");
-            totalCalc = this.FindByName<global::Xamarin.Forms.Label>("totalCalc");
-            NetAmount = this.FindByName<global::Xamarin.Forms.Label>("NetAmount");
-            ApplyBtn = this.FindByName<global::Xamarin.Forms.ImageButton>("ApplyBtn");
-            ActivityIndi = this.FindByName<global::Xamarin.Forms.ActivityIndicator>("ActivityIndi");
+            lblTitle = this.FindByName<Label>("lblTitle");
+            pdfBtn = this.FindByName<ImageButton>("pdfBtn");
+            FBroker = this.FindByName<Label>("FBroker");
+            totalAmtInvoice = this.FindByName<Label>("totalAmtInvoice");
+            BillPicker = this.FindByName<Picker>("BillPicker");
+            lstInventory = this.FindByName<ListView>("lstInventory");
+            checkAll = this.FindByName<SolriTor.Controls.CheckBox>("checkAll");
+            popupView = this.FindByName<ContentView>("popupView");
+            BillAmount = this.FindByName<Entry>("BillAmount");
+            UnPaidAmount = this.FindByName<Entry>("UnPaidAmount");
+            TaxableAmount = this.FindByName<Entry>("TaxableAmount");
+            InsertRate = this.FindByName<Entry>("InsertRate");
+            tbDays = this.FindByName<Entry>("tbDays");
+            LastDate = this.FindByName<DatePicker>("LastDate");
+            tbFixDays = this.FindByName<Entry>("tbFixDays");
+            CalcOnPicker = this.FindByName<Picker>("CalcOnPicker");
+            totalCalc = this.FindByName<Label>("totalCalc");
+            NetAmount = this.FindByName<Label>("NetAmount");
+            ApplyBtn = this.FindByName<ImageButton>("ApplyBtn");
+            ActivityIndi = this.FindByName<ActivityIndicator>("ActivityIndi");
         }
 
         /// <summary>
-        /// Builds the group header cell: a single blue label showing the group's key. thickness0 is
-        /// assigned by the caller, and while unset it is a zero thickness.
+        /// Builds the group header cell: a single blue label showing the group's key.
+        /// headerPadding is assigned by the caller, and while unset it is a zero thickness.
         /// </summary>
         private sealed class GroupHeaderTemplate
         {
-            public Thickness thickness0;
+            public Thickness headerPadding;
 
             internal object LoadDataTemplate()
             {
@@ -52,7 +52,7 @@ namespace SolriTor.Views.Pages.OS
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     FontSize = 16d,
                     HeightRequest = 25d,
-                    Margin = thickness0,
+                    Margin = headerPadding,
                     TextColor = Color.FromHex("#2196F3")
                 };
                 // Resolves against the group object's binding context, so each group must expose a
@@ -61,10 +61,10 @@ namespace SolriTor.Views.Pages.OS
 
                 var headerGrid = new Grid()
                 {
-                    Padding = thickness0,
+                    Padding = headerPadding,
                     ColumnSpacing = 0d,
                     RowSpacing = 0d,
-                    Margin = thickness0,
+                    Margin = headerPadding,
                     HeightRequest = 19.5d,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.StartAndExpand
@@ -82,11 +82,11 @@ namespace SolriTor.Views.Pages.OS
         /// Same header layout as above, except the label is top-aligned and the grid and cell
         /// heights all match at 25, so the label is not clipped.
         /// </summary>
-        private sealed class GroupHeaderTemplate0
+        private sealed class AllCompanyGroupHeaderTemplate
         {
-            public Thickness thickness0;
+            public Thickness headerPadding;
 
-            internal object LoadDataTemplate0()
+            internal object LoadDataTemplate()
             {
                 var groupKeyLabel = new Label()
                 {
@@ -94,25 +94,25 @@ namespace SolriTor.Views.Pages.OS
                     HorizontalOptions = LayoutOptions.StartAndExpand,
                     FontSize = 16d,
                     HeightRequest = 25d,
-                    Margin = thickness0,
+                    Margin = headerPadding,
                     TextColor = Color.FromHex("#2196F3")
                 };
                 groupKeyLabel.SetBinding(Label.TextProperty, "GroupKey");
 
                 var headerGrid = new Grid()
                 {
-                    Padding = thickness0,
+                    Padding = headerPadding,
                     ColumnSpacing = 0d,
                     RowSpacing = 0d,
-                    Margin = thickness0,
+                    Margin = headerPadding,
                     HeightRequest = 25d,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.StartAndExpand
                 };
                 headerGrid.Children.Add(groupKeyLabel);
 
-                var viewcell0 = new ViewCell() { Height = 25d, View = headerGrid };
-                return viewcell0;
+                var viewcell = new ViewCell() { Height = 25d, View = headerGrid };
+                return viewcell;
             }
         }
 
@@ -152,20 +152,20 @@ namespace SolriTor.Views.Pages.OS
                 billNoStack.SetValue(Grid.RowProperty, 1);
                 billNoStack.SetValue(Grid.ColumnProperty, 0);
 
-                var checkBoxBill = new global::SolriTor.Controls.CheckBox()
+                var checkBoxBill = new SolriTor.Controls.CheckBox()
                 {
                     StyleId = "checkBoxBill",
-                    Type = global::SolriTor.Controls.CheckBox.CheckType.Check,
+                    Type = SolriTor.Controls.CheckBox.CheckType.Check,
                     HorizontalOptions = LayoutOptions.Start,
                     VerticalOptions = LayoutOptions.Center
                 };
                 // The caption is left empty because the bill number is shown by the separate label
                 // next to the box.
-                checkBoxBill.SetValue(global::SolriTor.Controls.CheckBox.TextProperty, "");
+                checkBoxBill.SetValue(SolriTor.Controls.CheckBox.TextProperty, "");
                 // Binds selection to the item's IsChecked, which is what marks a bill as picked
                 // for interest calculation.
-                checkBoxBill.SetBinding(global::SolriTor.Controls.CheckBox.IsCheckedProperty, "IsChecked");
-                checkBoxBill.SetValue(global::SolriTor.Controls.CheckBox.ColorProperty, Color.White);
+                checkBoxBill.SetBinding(SolriTor.Controls.CheckBox.IsCheckedProperty, "IsChecked");
+                checkBoxBill.SetValue(SolriTor.Controls.CheckBox.ColorProperty, Color.White);
                 billNoStack.Children.Add(checkBoxBill);
 
                 var billNoLabel = new Label()

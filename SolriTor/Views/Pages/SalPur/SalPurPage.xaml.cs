@@ -105,7 +105,7 @@ namespace SolriTor.Views.Pages.SalPur
 			if (IsAllCompany == false)
 			{
 				_database = new SQLiteUtil(Constant.CompanyPath);
-				return await _database.GetSPReprotBillWiseAsync(FromDate.Date, ToDate.Date, _TxnType, _CDType, Constant.CompanyPath);
+				return await _database.GetSPReportBillWiseAsync(FromDate.Date, ToDate.Date, _TxnType, _CDType, Constant.CompanyPath);
 			}
 			else
 			{
@@ -117,7 +117,7 @@ namespace SolriTor.Views.Pages.SalPur
 					foreach (var item in Constant.GetAllCompanyPath())
 					{
 						_database = new SQLiteUtil(item);
-						var spSPReport = await _database.GetSPReprotBillWiseAsync(FromDate.Date, ToDate.Date, _TxnType, _CDType, item);
+						var spSPReport = await _database.GetSPReportBillWiseAsync(FromDate.Date, ToDate.Date, _TxnType, _CDType, item);
 						if (spSPReport != null && spSPReport.Count > 0)
 						{
 							resultSPReport.AddRange(spSPReport);
@@ -138,7 +138,7 @@ namespace SolriTor.Views.Pages.SalPur
 			if (IsAllCompany == false)
 			{
 				_database = new SQLiteUtil(Constant.CompanyPath);
-				return await _database.GetSPReprotAsync(fromDate, toDate, _TxnType, _CDType, Constant.CompanyPath);
+				return await _database.GetSPReportAsync(fromDate, toDate, _TxnType, _CDType, Constant.CompanyPath);
 			}
 			else
 			{
@@ -151,7 +151,7 @@ namespace SolriTor.Views.Pages.SalPur
 					foreach (var item in Constant.GetAllCompanyPath())
 					{
 						_database = new SQLiteUtil(item);
-						var spSPReport = await _database.GetSPReprotAsync(fromDate, toDate, _TxnType, _CDType, item);
+						var spSPReport = await _database.GetSPReportAsync(fromDate, toDate, _TxnType, _CDType, item);
 						if (spSPReport != null && spSPReport.Count > 0)
 						{
 							resultSPReport.AddRange(spSPReport);
