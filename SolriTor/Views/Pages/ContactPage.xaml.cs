@@ -64,24 +64,24 @@ namespace SolriTor.Views.Pages
         }
         private async void CallButton_Clicked(object sender, EventArgs e)
         {
-            var stackLayout = (Image)sender;
+            var image = (Image)sender;
             // The hidden "phonenum" Entry sits in the same StackLayout as the tapped image.
             // FindByName resolves within the cell's template, so each cell finds its own phone
             // number.
-            var txt_post = (Entry)(((StackLayout)stackLayout.Parent).Children.Select(t => t.FindByName("phonenum")).FirstOrDefault());
-            if (string.IsNullOrWhiteSpace(txt_post.Text))
+            var phoneEntry = (Entry)(((StackLayout)image.Parent).Children.Select(t => t.FindByName("phonenum")).FirstOrDefault());
+            if (string.IsNullOrWhiteSpace(phoneEntry.Text))
             {
                 await DisplayAlert("Error", "No phone number", "Ok");
             }
             else
             {
-                await Xamarin.Essentials.Launcher.TryOpenAsync(new Uri($"tel:{txt_post.Text}"));
+                await Xamarin.Essentials.Launcher.TryOpenAsync(new Uri($"tel:{phoneEntry.Text}"));
             }
         }
         private void SMSButton_Clicked(object sender, EventArgs e)
         {
-            var txt_post = (Entry)((Grid)((Button)sender).Parent).Children[0];
-            Launcher.TryOpenAsync(new Uri($"sms:{txt_post.Text}?body={"Test message"}"));
+            var phoneEntry = (Entry)((Grid)((Button)sender).Parent).Children[0];
+            Launcher.TryOpenAsync(new Uri($"sms:{phoneEntry.Text}?body={"Test message"}"));
         }
         /// <summary>
         /// The indicator covers the whole page through its AbsoluteLayout bounds.
@@ -96,60 +96,60 @@ namespace SolriTor.Views.Pages
         {
             try
             {
-                var img = ((StackLayout)((Image)sender).Parent);
-                var o = "";
+                var row = ((StackLayout)((Image)sender).Parent);
+                var message = "";
 
                 // The hidden "PartyCode" label carries the row's Code, which is used to find the
                 // full Party record.
-                var partyCode = ((Label)(img.Children.Select(t => t.FindByName("PartyCode")).FirstOrDefault())).Text.ToString();
+                var partyCode = ((Label)(row.Children.Select(t => t.FindByName("PartyCode")).FirstOrDefault())).Text.ToString();
 
                 if (!string.IsNullOrWhiteSpace(partyCode))
                 {
                     // Looks up in the list from the last InitLoad, not in the rows returned by the
                     // latest search.
-                    var p = lstContact.FirstOrDefault(t => t.Code == partyCode);
-                    if (p != null)
+                    var party = lstContact.FirstOrDefault(t => t.Code == partyCode);
+                    if (party != null)
                     {
                         // Asterisks make the labels bold in WhatsApp formatting. Each optional
                         // field is added only when it is non-empty.
-                        o += "\n*Party Name :* " + p.PartyName;
-                        if (p.Gstin != null && p.Gstin != string.Empty)
+                        message += "\n*Party Name :* " + party.PartyName;
+                        if (party.Gstin != null && party.Gstin != string.Empty)
                         {
-                            o += "\n*Gstin :* " + p.Gstin;
+                            message += "\n*Gstin :* " + party.Gstin;
                         }
-                        if (p.Address != null && p.Address != string.Empty)
+                        if (party.Address != null && party.Address != string.Empty)
                         {
-                            o += "\n*Address :* " + p.Address;
+                            message += "\n*Address :* " + party.Address;
                         }
-                        if (p.OwnerName != null && p.OwnerName != string.Empty)
+                        if (party.OwnerName != null && party.OwnerName != string.Empty)
                         {
-                            o += "\n*Contact Person :* " + p.OwnerName;
+                            message += "\n*Contact Person :* " + party.OwnerName;
                         }
-                        if (p.PhoneNum != null && p.PhoneNum != string.Empty)
+                        if (party.PhoneNum != null && party.PhoneNum != string.Empty)
                         {
-                            o += "\n*Phone :* " + p.PhoneNum;
+                            message += "\n*Phone :* " + party.PhoneNum;
                         }
-                        if (p.EmailId != null && p.EmailId != string.Empty)
+                        if (party.EmailId != null && party.EmailId != string.Empty)
                         {
-                            o += "\n*Email Id :* " + p.EmailId;
+                            message += "\n*Email Id :* " + party.EmailId;
                         }
-                        if (p.City != null && p.City != string.Empty)
+                        if (party.City != null && party.City != string.Empty)
                         {
-                            o += "\n*City :* " + p.City;
+                            message += "\n*City :* " + party.City;
                         }
-                        if (p.PinCode != null && p.PinCode != string.Empty)
+                        if (party.PinCode != null && party.PinCode != string.Empty)
                         {
-                            o += "\n*PinCode :* " + p.PinCode;
+                            message += "\n*PinCode :* " + party.PinCode;
                         }
                     }
                 }
 
-                // If the code is blank or no match is found, o stays empty and the share sheet
-                // still opens.
+                // If the code is blank or no match is found, message stays empty and the share
+                // sheet still opens.
                 await Share.RequestAsync(new ShareTextRequest
                 {
                     Title = Title,
-                    Text = o
+                    Text = message
                 });
             }
             catch (Exception)
@@ -159,8 +159,8 @@ namespace SolriTor.Views.Pages
         }
         private async void WapButton_Clicked(object sender, EventArgs e)
         {
-            var txt_post = (Entry)(((StackLayout)((Image)sender).Parent).Children.Select(t => t.FindByName("phonenum")).FirstOrDefault());
-            if (string.IsNullOrWhiteSpace(txt_post.Text))
+            var phoneEntry = (Entry)(((StackLayout)((Image)sender).Parent).Children.Select(t => t.FindByName("phonenum")).FirstOrDefault());
+            if (string.IsNullOrWhiteSpace(phoneEntry.Text))
             {
                 await DisplayAlert("Error", "No phone number", "Ok");
             }
@@ -168,7 +168,7 @@ namespace SolriTor.Views.Pages
             {
                 // If opening a chat with this number fails, fall back to WhatsApp without a
                 // recipient, keeping the same text.
-                if (!OpenWhatsApp.Open(txt_post.Text, "Hello,"))
+                if (!OpenWhatsApp.Open(phoneEntry.Text, "Hello,"))
                 {
                     OpenWhatsApp.OpenEmpty("Hello,");
                 }

@@ -28,17 +28,17 @@ namespace SolriTor.Views.Pages
 
         private async void LstAccount_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var sq = e.Item as Party;
-            if (sq != null)
+            var party = e.Item as Party;
+            if (party != null)
             {
                 // Cash/bank ledgers open their own page; every other type opens the party ledger.
                 if(LGoption == LedgerType.LGCashBank)
                 {
-                    await Navigation.PushAsync(new Ledger.LedgerCBPage(sq) { Title = "Ledger : " + sq.DisplayPartyName });
+                    await Navigation.PushAsync(new Ledger.LedgerCBPage(party) { Title = "Ledger : " + party.DisplayPartyName });
                 }
                 else
                 {
-                    await Navigation.PushAsync(new LedgerPage(sq) { Title = "Ledger : " + sq.DisplayPartyName });
+                    await Navigation.PushAsync(new LedgerPage(party) { Title = "Ledger : " + party.DisplayPartyName });
                 }
                
             }

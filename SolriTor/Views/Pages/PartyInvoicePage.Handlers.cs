@@ -259,28 +259,28 @@ namespace SolriTor.Views.Pages
                     // Due days are the days from bill date to LastDate, less the bill's own
                     // DueDays and the fixed grace days. Example: 40 days elapsed, DueDays 30,
                     // grace 5 gives 5; a negative result means the bill is not yet due.
-                    var t1 = $"*Bill No :* {item.DisplayBillNo}\n*Bill Date :* {item.DisplayBillDate}\n*Bill Amount :* {item.DisplayBillAmount}\n" +
+                    var billText = $"*Bill No :* {item.DisplayBillNo}\n*Bill Date :* {item.DisplayBillDate}\n*Bill Amount :* {item.DisplayBillAmount}\n" +
                     $"*Due Days :* {(LastDate.Date - item._BillDate.Date).Days - item.DueDays - tempDays}\n";
 
-                    var t2 = string.Empty;
-                    var t3 = string.Empty;
-                    var t4 = $"*Broker  :* {item.BrokerName}\n\n";
+                    var interestText = string.Empty;
+                    var companyText = string.Empty;
+                    var brokerText = $"*Broker  :* {item.BrokerName}\n\n";
                     if (item.Interest > decimal.Zero)
                     {
-                        t2 = $"*Interest Amount: * {item.Interest}\n";
+                        interestText = $"*Interest Amount: * {item.Interest}\n";
                     }
                     if (IsAllCompany)
                     {
-                        t3 = $"*Company*:{item.CompanyName}\n";
-                        msg += $"{t3}{t1}{t2}{t4}";
+                        companyText = $"*Company*:{item.CompanyName}\n";
+                        msg += $"{companyText}{billText}{interestText}{brokerText}";
                     }
                     else
-                        msg += $"{t1}{t2}{t4}";
+                        msg += $"{billText}{interestText}{brokerText}";
                 }
                 // The total interest line is added only when interest text is present.
                 if (!string.IsNullOrWhiteSpace(msgTotalInterest.Trim()))
                 {
-                    msg += $"*Total Interest :* {msgTotalInterest}\n"; ;
+                    msg += $"*Total Interest :* {msgTotalInterest}\n";
                 }
                 msg += $"*Net Amount :* {msgNetAmount}";
                 // If WhatsApp cannot open a chat with the party's number, the message is opened

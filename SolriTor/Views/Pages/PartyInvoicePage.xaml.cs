@@ -79,8 +79,8 @@ namespace SolriTor.Views.Pages
                     // Outstanding is bill minus return, paid and TDS. The hi-IN culture gives the
                     // rupee sign and Indian digit grouping, e.g. ₹1,00,000.00.
                     totalAmtInvoice.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", (totbillAmount - (totreturnAmount + totpaidAmount + totTdsAmount)));
-                    string obj= await _database.getLastPaidDate(_PartyModel);
-                    lastPaidDate.Text = obj == null ? "" : obj;
+                    string lastPaid = await _database.getLastPaidDate(_PartyModel);
+                    lastPaidDate.Text = lastPaid == null ? "" : lastPaid;
                     // Only bills with more than zero overdue days are kept.
                     OverDueList = invoiceList?.Where(t => Convert.ToInt32(t.OverDueDays) > 0).ToList();
                     if (isOnlyOverDue)
@@ -126,10 +126,9 @@ namespace SolriTor.Views.Pages
                 _company = await _database.GetCompanyNameAsync();
                 lblTitle.Text = _company.CompanyName;
                 lblSubTitle.Text = _PartyModel.PartyName;
-                _ = this.FindByName<Label>("FAddress").Text = _PartyModel.Address == null ? "" : _PartyModel.Address;
+                this.FindByName<Label>("FAddress").Text = _PartyModel.Address == null ? "" : _PartyModel.Address;
                 this.FindByName<Label>("FBroker").Text = "Broker : " + invoiceList.FirstOrDefault()?.BrokerName;
                 this.FindByName<Label>("FBroker").Text += ((invoiceList.FirstOrDefault()?.BrokerPhno ?? "").Replace(",", string.Empty).Trim().Equals(string.Empty)) ? "" : "(" + invoiceList[0].BrokerPhno + ")";
-                _ = lstInventory.Height;
                 lstInventory.HeightRequest = Application.Current.MainPage.Height - 170;
                 CalcOnPicker.SelectedIndex = 0;
                 ActivatorProcess(false);
@@ -141,7 +140,7 @@ namespace SolriTor.Views.Pages
         }
         private void AllPartyWiseGroup(List<Invoice> listOfInvoice)
         {
-            ObservableCollection<Grouping<string, Invoice>> ob = new ObservableCollection<Grouping<string, Invoice>>();
+            ObservableCollection<Grouping<string, Invoice>> groups = new ObservableCollection<Grouping<string, Invoice>>();
             // Groups are made by bill date first, then by company within each date, so a company
             // header repeats for every date. GroupBy keeps first-seen order, so the groups follow
             // the date sort.
@@ -150,11 +149,11 @@ namespace SolriTor.Views.Pages
                 foreach (var g in s.GroupBy(t => new { companyName = t.CompanyName }))
                 {
                     string Key = g.FirstOrDefault().CompanyName == null ? "" : g.FirstOrDefault().CompanyName;
-                    ob.Add(new Grouping<string, Invoice>(Key, g.ToList<Invoice>()));
+                    groups.Add(new Grouping<string, Invoice>(Key, g.ToList<Invoice>()));
                 }
             }
-            lstInventory.ItemsSource = ob;
-            groupCount = ob.Count;
+            lstInventory.ItemsSource = groups;
+            groupCount = groups.Count;
         }
         private void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {

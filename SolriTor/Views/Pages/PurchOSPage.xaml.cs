@@ -110,22 +110,22 @@ namespace SolriTor.Views.Pages
         {
             // The phone number is read from a hidden Entry in the same row, so this handler
             // depends on the cell layout. FirstOrDefault can give null if the Entry is not found.
-            var text = (Entry)((StackLayout)((Image)sender).Parent).Children.Select(t => t.FindByName("phonenum")).FirstOrDefault();
-            if (String.IsNullOrWhiteSpace(text.Text))
+            var phoneEntry = (Entry)((StackLayout)((Image)sender).Parent).Children.Select(t => t.FindByName("phonenum")).FirstOrDefault();
+            if (String.IsNullOrWhiteSpace(phoneEntry.Text))
             {
                 await DisplayAlert("Error", "No phone number", "Ok");
 
             }
             else
             {
-                await Launcher.TryOpenAsync(new Uri(string.Format("tel:{0}", text.Text)));
+                await Launcher.TryOpenAsync(new Uri(string.Format("tel:{0}", phoneEntry.Text)));
 
             }
         }
         async void WapButton_Clicked(object sender, EventArgs e)
         {
-            var text = (Entry)((StackLayout)((Image)sender).Parent).Children.Select(t => t.FindByName("phonenum")).FirstOrDefault();
-            if (String.IsNullOrWhiteSpace(text.Text))
+            var phoneEntry = (Entry)((StackLayout)((Image)sender).Parent).Children.Select(t => t.FindByName("phonenum")).FirstOrDefault();
+            if (String.IsNullOrWhiteSpace(phoneEntry.Text))
             {
                 await DisplayAlert("Error", "No phone number", "Ok");
 
@@ -134,7 +134,7 @@ namespace SolriTor.Views.Pages
             {
                 // If opening a chat with the number fails, a chat is opened with only the greeting
                 // text.
-                if (!OpenWhatsApp.Open(text.Text, "Hello,"))
+                if (!OpenWhatsApp.Open(phoneEntry.Text, "Hello,"))
                 {
                     OpenWhatsApp.OpenEmpty("Hello,");
                 }

@@ -50,11 +50,11 @@ namespace SolriTor.Views.UtilityPages
                 LstCId.ItemsSource = null;
                 if (!string.IsNullOrWhiteSpace(csvClids))
                 {
-                    string[] rp = csvClids.Split(',');
-                    string[] ab = csvPassword.Split(',');
-                    for (int i = 0; i < rp.Count(); i++)
+                    string[] clientIds = csvClids.Split(',');
+                    string[] passwords = csvPassword.Split(',');
+                    for (int i = 0; i < clientIds.Count(); i++)
                     {
-                        lstClientIds.Add(new ClientIdModel() { ClientId = rp[i], csvPassword = i < ab.Length ? Uri.UnescapeDataString(ab[i]) : "" });
+                        lstClientIds.Add(new ClientIdModel() { ClientId = clientIds[i], csvPassword = i < passwords.Length ? Uri.UnescapeDataString(passwords[i]) : "" });
                     }
                     LstCId.ItemsSource = lstClientIds;
                 }
@@ -67,10 +67,10 @@ namespace SolriTor.Views.UtilityPages
                 LstCId.ItemsSource = null;
                 if (!string.IsNullOrWhiteSpace(csvClids))
                 {
-                    string[] rp = csvClids.Split(',');
-                    for (int i = 0; i < rp.Count(); i++)
+                    string[] clientIds = csvClids.Split(',');
+                    for (int i = 0; i < clientIds.Count(); i++)
                     {
-                        lstClientIds.Add(new ClientIdModel() { ClientId = rp[i], csvPassword = "" });
+                        lstClientIds.Add(new ClientIdModel() { ClientId = clientIds[i], csvPassword = "" });
                     }
                     LstCId.ItemsSource = lstClientIds;
                 }
@@ -402,16 +402,16 @@ namespace SolriTor.Views.UtilityPages
                 var lbl = (Label)((StackLayout)((Button)sender).Parent).Children.Select(t => t.FindByName("Clid")).FirstOrDefault();
                 if (isAdmin)
                 {
-                    var sutArr = Constant.GetProperties(Constant.csvClids).Split(',').ToList();
+                    var clientIdList = Constant.GetProperties(Constant.csvClids).Split(',').ToList();
                     var passArr = Constant.GetProperties(Constant.csvPassword).Split(',').ToList();
-                    var index = sutArr.IndexOf(lbl.Text);
+                    var index = clientIdList.IndexOf(lbl.Text);
                     if (index >= 0)
                     {
-                        sutArr.RemoveAt(index);
+                        clientIdList.RemoveAt(index);
                         if (index < passArr.Count)
                             passArr.RemoveAt(index);
                     }
-                    Constant.AddUpdateProperties(Constant.csvClids, string.Join(",", sutArr));
+                    Constant.AddUpdateProperties(Constant.csvClids, string.Join(",", clientIdList));
                     Constant.AddUpdateProperties(Constant.csvPassword, string.Join(",", passArr));
                 }
                 else

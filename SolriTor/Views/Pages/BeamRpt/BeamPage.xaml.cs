@@ -45,23 +45,23 @@ namespace SolriTor.Views.Pages.BeamRpt
         {
             ActivatorProcess(true);
             database = new SQLiteUtil(Constant.CompanyPath);
-            var liststock = await database.GetBeamModelAsync(searchText, rptType);
+            var beams = await database.GetBeamModelAsync(searchText, rptType);
 
             lstBhidan= new ListView();
             // The All type has no branch here, so lblTotBeam keeps its earlier text.
             switch (rptType)
             {
                 case Constant.BeamRptType.OnMachine:
-                    lblTotBeam.Text = "Total Loaded Beams : " + liststock.Count().ToString();
+                    lblTotBeam.Text = "Total Loaded Beams : " + beams.Count().ToString();
                     break;
                 case Constant.BeamRptType.Godown:
-                    lblTotBeam.Text = "Total Beams at Godown : " + liststock.Count().ToString();
+                    lblTotBeam.Text = "Total Beams at Godown : " + beams.Count().ToString();
                     break;
                 case Constant.BeamRptType.Bhidan:
-                    lblTotBeam.Text = "Total Bhidan Beam : " + liststock.Count().ToString();
+                    lblTotBeam.Text = "Total Bhidan Beam : " + beams.Count().ToString();
                     break;
                 case Constant.BeamRptType.Unloaded:
-                    lblTotBeam.Text = "Total Ideal Machines : " + liststock.Count().ToString();
+                    lblTotBeam.Text = "Total Ideal Machines : " + beams.Count().ToString();
                     break;
                 default:
                     break;
@@ -70,21 +70,21 @@ namespace SolriTor.Views.Pages.BeamRpt
 
             // Zero-pads every digit run to 50 places so machine numbers sort in numeric order,
             // e.g. "M2" sorts before "M10" instead of after it. A null McNo would throw here.
-            lstAccount.ItemsSource = liststock.OrderBy(x => System.Text.RegularExpressions.Regex.Replace(x.McNo, @"\d+", m => m.Value.PadLeft(50, '0')));
+            lstAccount.ItemsSource = beams.OrderBy(x => System.Text.RegularExpressions.Regex.Replace(x.McNo, @"\d+", m => m.Value.PadLeft(50, '0')));
 
-            lblTotTaka.Text = $"{liststock.Sum(t => t.TotTaka)}";
-            lblTotMtr.Text = $"{liststock.Sum(t => t.TotMtr)}";
-            lblTotWgt.Text = $"{liststock.Sum(t => t.TotWgt)}";
-            lblProdTaka.Text = $"{liststock.Sum(t => t.ProdTaka)}";
-            lblProdMtr.Text = $"{liststock.Sum(t => t.ProdMtr)}";
+            lblTotTaka.Text = $"{beams.Sum(t => t.TotTaka)}";
+            lblTotMtr.Text = $"{beams.Sum(t => t.TotMtr)}";
+            lblTotWgt.Text = $"{beams.Sum(t => t.TotWgt)}";
+            lblProdTaka.Text = $"{beams.Sum(t => t.ProdTaka)}";
+            lblProdMtr.Text = $"{beams.Sum(t => t.ProdMtr)}";
             // Each beam's weight is rounded to 2 places before summing, so the total matches the
             // rounded figures shown per row rather than the raw sum.
-            lblProdWgt.Text = $"{liststock.Sum(t => Math.Round(t.ProdWgt, 2))}";
+            lblProdWgt.Text = $"{beams.Sum(t => Math.Round(t.ProdWgt, 2))}";
             // Balances are worked out here as total minus produced for each beam, e.g. 40 taka
             // with 25 produced adds 15.
-            lblBalTaka.Text = $"{liststock.Sum(t => t.TotTaka - t.ProdTaka)}";
-            lblBalMtr.Text = $"{liststock.Sum(t => t.TotMtr - t.ProdMtr)}";
-            lblBalWgt.Text = $"{liststock.Sum(t => Math.Round(t.BalWgt, 2))}";
+            lblBalTaka.Text = $"{beams.Sum(t => t.TotTaka - t.ProdTaka)}";
+            lblBalMtr.Text = $"{beams.Sum(t => t.TotMtr - t.ProdMtr)}";
+            lblBalWgt.Text = $"{beams.Sum(t => Math.Round(t.BalWgt, 2))}";
 
             ActivatorProcess(false);
         }

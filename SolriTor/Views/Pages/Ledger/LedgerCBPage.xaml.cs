@@ -41,15 +41,15 @@ namespace SolriTor.Views.Pages.Ledger
 		}
 		public async void SetFromToDate()
 		{
-			var result = await _database.GetShortFirstLGDate(_partyModel.Code, true);
-			if (result != null)
+			var firstDate = await _database.GetShortFirstLGDate(_partyModel.Code, true);
+			if (firstDate != null)
 			{
-				FromDate.Date = DateTime.Parse(result);
+				FromDate.Date = DateTime.Parse(firstDate);
 			}
-			var result1 = await _database.GetShortFirstLGDate(_partyModel.Code, false);
-			if (result1 != null)
+			var lastDate = await _database.GetShortFirstLGDate(_partyModel.Code, false);
+			if (lastDate != null)
 			{
-				ToDate.Date = DateTime.Parse(result1);
+				ToDate.Date = DateTime.Parse(lastDate);
 			}
 		}
 		public async void LoadLedger()
@@ -78,13 +78,13 @@ namespace SolriTor.Views.Pages.Ledger
 			{
 				for (int i = 0; i < lgrColl.Count; i++)
 				{
-					var mod = lgrColl[i];
+					var entry = lgrColl[i];
 					// A credit lowers the running balance and a debit raises it. Positive means
 					// Dr. For example, opening 1000, then credit 300 gives 700, then debit 200
 					// gives 900.
-					Constant.LGBalance = mod.CRDRType.Equals("C") ? Constant.LGBalance - mod.Amount : Constant.LGBalance + mod.Amount;
-					mod.Balance = Constant.LGBalance;
-					ledgerList.Add(mod);
+					Constant.LGBalance = entry.CRDRType.Equals("C") ? Constant.LGBalance - entry.Amount : Constant.LGBalance + entry.Amount;
+					entry.Balance = Constant.LGBalance;
+					ledgerList.Add(entry);
 				}
 			}
 			var rAmount = Constant.LGBalance;
@@ -107,14 +107,14 @@ namespace SolriTor.Views.Pages.Ledger
 
 		private void PeriodPicker_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			DateTime fKey = DateTime.Now;
-			DateTime tKey = DateTime.Now;
-			FunAction.GetDateRange(PeriodPicker.SelectedIndex, ref fKey, ref tKey);
+			DateTime fromDate = DateTime.Now;
+			DateTime toDate = DateTime.Now;
+			FunAction.GetDateRange(PeriodPicker.SelectedIndex, ref fromDate, ref toDate);
 			// Both date pickers raise DateSelected when set. Clearing iscall keeps them from
 			// starting their own loads, so this handler does one load for the new range.
 			iscall = false;
-			FromDate.Date = fKey;
-			ToDate.Date = tKey;
+			FromDate.Date = fromDate;
+			ToDate.Date = toDate;
 			LoadLedger();
 			iscall = true;
 		}

@@ -57,15 +57,15 @@ namespace SolriTor.Views.Pages.OS
 
         private async void lstInventory_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            var viewModel = ((Invoice)e.Item);
+            var viewModel = (Invoice)e.Item;
             // Picks the open company's file, else the first company path, containing the bill's
             // company name with "/" removed, then reopens _database on it so the party and the
             // company details come from that bill's own file.
             viewModel.ICompPath = Constant.GetAllCompanyPath().Where(t => t.Contains(viewModel.CompanyName.Replace("/", string.Empty))).OrderBy(t => Path.GetFileName(t) != Path.GetFileName(Constant.CompanyPath)).FirstOrDefault();
             _database = new SQLiteUtil(viewModel.ICompPath);
             Party party = await _database.GetPartyByCodeAsync(viewModel.PartyCode);
-            Company m = await _database.GetCompanyAsync();
-            await Navigation.PushAsync(new InvoiceItemPage(viewModel, party.PartyName, party.Address, m) { Title = "Invoice : " + viewModel.InvoiceNumber });
+            Company company = await _database.GetCompanyAsync();
+            await Navigation.PushAsync(new InvoiceItemPage(viewModel, party.PartyName, party.Address, company) { Title = "Invoice : " + viewModel.InvoiceNumber });
         }
 
         #region Function
@@ -102,7 +102,7 @@ namespace SolriTor.Views.Pages.OS
             }
             else
             {
-                System.Collections.Generic.List<Invoice> all_invoice = new System.Collections.Generic.List<Invoice>();
+                System.Collections.Generic.List<Invoice> allInvoices = new System.Collections.Generic.List<Invoice>();
                 try
                 {
                     // Queries each company file in turn and merges the bills; an exception stops
@@ -110,11 +110,11 @@ namespace SolriTor.Views.Pages.OS
                     foreach (var t in Constant.GetAllCompanyPath())
                     {
                         _database = new SQLiteUtil(t);
-                        var p = await _database.GetSPOSBillWiseAsync(_fromDate, _toDate, Constant.SALDBN, Constant.DebtorType, t);
+                        var invoices = await _database.GetSPOSBillWiseAsync(_fromDate, _toDate, Constant.SALDBN, Constant.DebtorType, t);
                         // A company with a null or empty result adds nothing.
-                        if (p != null && p.Count > 0)
+                        if (invoices != null && invoices.Count > 0)
                         {
-                            all_invoice.AddRange(p);
+                            allInvoices.AddRange(invoices);
                         }
                     }
                 }
@@ -122,7 +122,7 @@ namespace SolriTor.Views.Pages.OS
                 {
                     await DisplayAlert("Error", ex.Message, "Ok");
                 }
-                return all_invoice;
+                return allInvoices;
             }
         }
 
@@ -161,10 +161,10 @@ namespace SolriTor.Views.Pages.OS
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand
                 };
-                ShareFileRequest r = new ShareFileRequest();
-                r.Title = Title;
-                r.File = new ShareFile(newFile);
-                await Share.RequestAsync(r);
+                ShareFileRequest request = new ShareFileRequest();
+                request.Title = Title;
+                request.File = new ShareFile(newFile);
+                await Share.RequestAsync(request);
             }
             catch (Exception) { }
         }
