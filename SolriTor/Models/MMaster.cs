@@ -55,8 +55,8 @@ namespace SolriTor.Models
         /// Only one of the two buttons is shown: activate when the member is inactive, deactivate
         /// when it is active.
         /// </summary>
-        public bool btnIsActiveStatus { get { return IsActive == false ? true : false; } }
-        public bool btnIsInActiveStatus { get { return IsActive == false ? false : true; } }
+        public bool btnIsActiveStatus { get { return !IsActive; } }
+        public bool btnIsInActiveStatus { get { return IsActive; } }
         public Color btnIsActiveColor { get { return IsActive == false ? Color.White : Constant.ActiveButtonColor; } }
         public Color btnIsInActiveColor { get { return IsActive == false ? Color.FromHex("#F88379") : Color.White; } }
         private Command onBtnActive;

@@ -22,8 +22,7 @@ namespace SolriTor.Utility
         /// </summary>
         public static string FormatRupee(decimal amount)
         {
-            var indianCurrency = String.Format(new System.Globalization.CultureInfo("hi-IN"), "{0:c}", amount);
-            return indianCurrency;
+            return String.Format(new System.Globalization.CultureInfo("hi-IN"), "{0:c}", amount);
         }
     }
 }

@@ -35,8 +35,7 @@ namespace SolriTor.Utility
         /// </summary>
         public static string ConvertDateToSqlite(DateTime result)
         {
-            string strResult = result.ToString("yyyy-MM-dd HH:mm:ss");
-            return strResult;
+            return result.ToString("yyyy-MM-dd HH:mm:ss");
         }
         /// <summary>
         /// Any exception from the connectivity check is treated as offline.

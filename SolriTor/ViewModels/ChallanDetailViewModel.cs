@@ -113,13 +113,6 @@ namespace SolriTor.ViewModels
                 // file to already exist at pdfPath.
                 DependencyService.Get<ICSPdfSharp>().ChallanToPdf(pdfPath, model, _Company);
 
-                // This web view is built but never attached to a page, so it does not show
-                // anything; only the share sheet is seen.
-                var _pdf = new SolriTor.Controls.CustomWebView();
-                _pdf.Uri = pdfPath;
-                _pdf.HorizontalOptions = LayoutOptions.FillAndExpand;
-                _pdf.VerticalOptions = LayoutOptions.FillAndExpand;
-
                 await Xamarin.Essentials.Share.RequestAsync(new ShareFileRequest
                 {
                     Title = "Delivery Challan",

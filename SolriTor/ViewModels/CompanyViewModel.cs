@@ -359,7 +359,7 @@ namespace SolriTor.ViewModels
                     {
                         if (string.IsNullOrWhiteSpace(Constant.GetProperties(Constant.SelectedFolder)))
                         {
-                            selFolderName = selectedSoft = (apiResponse.Value.Data.ToString()).ToString().Split(',')[0];
+                            selFolderName = selectedSoft = apiResponse.Value.Data.ToString().Split(',')[0];
                             Constant.AddUpdateProperties(Constant.SelectedFolder, selFolderName);
                             Constant.AddUpdateProperties(Constant.SelFolderPath, Constant.SelFolderPath + "\\" + selFolderName);
                         }

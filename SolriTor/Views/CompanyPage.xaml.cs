@@ -45,7 +45,7 @@ namespace SolriTor.Views
         {
             // The toolbar item's text must begin with two digits; Parse throws on anything else,
             // e.g. "21-22" gives 21.
-            (BindingContext as CompanyViewModel).selectedFasYear = int.Parse(((MenuItem)((ToolbarItem)sender)).Text.Substring(0, 2));
+            (BindingContext as CompanyViewModel).selectedFasYear = int.Parse(((ToolbarItem)sender).Text.Substring(0, 2));
             (BindingContext as CompanyViewModel).FilterJSon();
         }
         void Lst_ItemTapped(object sender, ItemTappedEventArgs e)

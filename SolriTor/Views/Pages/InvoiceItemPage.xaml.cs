@@ -44,16 +44,13 @@ namespace SolriTor.Views.Pages {
             if (invoice.CGSTAM > 0) {
                 lblCgst.Text = "CGST";
                 lblSgst.Text = "SGST";
-                var res = this.FindByName<Label>("CGSTAM");
-                _CGSTAmt = res.Text = invoice.CGSTAM.ToString();
-                var res1 = this.FindByName<Label>("SGSTAM");
-                _SGSTAmt = res1.Text = invoice.SGSTAM.ToString();
+                _CGSTAmt = this.FindByName<Label>("CGSTAM").Text = invoice.CGSTAM.ToString();
+                _SGSTAmt = this.FindByName<Label>("SGSTAM").Text = invoice.SGSTAM.ToString();
             }
             else if (invoice.IGSTAM > 0) {
                 lblCgst.Text = "IGST";
                 lblSgst.Text = "";
-                var res = this.FindByName<Label>("CGSTAM");
-                _IGSTAmt = res.Text = invoice.IGSTAM.ToString();
+                _IGSTAmt = this.FindByName<Label>("CGSTAM").Text = invoice.IGSTAM.ToString();
                 this.FindByName<Label>("SGSTAM").Text = "";
             }
             // Balance still owed is bill minus returns, payments and TDS, e.g. 1000 - 100 - 800 -
@@ -67,8 +64,7 @@ namespace SolriTor.Views.Pages {
                 lblPaid.TextColor = Color.Green;
                 lblPaid.Text = "Paid ("+ _invoice._LastPaymentDate.ToString("dd/MM/yyyy") +")";
             }
-            var BillAmt = this.FindByName<Label>("BillAmt");
-            BillAmt.Text =_BillAmt= invoice.DisplayBillAmount.ToString();
+            BillAmt.Text = _BillAmt = invoice.DisplayBillAmount;
             updateItem();
         }
         /// <summary>
@@ -97,15 +93,15 @@ namespace SolriTor.Views.Pages {
             // The gap between the taxable amount and the sum of line amounts is shown as a
             // separate add/less row, e.g. 1050 taxable against 1000 in items gives +50 freight and
             // 950 gives -50 discount. When the gap is zero the row keeps its XAML default text.
-            var res = _invoice.TaxableAmount - _lineItems.Sum<InvoiceItem>(t => t.ItemAmount);
-            if (res != 0) {
-                if (res > 0) {
+            var addLess = _invoice.TaxableAmount - _lineItems.Sum(t => t.ItemAmount);
+            if (addLess != 0) {
+                if (addLess > 0) {
                     this.FindByName<Label>("lblAddLess").Text = _IGSTAmt = "Freight/Otr.Add";
                 }
                 else {
                     this.FindByName<Label>("lblAddLess").Text = _IGSTAmt = "Disc./Otr.less";
                 }
-                this.FindByName<Label>("ADDLESSAMT").Text = res.ToString();
+                this.FindByName<Label>("ADDLESSAMT").Text = addLess.ToString();
             }
             // The constructor's placeholder party, holding only the name, is replaced here by the
             // stored record. The email, call and message buttons read EmailId and PhoneNum from
@@ -135,10 +131,10 @@ namespace SolriTor.Views.Pages {
             var dataBase = new SQLiteUtil(_invoice.ICompPath);
             var _company = await dataBase.GetCompanyAsync();
             string folder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
-            string action = FunAction.GetSafePath(model.Party.PartyName);
+            string partyName = FunAction.GetSafePath(model.Party.PartyName);
             // Each file name has the party name plus a time stamp, so repeated exports of one
             // invoice do not share a name.
-            string filename = System.IO.Path.Combine(folder, action + "_" + System.DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
+            string filename = System.IO.Path.Combine(folder, partyName + "_" + System.DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
             // One client ID gets a different PDF layout. The email handler makes the same choice,
             // so a change here must be made in both places.
             if (Constant.ClientID == "76O003") {
@@ -149,7 +145,6 @@ namespace SolriTor.Views.Pages {
             }
             // An exception thrown by the share request is swallowed, so the user gets no message.
             try {
-                var webView = new CustomWebView { Uri=filename, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
                 await Share.RequestAsync(new ShareFileRequest {
                     Title = Title,
                     File = new ShareFile(filename)

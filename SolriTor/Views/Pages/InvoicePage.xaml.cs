@@ -199,7 +199,7 @@ namespace SolriTor.Views.Pages
             });
 
 
-            return await Task.FromResult(groups);
+            return groups;
         }
 
         private async void LstInvoice_ItemTapped(object sender, ItemTappedEventArgs e)
@@ -253,10 +253,6 @@ namespace SolriTor.Views.Pages
             DependencyService.Get<Services.ICSPdfSharp>().SalesToPdf(filePath, viewModel);
             try
             {
-                CustomWebView pdfLayout = new CustomWebView();
-                pdfLayout.Uri = filePath;
-                pdfLayout.HorizontalOptions = LayoutOptions.FillAndExpand;
-                pdfLayout.VerticalOptions = LayoutOptions.FillAndExpand;
                 var request = new ShareFileRequest();
                 request.Title = Title;
                 request.File = new ShareFile(filePath);

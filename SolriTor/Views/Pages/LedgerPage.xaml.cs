@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
@@ -12,9 +11,10 @@ using SolriTor.Models.TempModel;
 using SolriTor.Services;
 using SolriTor.Utility;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace SolriTor.Views.Pages {
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LedgerPage : ContentPage {
         Party _partyModel;
         SQLiteUtil _database;
@@ -58,8 +58,7 @@ namespace SolriTor.Views.Pages {
                 // Opening balance for the period is the stored opening balance plus whatever
                 // GetFromToOPeningBalAsync returns for dates up to FromDate.
                 var FrmOpBal = await _database.GetFromToOPeningBalAsync(_partyModel.Code, FromDate.Date);
-                var CalOPBAL = default(decimal);
-                CalOPBAL = _opbal + FrmOpBal;
+                var CalOPBAL = _opbal + FrmOpBal;
                 var opBal = string.Format(new CultureInfo("hi-IN"), "{0:c}", CalOPBAL);
                 // Zero and positive balances are shown as Dr and negative ones as Cr, and the
                 // amount keeps its sign as formatted by the hi-IN currency format.
@@ -68,7 +67,7 @@ namespace SolriTor.Views.Pages {
                 lgrColl = await _database.GetLedgerAsync(_partyModel.Code, FromDate.Date, ToDate.Date);
                 if (lgrColl.Count > 0) {
                     for (int i = 0; i < lgrColl.Count; i++) {
-                        var lgItemObj = (Models.SQLite.Ledger) lgrColl[i];
+                        var lgItemObj = lgrColl[i];
                         // Running balance starts at the opening balance; a "C" entry subtracts and
                         // any other type adds. With an opening of 1,000 Dr, a 300 credit leaves
                         // 700 and a 200 debit makes 900.
@@ -152,10 +151,6 @@ namespace SolriTor.Views.Pages {
             }
 
             try {
-                CustomWebView webview = new CustomWebView();
-                webview.Uri = pdfPath;
-                webview.HorizontalOptions = LayoutOptions.FillAndExpand;
-                webview.VerticalOptions = LayoutOptions.FillAndExpand;
                 ShareFileRequest request = new ShareFileRequest();
                 request.Title = Title;
                 request.File = new ShareFile(pdfPath);

@@ -210,18 +210,11 @@ namespace SolriTor.Views.Pages
             };
 
             // The timestamp, on a 24-hour clock, makes each file name unique per second.
-            var filePath = $"{Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), $"{FunAction.GetSafePath(_PartyModel.PartyName)}_{DateTime.Now.ToString("ddMMyyHHmmss")}.pdf")}";
+            var filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), $"{FunAction.GetSafePath(_PartyModel.PartyName)}_{DateTime.Now.ToString("ddMMyyHHmmss")}.pdf");
 
             DependencyService.Get<ICSPdfSharp>().OsToPdf(filePath, htmlmodel);
             try
             {
-                var customWeb = new CustomWebView
-                {
-                    Uri = filePath,
-                    HorizontalOptions = LayoutOptions.FillAndExpand,
-                    VerticalOptions = LayoutOptions.FillAndExpand,
-                };
-
                 await Share.RequestAsync(new ShareFileRequest
                 {
                     Title = Title,

@@ -232,8 +232,8 @@ namespace SolriTor.Views.Pages
                     // Overdue days are the whole days from the start date to LastDate, less the
                     // bill's own due days and the extra days entered. A negative result is stored
                     // as it is but counts as 0 days of interest.
-                    decimal overDueWithFixDays = ((decimal)LastDate.Date.Subtract(dtmCalcFrom).Days - t.DueDays - dueDays);
-                    t.OverDueWithFixDays = (overDueWithFixDays).ToString();
+                    decimal overDueWithFixDays = LastDate.Date.Subtract(dtmCalcFrom).Days - t.DueDays - dueDays;
+                    t.OverDueWithFixDays = overDueWithFixDays.ToString();
                     if (CalcOnPicker.SelectedIndex == 0)
                     {
                         // Interest is simple interest, rounded to paise: amount × rate × overdue

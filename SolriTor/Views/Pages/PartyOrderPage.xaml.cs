@@ -152,11 +152,6 @@ namespace SolriTor.Views.Pages
             // for share pdf
             try
             {
-                CustomWebView webView = new CustomWebView();
-                webView.Uri = pdfPath;
-                webView.HorizontalOptions = LayoutOptions.FillAndExpand;
-                webView.VerticalOptions = LayoutOptions.FillAndExpand;
-                // for share pdf
                 await Share.RequestAsync(new ShareFileRequest
                 {
                     Title = Title,

@@ -91,8 +91,7 @@ namespace SolriTor.Views.Pages
             ActivatorProcess(true);
             _database = new SQLiteUtil(Constant.CompanyPath);
             // Index 1 of the picker is "Over Due", so that choice asks only for overdue bills.
-            var result = await _database.GetPartyOSAsync(Constant.CompanyPath, Constant.CreditorType, _fromDate, _toDate, Constant.PURCDN, "", BillPicker.SelectedIndex == 1 ? true : false);
-            AllParty = result;
+            AllParty = await _database.GetPartyOSAsync(Constant.CompanyPath, Constant.CreditorType, _fromDate, _toDate, Constant.PURCDN, "", BillPicker.SelectedIndex == 1);
             DAccount.ItemsSource = AllParty.OrderBy(t => t.PartyName);
             lblTotAmt.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", AllParty.Sum(t => t.Balance));
             ActivatorProcess(false);
@@ -103,7 +102,7 @@ namespace SolriTor.Views.Pages
             var party = (Party)e.Item;
             // The combined-company state and the overdue filter are passed on so the invoice page
             // shows the same set.
-            await Navigation.PushAsync(new PartyInvoicePage(party, Constant.PURCDN, switcher.IsToggled, _fromDate, _toDate, BillPicker.SelectedIndex == 1 ? true : false));
+            await Navigation.PushAsync(new PartyInvoicePage(party, Constant.PURCDN, switcher.IsToggled, _fromDate, _toDate, BillPicker.SelectedIndex == 1));
         }
 
         async void CallButton_Clicked(object sender, EventArgs e)

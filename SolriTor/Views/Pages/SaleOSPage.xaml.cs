@@ -1,28 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using SolriTor.Models.SQLite;
+using SolriTor.Utility;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace SolriTor.Views.Pages {
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class SaleOSPage : global::Xamarin.Forms.ContentPage {
-        private global::System.Collections.Generic.List<global::SolriTor.Models.SQLite.Party> AllParty;
-        private global::SolriTor.Utility.SQLiteUtil _database;
-        private global::System.DateTime _fromDate;
-        private global::System.DateTime _toDate;
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SaleOSPage : ContentPage {
+        private List<Party> AllParty;
+        private SQLiteUtil _database;
+        private DateTime _fromDate;
+        private DateTime _toDate;
         private bool isLoaded;
 		
-		public SaleOSPage(global::System.DateTime fromDate, global::System.DateTime toDate)
+		public SaleOSPage(DateTime fromDate, DateTime toDate)
 		{
-			this.AllParty = new global::System.Collections.Generic.List<global::SolriTor.Models.SQLite.Party>();
+			this.AllParty = new List<Party>();
 			this._fromDate = fromDate;
 			this._toDate = toDate;
 			InitializeComponent();
             this.switcher.Toggled += this.Switcher_Toggled;
             this.DAccount.ItemTapped += this.LstAccount_ItemTapped;
-            this.lblSwitch.Text = global::SolriTor.Utility.Constant.CurrentCompany;
-            this.lblSwitch.TextColor = global::Xamarin.Forms.Color.White;
+            this.lblSwitch.Text = Constant.CurrentCompany;
+            this.lblSwitch.TextColor = Color.White;
             // The list height is taken from the main page once, at construction time.
-            this.DAccount.HeightRequest = global::Xamarin.Forms.Application.Current.MainPage.Height - 100;
+            this.DAccount.HeightRequest = Application.Current.MainPage.Height - 100;
             this.ActivatorProcess(true);
 		}
 
@@ -49,20 +58,19 @@ namespace SolriTor.Views.Pages {
             try
             {
                 this.ActivatorProcess(true);
-                global::System.Collections.Generic.List<global::SolriTor.Models.SQLite.Party> loaded = new global::System.Collections.Generic.List<global::SolriTor.Models.SQLite.Party>();
+                List<Party> loaded = new List<Party>();
                 // The mode is decided by the label text, not by the switch. If the company folder
                 // is missing, the switch can be on while the label still shows the current
                 // company.
-                bool flag = this.lblSwitch.Text == "All Company";
-                if (flag)
+                if (this.lblSwitch.Text == "All Company")
                 {
-                    global::System.Collections.Generic.IEnumerable<string> allCompanyPath = global::SolriTor.Utility.Constant.GetAllCompanyPath();
+                    IEnumerable<string> allCompanyPath = Constant.GetAllCompanyPath();
                     foreach (string current in allCompanyPath)
                     {
-                        this._database = new global::SolriTor.Utility.SQLiteUtil(current);
+                        this._database = new SQLiteUtil(current);
                         // Picker index 1 is "Over Due", and the search text is also passed to the
                         // query here.
-                        global::System.Collections.Generic.List<global::SolriTor.Models.SQLite.Party> list = await this._database.GetPartyOSAsync(current, global::SolriTor.Utility.Constant.DebtorType, this._fromDate, this._toDate, global::SolriTor.Utility.Constant.SALDBN, this.txtSearch.Text, this.BillPicker.SelectedIndex == 1);
+                        List<Party> list = await this._database.GetPartyOSAsync(current, Constant.DebtorType, this._fromDate, this._toDate, Constant.SALDBN, this.txtSearch.Text, this.BillPicker.SelectedIndex == 1);
                         loaded.AddRange(list);
                     }
                     // In all-company mode one customer can appear once per company, so rows are
@@ -72,28 +80,27 @@ namespace SolriTor.Views.Pages {
                     // those of whichever company was read first.
                     this.AllParty = (from t in (from t in loaded
                                                 group t by t.Code)
-                                     select new global::SolriTor.Models.SQLite.Party
+                                     select new Party
                                      {
                                          Code = t.Key,
-                                         PartyName = t.FirstOrDefault<global::SolriTor.Models.SQLite.Party>().PartyName,
-                                         Address = t.FirstOrDefault<global::SolriTor.Models.SQLite.Party>().Address,
-                                         Balance = t.Sum((global::SolriTor.Models.SQLite.Party x) => x.Balance),
-                                         PhoneNum = t.FirstOrDefault<global::SolriTor.Models.SQLite.Party>().PhoneNum,
-                                         OwnerName = t.FirstOrDefault<global::SolriTor.Models.SQLite.Party>().OwnerName,
-                                         Gstin = t.FirstOrDefault<global::SolriTor.Models.SQLite.Party>().Gstin,
-                                         State = t.FirstOrDefault<global::SolriTor.Models.SQLite.Party>().State,
-                                         CDType = t.FirstOrDefault<global::SolriTor.Models.SQLite.Party>().CDType,
-                                         DisplayPartyName = t.FirstOrDefault<global::SolriTor.Models.SQLite.Party>().DisplayPartyName,
-                                         CompanyName = t.FirstOrDefault<global::SolriTor.Models.SQLite.Party>().CompanyName,
+                                         PartyName = t.FirstOrDefault().PartyName,
+                                         Address = t.FirstOrDefault().Address,
+                                         Balance = t.Sum(x => x.Balance),
+                                         PhoneNum = t.FirstOrDefault().PhoneNum,
+                                         OwnerName = t.FirstOrDefault().OwnerName,
+                                         Gstin = t.FirstOrDefault().Gstin,
+                                         State = t.FirstOrDefault().State,
+                                         CDType = t.FirstOrDefault().CDType,
+                                         DisplayPartyName = t.FirstOrDefault().DisplayPartyName,
+                                         CompanyName = t.FirstOrDefault().CompanyName,
                                          CompPath = string.Join("|", from x in t
                                                                      select x.CompPath)
-                                     }).ToList<global::SolriTor.Models.SQLite.Party>();
+                                     }).ToList();
                 }
                 else
                 {
-                    this._database = new global::SolriTor.Utility.SQLiteUtil(global::SolriTor.Utility.Constant.CompanyPath);
-                    global::System.Collections.Generic.List<global::SolriTor.Models.SQLite.Party> list2 = await this._database.GetPartyOSAsync(global::SolriTor.Utility.Constant.CompanyPath, global::SolriTor.Utility.Constant.DebtorType, this._fromDate, this._toDate, global::SolriTor.Utility.Constant.SALDBN, this.txtSearch.Text, this.BillPicker.SelectedIndex == 1);
-                    this.AllParty = list2;
+                    this._database = new SQLiteUtil(Constant.CompanyPath);
+                    this.AllParty = await this._database.GetPartyOSAsync(Constant.CompanyPath, Constant.DebtorType, this._fromDate, this._toDate, Constant.SALDBN, this.txtSearch.Text, this.BillPicker.SelectedIndex == 1);
                 }
                 this.DAccount.ItemsSource = from t in this.AllParty
                                             orderby t.PartyName
@@ -101,44 +108,44 @@ namespace SolriTor.Views.Pages {
                 // The "hi-IN" culture gives Indian currency formatting, so 123456.5 is shown as
                 // ₹1,23,456.50. The total covers every loaded row, not only those matching the
                 // search box.
-                this.lblTotAmt.Text = string.Format(new global::System.Globalization.CultureInfo("hi-IN"), "{0:c}", this.AllParty.Sum((global::SolriTor.Models.SQLite.Party t) => t.Balance));
+                this.lblTotAmt.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", this.AllParty.Sum(t => t.Balance));
                 this.ActivatorProcess(false);
             }
-            catch (global::System.Exception)
+            catch (Exception)
             {
                 this.ActivatorProcess(false);
             }
         }
 
-        private void Switcher_Toggled(object sender, global::Xamarin.Forms.ToggledEventArgs e)
+        private void Switcher_Toggled(object sender, ToggledEventArgs e)
         {
-            this.AllParty = new global::System.Collections.Generic.List<global::SolriTor.Models.SQLite.Party>();
+            this.AllParty = new List<Party>();
             // Merged mode is entered only when the selected folder exists. Otherwise the page
             // falls back to the current company even though the toggle is on.
-            if (e.Value && global::System.IO.Directory.Exists(global::SolriTor.Utility.Constant.SelFolderPath))
+            if (e.Value && Directory.Exists(Constant.SelFolderPath))
             {
                 this.ActivatorProcess(true);
                 this.lblSwitch.Text = "All Company";
                 this.UpdateAccount();
                 return;
             }
-            this.lblSwitch.Text = global::SolriTor.Utility.Constant.CurrentCompany;
+            this.lblSwitch.Text = Constant.CurrentCompany;
             this.UpdateAccount();
         }
 
-        private async void LstAccount_ItemTapped(object sender, global::Xamarin.Forms.ItemTappedEventArgs e)
+        private async void LstAccount_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            global::SolriTor.Models.SQLite.Party party = (global::SolriTor.Models.SQLite.Party)e.Item;
+            Party party = (Party)e.Item;
             // The switch state and the overdue flag are passed on so the invoice page can work in
             // the same mode. A merged row carries the "|"-joined paths in CompPath.
-            await this.Navigation.PushAsync(new global::SolriTor.Views.Pages.PartyInvoicePage(party, global::SolriTor.Utility.Constant.SALDBN, this.switcher.IsToggled, this._fromDate, this._toDate, this.BillPicker.SelectedIndex == 1));
+            await this.Navigation.PushAsync(new PartyInvoicePage(party, Constant.SALDBN, this.switcher.IsToggled, this._fromDate, this._toDate, this.BillPicker.SelectedIndex == 1));
         }
 
-        private async void CallButton_Clicked(object sender, global::System.EventArgs e)
+        private async void CallButton_Clicked(object sender, EventArgs e)
         {
             // Each row template holds a hidden "phonenum" Entry next to the tapped image. The
             // number is read from that sibling rather than from the bound item.
-            global::Xamarin.Forms.Entry phoneEntry = (global::Xamarin.Forms.Entry)(from t in ((global::Xamarin.Forms.StackLayout)((global::Xamarin.Forms.Image)sender).Parent).Children select (object)t.FindByName("phonenum")).FirstOrDefault<object>();
+            Entry phoneEntry = (Entry)(from t in ((StackLayout)((Image)sender).Parent).Children select t.FindByName("phonenum")).FirstOrDefault();
 
             if (string.IsNullOrWhiteSpace(phoneEntry.Text))
             {
@@ -146,25 +153,25 @@ namespace SolriTor.Views.Pages {
             }
             else
             {
-                await global::Xamarin.Essentials.Launcher.TryOpenAsync(new global::System.Uri(string.Format("tel:{0}", phoneEntry.Text)));
+                await Launcher.TryOpenAsync(new Uri(string.Format("tel:{0}", phoneEntry.Text)));
             }
         }
 
-        private async void WapButton_Clicked(object sender, global::System.EventArgs e)
+        private async void WapButton_Clicked(object sender, EventArgs e)
         {
-            global::Xamarin.Forms.Entry phoneEntry = (global::Xamarin.Forms.Entry)(from t in ((global::Xamarin.Forms.StackLayout)((global::Xamarin.Forms.Image)sender).Parent).Children select (object)t.FindByName("phonenum")).FirstOrDefault<object>();
+            Entry phoneEntry = (Entry)(from t in ((StackLayout)((Image)sender).Parent).Children select t.FindByName("phonenum")).FirstOrDefault();
 
             if (string.IsNullOrWhiteSpace(phoneEntry.Text))
             {
                 await this.DisplayAlert("Error", "No phone number", "Ok");
             }
-            else if (!global::SolriTor.Utility.OpenWhatsApp.Open(phoneEntry.Text, "Hello,"))
+            else if (!OpenWhatsApp.Open(phoneEntry.Text, "Hello,"))
             {
-                global::SolriTor.Utility.OpenWhatsApp.OpenEmpty("Hello Sir,\n");
+                OpenWhatsApp.OpenEmpty("Hello Sir,\n");
             }
         }
 
-        private void DebitSearchBar_TextChanged(object sender, global::Xamarin.Forms.TextChangedEventArgs e)
+        private void DebitSearchBar_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Typing only filters the rows already loaded, in memory. It matches name or address
             // without regard to case, and an empty box restores the full list sorted by name.
@@ -189,7 +196,7 @@ namespace SolriTor.Views.Pages {
             this.indi.IsRunning = switchbtn;
         }
 
-        private void BillPicker_SelectedIndexChanged(object sender, global::System.EventArgs e)
+        private void BillPicker_SelectedIndexChanged(object sender, EventArgs e)
         {
             // The picker's SelectedIndex is set in XAML, so this handler can fire while the page
             // is being built. Loading is left to OnAppearing until the first load has run.
@@ -200,7 +207,7 @@ namespace SolriTor.Views.Pages {
             this.UpdateAccount();
         }
 
-        public async void pdfBtn_Clicked(object sender, global::System.EventArgs e)
+        public async void pdfBtn_Clicked(object sender, EventArgs e)
         {
             if (!this.isLoaded)
             {

@@ -14,7 +14,6 @@ namespace SolriTor.Views.Pages.BeamRpt
     {
         SQLiteUtil database;
         string searchText;
-        ListView lstBhidan;
         Constant.BeamRptType rptType = Constant.BeamRptType.OnMachine;
         public BeamPage()
         {
@@ -47,7 +46,6 @@ namespace SolriTor.Views.Pages.BeamRpt
             database = new SQLiteUtil(Constant.CompanyPath);
             var beams = await database.GetBeamModelAsync(searchText, rptType);
 
-            lstBhidan= new ListView();
             // The All type has no branch here, so lblTotBeam keeps its earlier text.
             switch (rptType)
             {

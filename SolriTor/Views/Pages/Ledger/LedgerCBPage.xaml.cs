@@ -60,12 +60,10 @@ namespace SolriTor.Views.Pages.Ledger
 				ledgerList.Clear();
 			}
 			var opBal = await _database.GetOpeningBalAsync(_partyModel.Code);
-			var opbal = Convert.ToDecimal(opBal);
 			var CNBOpeningBal = await _database.GetCNBFromToOPeningBalAsync(_partyModel.Code, FromDate.Date);
-			decimal resBalnce = 0;
 			// The opening for the period is the party's stored opening balance plus the amount
 			// returned for FromDate.
-			resBalnce = opbal + CNBOpeningBal;
+			decimal resBalnce = opBal + CNBOpeningBal;
 			// Amounts are shown in hi-IN currency format.
 			string strResAmount = string.Format(new CultureInfo("hi-IN"), "{0:c}", resBalnce);
 			// The sign picks the Dr/Cr suffix, and zero shows as Dr.
@@ -154,10 +152,6 @@ namespace SolriTor.Views.Pages.Ledger
 			}
 			try
 			{
-				CustomWebView webView = new CustomWebView();
-				webView.Uri = pdfPath;
-				webView.HorizontalOptions = LayoutOptions.FillAndExpand;
-				webView.VerticalOptions = LayoutOptions.FillAndExpand;
 				var req = new ShareFileRequest
 				{
 					Title = Title,

@@ -155,12 +155,6 @@ namespace SolriTor.Views.Pages.OS
             DependencyService.Get<Services.ICSPdfSharp>().BillsToPdf(newFile, model, TableTempModel.GetBillWiseOSTableTemp());
             try
             {
-                CustomWebView web = new CustomWebView
-                {
-                    Uri = newFile,
-                    HorizontalOptions = LayoutOptions.FillAndExpand,
-                    VerticalOptions = LayoutOptions.FillAndExpand
-                };
                 ShareFileRequest request = new ShareFileRequest();
                 request.Title = Title;
                 request.File = new ShareFile(newFile);

@@ -126,9 +126,8 @@ namespace SolriTor.Views.Pages.OS
             // Each load opens a new connection to the current company and replaces the field,
             // which the all-company loop also reuses.
             _database = new SQLiteUtil(Constant.CompanyPath);
-            var llist = await _database.GetBrokerOSAsync(Constant.CompanyPath, Constant.DebtorType, Constant.SALDBN,
+            AllBroker = await _database.GetBrokerOSAsync(Constant.CompanyPath, Constant.DebtorType, Constant.SALDBN,
                 txtSearch.Text, BillPicker.SelectedIndex == 1, WiseRpt, _fromDate, _toDate);
-            AllBroker = llist;
             DAccount.ItemsSource = AllBroker;
             lblTotAmt.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", AllBroker.Sum(t => t.Balance));
             ActivatorProcess(false);

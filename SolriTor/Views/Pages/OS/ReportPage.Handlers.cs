@@ -263,13 +263,6 @@ namespace SolriTor.Views.Pages.OS
 
             try
             {
-                CustomWebView wf = new CustomWebView
-                {
-                    Uri = targetFile,
-                    HorizontalOptions = LayoutOptions.FillAndExpand,
-                    VerticalOptions = LayoutOptions.FillAndExpand
-                };
-
                 await Share.RequestAsync(new ShareFileRequest
                 {
                     Title = Title,

@@ -86,11 +86,11 @@ namespace SolriTor.Views.Pages.OS
                     _database = new SQLiteUtil(_PartyModel.CompPath);
                     var invoices = await _database.GetInvoicebyWiseAsync(txntype, _PartyModel.WiseName, WiseBy);
                     invoiceList = new List<Invoice>(invoices);                    
-                    totbillAmount = (decimal)invoiceList.Sum(t => t.BillAmount);
-                    totpaidAmount = (decimal)invoiceList.Sum(t => t.PaidAmount);
-                    totreturnAmount = (decimal)invoiceList.Sum(t => t.ReturnAmount);
-                    totbillAmount = (decimal)invoiceList.Sum(t => t.BillAmount);
-                    totalTdsAmount = (decimal)invoiceList.Sum(t => t.TdsAmt);
+                    totbillAmount = invoiceList.Sum(t => t.BillAmount);
+                    totpaidAmount = invoiceList.Sum(t => t.PaidAmount);
+                    totreturnAmount = invoiceList.Sum(t => t.ReturnAmount);
+                    totbillAmount = invoiceList.Sum(t => t.BillAmount);
+                    totalTdsAmount = invoiceList.Sum(t => t.TdsAmt);
                     // Net due is bills minus returns, payments and TDS. For example, bills 10,000,
                     // paid 6,000, returned 500 and TDS 100 gives 3,400. The hi-IN culture formats
                     // it as rupees with Indian digit grouping.
@@ -139,7 +139,6 @@ namespace SolriTor.Views.Pages.OS
                 lblTitle.Text = _company.CompanyName;
                 this.FindByName<Label>("FBroker").Text = String.Format("{0} : {1}", WiseBy, _PartyModel.WiseName);
 
-                var height = lstInventory.Height;
                 lstInventory.HeightRequest = Application.Current.MainPage.Height - 170;
                 CalcOnPicker.SelectedIndex = 0;
                 ActivatorProcess(false);
@@ -236,7 +235,7 @@ namespace SolriTor.Views.Pages.OS
                 var lblGroupKey = new Label()
                 {
                     VerticalOptions = LayoutOptions.Start,
-                    HorizontalOptions = (LayoutOptions.StartAndExpand),
+                    HorizontalOptions = LayoutOptions.StartAndExpand,
                     FontSize = 16,
                     HeightRequest = 25,
                     Margin = thickness_headerPadding,
@@ -251,7 +250,7 @@ namespace SolriTor.Views.Pages.OS
                     Margin = thickness_headerPadding,
                     HeightRequest = 25,
                     VerticalOptions = LayoutOptions.CenterAndExpand,
-                    HorizontalOptions = (LayoutOptions.StartAndExpand),
+                    HorizontalOptions = LayoutOptions.StartAndExpand,
                     Children = { lblGroupKey }
                 };
                 return new ViewCell

@@ -226,7 +226,7 @@ namespace SolriTor.Views.Pages.SalPur
 						});
 					});
 				});
-			return await Task.FromResult(groups);
+			return groups;
 		}
 
 
@@ -300,12 +300,6 @@ namespace SolriTor.Views.Pages.SalPur
 				string docPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(data.CompNM) + "_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
 				DependencyService.Get<ICSPdfSharp>().SalesToPdf(docPath, data);
 
-				CustomWebView Htm = new CustomWebView();
-
-				Htm.Uri = docPath;
-				Htm.HorizontalOptions = LayoutOptions.FillAndExpand;
-				Htm.VerticalOptions = LayoutOptions.FillAndExpand;
-
 				// The generated PDF is handed to the platform share sheet; the page itself does
 				// not display it.
 				await Share.RequestAsync(new ShareFileRequest
@@ -334,11 +328,6 @@ namespace SolriTor.Views.Pages.SalPur
 				DependencyService.Get<ICSPdfSharp>().BillsToPdf(docPath, data, 
 					Models.TempModel.TableTempModel.GetSaleBillWiseTemp());
 
-				CustomWebView Htm = new CustomWebView();
-
-				Htm.Uri = docPath;
-				Htm.HorizontalOptions = LayoutOptions.FillAndExpand;
-				Htm.VerticalOptions = LayoutOptions.FillAndExpand;
 				await Share.RequestAsync(new ShareFileRequest
 				{
 					Title = Title,

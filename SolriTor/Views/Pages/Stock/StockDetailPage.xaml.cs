@@ -86,7 +86,6 @@ namespace SolriTor.Views.Pages.Stock
 					lstStockItems.ItemsSource = stockItem;
 			}
 			
-			var t1 = stockItem.Count() > 0 ? stockItem.FirstOrDefault().IsTwoFld : false;
           
 
 
