@@ -675,11 +675,11 @@ namespace SolriTor.Utility
         public async Task<List<InvoiceItem>> GetInvoiceItemAsync(Invoice invoice)
         {
             string _EFTYPE = "";
-            if (invoice.TxnType == "SAL")
+            if (invoice.TxnType == Constant.SAL)
             {
                 _EFTYPE = "IS";
             }
-            else if (invoice.TxnType == "PUR")
+            else if (invoice.TxnType == Constant.PUR)
             {
                 if (invoice.BookId.ToUpper() == "PG")
                 {

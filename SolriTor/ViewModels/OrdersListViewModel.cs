@@ -89,7 +89,7 @@ namespace SolriTor.ViewModels
         async void LoadData()
         {
             _database = new SQLiteUtil(Constant.CompanyPath);
-            Items = await _database.GetOrderModelAsync("D", "");
+            Items = await _database.GetOrderModelAsync(Constant.DebtorType, "");
             // Sorts the date strings descending, then groups by their first character only; e.g.
             // "Abc" and "Axy" share group "A". Each DisplayOrderDate must be non-empty, or the
             // indexing throws.

@@ -242,7 +242,7 @@ namespace SolriTor.Views.Pages
                 CompNM = Constant.CurrentCompany,
                 NetAmount = GrandTotalLable.Text,
                 DtlNM = "Gstin Number, phone no, address",
-                TitleNM = TxnType == "SAL" ? "Sales Report" : "Purchase Report",
+                TitleNM = TxnType == Constant.SAL ? "Sales Report" : "Purchase Report",
                 TableBody = invoiceReport.ToList()
             };
             // The file name combines the sanitised party name with a timestamp in ddMMyyHHmmss

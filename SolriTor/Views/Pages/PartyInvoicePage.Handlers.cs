@@ -144,7 +144,7 @@ namespace SolriTor.Views.Pages
                 else
                     lstInventory.ItemsSource = invoiceList;
             }
-            else if (BillPicker.SelectedIndex == 1)
+            else if (BillPicker.SelectedIndex == Constant.OnlyOverDueIndex)
             {
                 isOnlyOverDue = true;
                 if (IsAllCompany)
@@ -201,7 +201,7 @@ namespace SolriTor.Views.Pages
                 TotalInt = msgTotalInterest,
                 NetAmount = msgNetAmount,
                 DtlNM = $"Gstin Number, phone no, address",
-                TitleNM = txntype.Contains("SAL") ? "Sales Outstanding Report" : "Purchase Outstanding Report",
+                TitleNM = txntype.Contains(Constant.SAL) ? "Sales Outstanding Report" : "Purchase Outstanding Report",
                 TableBody = lstArrayReport.ToList(),
                 IsInterest = isInterest,
                 BrokerNm = invoiceList[0].BrokerName,

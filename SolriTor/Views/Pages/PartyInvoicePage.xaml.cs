@@ -86,7 +86,7 @@ namespace SolriTor.Views.Pages
                     if (isOnlyOverDue)
                     {
                         lstInventory.ItemsSource = OverDueList;
-                        BillPicker.SelectedIndex = 1;
+                        BillPicker.SelectedIndex = Constant.OnlyOverDueIndex;
                     }
                     else {
                         lstInventory.ItemsSource = invoiceList;
@@ -114,7 +114,7 @@ namespace SolriTor.Views.Pages
                     if (isOnlyOverDue)
                     {
                         AllPartyWiseGroup(OverDueList);
-                        BillPicker.SelectedIndex = 1;
+                        BillPicker.SelectedIndex = Constant.OnlyOverDueIndex;
                     }
                     else { 
                         AllPartyWiseGroup(invoiceList);

@@ -48,7 +48,7 @@ namespace SolriTor.Views.Pages
                 {
                     _database = new SQLiteUtil(compPath);
                     // Index 1 of the picker is "Over Due", as in the single-company load.
-                    var result = await _database.GetPartyOSAsync(compPath, Constant.CreditorType, _fromDate, _toDate, Constant.PURCDN, "", BillPicker.SelectedIndex == 1);
+                    var result = await _database.GetPartyOSAsync(compPath, Constant.CreditorType, _fromDate, _toDate, Constant.PURCDN, "", BillPicker.SelectedIndex == Constant.OnlyOverDueIndex);
                     loaded.AddRange(result);
                 }
                 // Sorting by name before grouping by code decides which company's row
@@ -91,7 +91,7 @@ namespace SolriTor.Views.Pages
             ActivatorProcess(true);
             _database = new SQLiteUtil(Constant.CompanyPath);
             // Index 1 of the picker is "Over Due", so that choice asks only for overdue bills.
-            AllParty = await _database.GetPartyOSAsync(Constant.CompanyPath, Constant.CreditorType, _fromDate, _toDate, Constant.PURCDN, "", BillPicker.SelectedIndex == 1);
+            AllParty = await _database.GetPartyOSAsync(Constant.CompanyPath, Constant.CreditorType, _fromDate, _toDate, Constant.PURCDN, "", BillPicker.SelectedIndex == Constant.OnlyOverDueIndex);
             DAccount.ItemsSource = AllParty.OrderBy(t => t.PartyName);
             lblTotAmt.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", AllParty.Sum(t => t.Balance));
             ActivatorProcess(false);
@@ -102,7 +102,7 @@ namespace SolriTor.Views.Pages
             var party = (Party)e.Item;
             // The combined-company state and the overdue filter are passed on so the invoice page
             // shows the same set.
-            await Navigation.PushAsync(new PartyInvoicePage(party, Constant.PURCDN, switcher.IsToggled, _fromDate, _toDate, BillPicker.SelectedIndex == 1));
+            await Navigation.PushAsync(new PartyInvoicePage(party, Constant.PURCDN, switcher.IsToggled, _fromDate, _toDate, BillPicker.SelectedIndex == Constant.OnlyOverDueIndex));
         }
 
         async void CallButton_Clicked(object sender, EventArgs e)

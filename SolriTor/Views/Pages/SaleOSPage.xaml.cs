@@ -70,7 +70,7 @@ namespace SolriTor.Views.Pages {
                         this._database = new SQLiteUtil(current);
                         // Picker index 1 is "Over Due", and the search text is also passed to the
                         // query here.
-                        List<Party> list = await this._database.GetPartyOSAsync(current, Constant.DebtorType, this._fromDate, this._toDate, Constant.SALDBN, this.txtSearch.Text, this.BillPicker.SelectedIndex == 1);
+                        List<Party> list = await this._database.GetPartyOSAsync(current, Constant.DebtorType, this._fromDate, this._toDate, Constant.SALDBN, this.txtSearch.Text, this.BillPicker.SelectedIndex == Constant.OnlyOverDueIndex);
                         loaded.AddRange(list);
                     }
                     // In all-company mode one customer can appear once per company, so rows are
@@ -100,7 +100,7 @@ namespace SolriTor.Views.Pages {
                 else
                 {
                     this._database = new SQLiteUtil(Constant.CompanyPath);
-                    this.AllParty = await this._database.GetPartyOSAsync(Constant.CompanyPath, Constant.DebtorType, this._fromDate, this._toDate, Constant.SALDBN, this.txtSearch.Text, this.BillPicker.SelectedIndex == 1);
+                    this.AllParty = await this._database.GetPartyOSAsync(Constant.CompanyPath, Constant.DebtorType, this._fromDate, this._toDate, Constant.SALDBN, this.txtSearch.Text, this.BillPicker.SelectedIndex == Constant.OnlyOverDueIndex);
                 }
                 this.DAccount.ItemsSource = from t in this.AllParty
                                             orderby t.PartyName
@@ -138,7 +138,7 @@ namespace SolriTor.Views.Pages {
             Party party = (Party)e.Item;
             // The switch state and the overdue flag are passed on so the invoice page can work in
             // the same mode. A merged row carries the "|"-joined paths in CompPath.
-            await this.Navigation.PushAsync(new PartyInvoicePage(party, Constant.SALDBN, this.switcher.IsToggled, this._fromDate, this._toDate, this.BillPicker.SelectedIndex == 1));
+            await this.Navigation.PushAsync(new PartyInvoicePage(party, Constant.SALDBN, this.switcher.IsToggled, this._fromDate, this._toDate, this.BillPicker.SelectedIndex == Constant.OnlyOverDueIndex));
         }
 
         private async void CallButton_Clicked(object sender, EventArgs e)

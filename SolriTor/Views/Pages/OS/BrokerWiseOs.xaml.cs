@@ -42,7 +42,7 @@ namespace SolriTor.Views.Pages.OS
             // The overdue flag comes from the picker's index, and index 1 is "Over Due" in the
             // XAML list, so reordering those items changes this meaning.
             await Navigation.PushAsync(new ReportPage(party, Constant.SALDBN, switcher.IsToggled,
-                _fromDate, _toDate, BillPicker.SelectedIndex == 1, WiseRpt));
+                _fromDate, _toDate, BillPicker.SelectedIndex == Constant.OnlyOverDueIndex, WiseRpt));
         }
 
         private async void Switcher_Toggled(object sender, ToggledEventArgs e)
@@ -73,7 +73,7 @@ namespace SolriTor.Views.Pages.OS
                 {
                     _database = new SQLiteUtil(compPath);
                     var brokers = await _database.GetBrokerOSAsync(compPath, Constant.DebtorType, Constant.SALDBN,
-                        txtSearch.Text, BillPicker.SelectedIndex == 1, WiseRpt, _fromDate, _toDate);
+                        txtSearch.Text, BillPicker.SelectedIndex == Constant.OnlyOverDueIndex, WiseRpt, _fromDate, _toDate);
                     loaded.AddRange(brokers);
                 }
 
@@ -127,7 +127,7 @@ namespace SolriTor.Views.Pages.OS
             // which the all-company loop also reuses.
             _database = new SQLiteUtil(Constant.CompanyPath);
             AllBroker = await _database.GetBrokerOSAsync(Constant.CompanyPath, Constant.DebtorType, Constant.SALDBN,
-                txtSearch.Text, BillPicker.SelectedIndex == 1, WiseRpt, _fromDate, _toDate);
+                txtSearch.Text, BillPicker.SelectedIndex == Constant.OnlyOverDueIndex, WiseRpt, _fromDate, _toDate);
             DAccount.ItemsSource = AllBroker;
             lblTotAmt.Text = string.Format(new CultureInfo("hi-IN"), "{0:c}", AllBroker.Sum(t => t.Balance));
             ActivatorProcess(false);

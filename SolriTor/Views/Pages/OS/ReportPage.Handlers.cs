@@ -243,7 +243,7 @@ namespace SolriTor.Views.Pages.OS
                 TotalInt = msgTotalInterest,
                 NetAmount = msgNetAmount,
                 DtlNM = "Gstin Number, phone no, address",
-                TitleNM = txntype.Contains("SAL") ? "Sales Outstanding Report" : "Purchase Outstanding Report",
+                TitleNM = txntype.Contains(Constant.SAL) ? "Sales Outstanding Report" : "Purchase Outstanding Report",
                 TableBody = selectedList.ToList(),
                 IsInterest = isInterest,
                 WiseName = _PartyModel.WiseName,

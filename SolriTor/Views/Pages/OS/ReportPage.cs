@@ -105,7 +105,7 @@ namespace SolriTor.Views.Pages.OS
                     // Setting SelectedIndex raises BillPicker_SelectedIndexChanged. That handler
                     // returns early because isLoaded is still false, so the overdue grouping built
                     // here is not rebuilt a second time.
-                    if (isOnlyOverDue) { AllPartyWiseGroup(OverDueList); BillPicker.SelectedIndex = 1; }
+                    if (isOnlyOverDue) { AllPartyWiseGroup(OverDueList); BillPicker.SelectedIndex = Constant.OnlyOverDueIndex; }
                     else { AllPartyWiseGroup(invoiceList); }
                 }
                 else
@@ -126,7 +126,7 @@ namespace SolriTor.Views.Pages.OS
                     // Net due, as in the single-company branch: bills minus returns, payments and TDS.
                     totalAmtInvoice.Text = String.Format(new CultureInfo("hi-IN"), "{0:c}", invoiceList.Sum(t => t.BillAmount) - invoiceList.Sum(t => t.ReturnAmount + t.PaidAmount + t.TdsAmt));
                     OverDueList = invoiceList?.Where(t => Convert.ToInt32(t.OverDueDays) > 0)?.ToList();
-                    if (isOnlyOverDue) { AllCompPartyWiseGroup(OverDueList); BillPicker.SelectedIndex = 1; }
+                    if (isOnlyOverDue) { AllCompPartyWiseGroup(OverDueList); BillPicker.SelectedIndex = Constant.OnlyOverDueIndex; }
                     else { AllCompPartyWiseGroup(invoiceList); }
                 }
                 // From here on the picker handler is allowed to regroup. It must stay after
@@ -307,7 +307,7 @@ namespace SolriTor.Views.Pages.OS
                 if (IsAllCompany) AllCompPartyWiseGroup(invoiceList);
                 else AllPartyWiseGroup(invoiceList);
             }
-            else if (BillPicker.SelectedIndex == 1)
+            else if (BillPicker.SelectedIndex == Constant.OnlyOverDueIndex)
             {
                 isOnlyOverDue = true;
                 if (IsAllCompany) AllCompPartyWiseGroup(OverDueList);

@@ -26,28 +26,28 @@ namespace SolriTor.Views.Pages.Order
                     break;
 
                 case 0:
-                    await Navigation.PushAsync(new PartyOrderPage("D"));
+                    await Navigation.PushAsync(new PartyOrderPage(Constant.DebtorType));
                     break;
 
                 case 1:
                     // Report pages reuse this page's title.
-                    await Navigation.PushAsync(new OrdersList("D", Constant.OrderWiseReport.PartyWise) { Title = this.Title });
+                    await Navigation.PushAsync(new OrdersList(Constant.DebtorType, Constant.OrderWiseReport.PartyWise) { Title = this.Title });
                     break;
 
                 case 2:
-                    await Navigation.PushAsync(new OrdersList("D", Constant.OrderWiseReport.ItemWise) { Title = this.Title });
+                    await Navigation.PushAsync(new OrdersList(Constant.DebtorType, Constant.OrderWiseReport.ItemWise) { Title = this.Title });
                     break;
 
                 case 3:
-                    await Navigation.PushAsync(new OrdersList("D", Constant.OrderWiseReport.ColorWise) { Title = this.Title });
+                    await Navigation.PushAsync(new OrdersList(Constant.DebtorType, Constant.OrderWiseReport.ColorWise) { Title = this.Title });
                     break;
 
                 case 4:
-                    await Navigation.PushAsync(new OrdersList("D", Constant.OrderWiseReport.GradeWise) { Title = this.Title });
+                    await Navigation.PushAsync(new OrdersList(Constant.DebtorType, Constant.OrderWiseReport.GradeWise) { Title = this.Title });
                     break;
 
                 case 5:
-                    await Navigation.PushAsync(new OrdersList("D", Constant.OrderWiseReport.ShadeWise) { Title = this.Title });
+                    await Navigation.PushAsync(new OrdersList(Constant.DebtorType, Constant.OrderWiseReport.ShadeWise) { Title = this.Title });
                     break;
             }
         }

@@ -45,13 +45,13 @@ namespace SolriTor.Views.Pages.SalPur
             lblSwitch.Text = Constant.CurrentCompany;
             lblSwitch.TextColor = Color.White;
             switcher.Toggled += Switcher_Toggled;
-            if (TxnType.Contains("SAL"))
+            if (TxnType.Contains(Constant.SAL))
 			{
 				lblTotalSalPur.Text = "Total Sales";
 			}
 
 			// Checked after "SAL", so a type containing both strings is labelled as purchase.
-			if (TxnType.Contains("PUR"))
+			if (TxnType.Contains(Constant.PUR))
 			{
 				lblTotalSalPur.Text = "Total Purchase";
 			}
@@ -292,7 +292,7 @@ namespace SolriTor.Views.Pages.SalPur
 					CompNM = Constant.CurrentCompany,
 					NetAmount = lblTotAmt.Text,
 					DtlNM = "Gstin Number, phone no, address",
-					TitleNM = _TxnType == "SAL" ? "Party wise sales report" : "Party wise purchase report",
+					TitleNM = _TxnType == Constant.SAL ? "Party wise sales report" : "Party wise purchase report",
 					TableBody = invoiceReport.ToList()
 				};
 				// The file name is the company name made path-safe plus a timestamp to the second,
@@ -321,7 +321,7 @@ namespace SolriTor.Views.Pages.SalPur
 					CompNM = Constant.CurrentCompany,
 					NetAmount = lblTotAmt.Text,
 					DtlNM = "Gstin Number, phone no, address",
-					TitleNM = _TxnType == "SAL" ? "Billwise Sales Report" : "Purchase Report",
+					TitleNM = _TxnType == Constant.SAL ? "Billwise Sales Report" : "Purchase Report",
 					TableBody = BillReport.ToList()
 				};
 				string docPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments), FunAction.GetSafePath(data.CompNM) + "_" + DateTime.Now.ToString("ddMMyyHHmmss") + ".pdf");
