@@ -11,7 +11,7 @@ namespace SolriTor
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class App : Application
     {
-        private const int smallWightResolution = 768;
+        private const int smallWidthResolution = 768;
         private const int smallHeightResolution = 1280;
 
         /// <summary>

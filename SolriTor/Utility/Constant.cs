@@ -46,7 +46,7 @@ namespace SolriTor.Utility
         public static string TempAuthPIN { get; set; }
         public static int OnlyOverDueIndex = 1;
 
-        #region Globle Objects
+        #region Global Objects
         public static Company objCurrenCom;
 
         public static string CurrentCompany = "";
@@ -92,7 +92,7 @@ namespace SolriTor.Utility
         public static int PageSize = 1;         // For Pagination
         public static decimal LGBalance = decimal.Zero; // Ledger Balance
 
-        #region lmages path
+        #region Images path
         public static ImageSource SplashImg = ImageSource.FromResource("SolriTor.Images.splash.png");
         public static ImageSource UserImg = ImageSource.FromResource("SolriTor.Images.user.png");
         public static ImageSource LockImg = ImageSource.FromResource("SolriTor.Images.lock.png");

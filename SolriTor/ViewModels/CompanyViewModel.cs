@@ -573,7 +573,7 @@ namespace SolriTor.ViewModels
 
                 string[] files = Directory.GetFiles(FolderPath);
 
-                //Gets Compnay
+                //Gets Company
                 Constant.CompanyList = null;
                 Constant.CompanyList = files.Where(t => (Path.GetFileName(t)).Split('_')[0].ToLower().StartsWith("fas")).Select(t => new Company
                 {
@@ -584,8 +584,8 @@ namespace SolriTor.ViewModels
                 //To check whether member login
                 if (Constant.IsMember && Constant.CurMember != null)
                 {
-                    string[] listOfMemberComapny = !string.IsNullOrWhiteSpace(Constant.CurMember.CompanyName) ? Constant.CurMember.CompanyName.Split(',') : new string[] { };
-                    Constant.FilterCompanyList = Constant.CompanyList.Where(t => listOfMemberComapny.Contains(t.Name)).ToList();
+                    string[] listOfMemberCompany = !string.IsNullOrWhiteSpace(Constant.CurMember.CompanyName) ? Constant.CurMember.CompanyName.Split(',') : new string[] { };
+                    Constant.FilterCompanyList = Constant.CompanyList.Where(t => listOfMemberCompany.Contains(t.Name)).ToList();
                 }
                 else if (!Constant.IsMember)
                 {

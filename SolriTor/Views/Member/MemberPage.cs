@@ -182,7 +182,7 @@ namespace SolriTor.Views.Member
                     comp = string.Join(",", cmpLst.Where(t => t.Software == Constant.GetProperties(Constant.SelectedFolder)).SelectMany(t => t.Companys));
                 }
 
-                string[] listOfMemberComapny = !string.IsNullOrWhiteSpace(selectedMember.CompanyName) ? comp.Split(',') : new string[] { };
+                string[] listOfMemberCompany = !string.IsNullOrWhiteSpace(selectedMember.CompanyName) ? comp.Split(',') : new string[] { };
                 // One row is built per known company. A stored name that is not in
                 // Constant.CompanyList is dropped from the popup.
                 listCompany = new List<ChooseCompany>();
@@ -191,7 +191,7 @@ namespace SolriTor.Views.Member
                     listCompany.Add(new ChooseCompany()
                     {
                         CompanyName = t.Name,
-                        IsChecked = listOfMemberComapny.Contains(t.Name)
+                        IsChecked = listOfMemberCompany.Contains(t.Name)
                     });
                 });
                 lstCompany.ItemsSource = listCompany;
@@ -365,14 +365,14 @@ namespace SolriTor.Views.Member
         void AdminComp_Clicked(object sender, EventArgs e)
         {
             string adminComp = Constant.AdminCompnies;
-            string[] listOfMemberComapny = !string.IsNullOrWhiteSpace(adminComp) ? adminComp.Split(',') : new string[] { };
+            string[] listOfMemberCompany = !string.IsNullOrWhiteSpace(adminComp) ? adminComp.Split(',') : new string[] { };
             listCompany = new List<ChooseCompany>();
             Constant.CompanyList.ForEach(t =>
             {
                 listCompany.Add(new ChooseCompany()
                 {
                     CompanyName = t.Name,
-                    IsChecked = listOfMemberComapny.Contains(t.Name)
+                    IsChecked = listOfMemberCompany.Contains(t.Name)
                 });
             });
             adminlstCompany.ItemsSource = listCompany;

@@ -302,9 +302,9 @@ namespace SolriTor.Views.Pages.OS
             // The party and the company are read from the tapped bill's company database; the
             // page's own _database stays as it is.
             var billDatabase = new SQLiteUtil(viewModel.ICompPath);
-            Party biltyParty = await billDatabase.GetPartyByCodeAsync(viewModel.PartyCode);
+            Party party = await billDatabase.GetPartyByCodeAsync(viewModel.PartyCode);
             var invoiceCompany = await billDatabase.GetCompanyAsync();
-            await Navigation.PushAsync(new InvoiceItemPage(viewModel, biltyParty.PartyName, biltyParty.Address, invoiceCompany) { Title = "Invoice : " + viewModel.InvoiceNumber });
+            await Navigation.PushAsync(new InvoiceItemPage(viewModel, party.PartyName, party.Address, invoiceCompany) { Title = "Invoice : " + viewModel.InvoiceNumber });
         }
     }
 }
