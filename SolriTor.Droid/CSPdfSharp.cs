@@ -46,8 +46,8 @@ namespace SolriTor.Droid
         /// These four values are the page border in PDF points, with y = 0 at the bottom of the A4
         /// page. Horizontal rules use the left and right values, and the border box uses all four.
         /// </summary>
-        int _pageLeftMargine = 22;
-        int _pageTopMargine = 830;
+        int _pageLeftMargin = 22;
+        int _pageTopMargin = 830;
         int _pageRight = 578;
         int _pageBottom = 20;
         /// <summary>
@@ -102,10 +102,10 @@ namespace SolriTor.Droid
                 DrawCSInvPageHeader(cb, model, comp);
                 DrawTableHeaderAuto(cb, Left_margin, temps, model);
                 Hline++;
-                // HQty holds the x position of the ItemName column. The name and description are
-                // written there only after the other columns of the row are done, because they can
-                // take several rows.
-                int HQty = 0;
+                // itemNameLeftMargin holds the x position of the ItemName column. The name and
+                // description are written there only after the other columns of the row are done,
+                // because they can take several rows.
+                int itemNameLeftMargin = 0;
                 if (model.TableBody != null && model.TableBody.Count > 0)
                 {
                     foreach (var item in model.TableBody)
@@ -154,7 +154,7 @@ namespace SolriTor.Droid
                                     continue;
                                 }else if (temp.PropName == "ItemName")
                                 {
-                                    HQty = lineItemLeftMargin;
+                                    itemNameLeftMargin = lineItemLeftMargin;
                                 }
                                 else 
                                 {
@@ -179,8 +179,8 @@ namespace SolriTor.Droid
 
                         }
 
-                        var temCompany = temps.Where(t => t.PropName == "ItemName").FirstOrDefault();
-                        if (temCompany != null)
+                        var itemNameColumn = temps.Where(t => t.PropName == "ItemName").FirstOrDefault();
+                        if (itemNameColumn != null)
                         {
                             PropertyInfo pItemName = item.GetType().GetProperty("ItemName");
                             var pItemNameValue = pItemName != null ? pItemName.GetValue(item) : string.Empty;
@@ -192,15 +192,15 @@ namespace SolriTor.Droid
                             var _lstValue = pItemNameValue.ToString().Trim().SplitInParts(59).ToList();
                             foreach (string itemName in _lstValue)
                             {
-                                writeText(cb, itemName.Trim() ?? "", HQty, top_mrg, f_cn, 10);
+                                writeText(cb, itemName.Trim() ?? "", itemNameLeftMargin, top_mrg, f_cn, 10);
                                 Hline++;
                             }
                         }
                         // The description block is printed only when the template has a column
                         // with Id 0, whatever its PropName is. It is written at the same x as the
                         // item name.
-                        var temIName = temps.Where(t => t.Id == 0).FirstOrDefault();
-                        if (temIName != null)
+                        var itemDescColumn = temps.Where(t => t.Id == 0).FirstOrDefault();
+                        if (itemDescColumn != null)
                         {
                             PropertyInfo pItemDesc = item.GetType().GetProperty("ItemDesc");
                             var pItemDescValue = pItemDesc != null ? pItemDesc.GetValue(item) : string.Empty;
@@ -209,7 +209,7 @@ namespace SolriTor.Droid
                             var _lstValue = pItemDescValue.ToString().Trim().SplitInParts(59).ToList();
                             foreach (string itemName in _lstValue)
                             {
-                                writeText(cb, itemName.Trim() ?? "", HQty, top_mrg, f_cn, 10);
+                                writeText(cb, itemName.Trim() ?? "", itemNameLeftMargin, top_mrg, f_cn, 10);
                                 Hline++;
                             }
                         }
@@ -231,7 +231,7 @@ namespace SolriTor.Droid
                     DrawTableHeaderAuto(cb, Left_margin, temps, model);
                 }
                 Hline = ZENVALIAInvoiceLineCount;
-                DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+                DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
                 Hline++;
                 // This cast throws InvalidCastException unless T is InvoiceItem. It is done before
                 // the empty check, and a null TableBody makes the Sum on the next lines throw.
@@ -253,17 +253,17 @@ namespace SolriTor.Droid
                 }
 
                 Hline += 0.5;
-                DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+                DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
                 // This shows any difference between the invoice's taxable amount and the sum of
                 // the line amounts. For example, a taxable amount of 1050 on lines totalling 1000
                 // prints Add/Less 50. The value is formatted with the default "{0}" format, not
                 // "0.00".
-                var dAddLless = model.invoice.TaxableAmount - lstItem.Sum(t => t.ItemAmount);
-                if (dAddLless != 0)
+                var dAddLess = model.invoice.TaxableAmount - lstItem.Sum(t => t.ItemAmount);
+                if (dAddLess != 0)
                 {
                     Hline++;
                     writeText(cb, "Add/Less      : ", 420, top_mrg, f_cn, 12);
-                    writeTextRight(cb, string.Format("{0}", dAddLless), _pageRight - 13, top_mrg, f_cn, 12);
+                    writeTextRight(cb, string.Format("{0}", dAddLess), _pageRight - 13, top_mrg, f_cn, 12);
                 }
 
                 // The Taxable Value line is shown only when it differs from the bill amount, which
@@ -304,12 +304,12 @@ namespace SolriTor.Droid
                 }
 
                 Hline++;
-                DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+                DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
                 Hline++;
                 writeText(cb, "Net Amount : ", 420, top_mrg, f_Bold, 12);
                 writeTextRight(cb, model.invoice.DisplayBillAmount ?? "", _pageRight - 13, top_mrg, f_cn, 12);
                 Hline++;
-                DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+                DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
                 Hline++;
 
                 // The terms are fixed text. Every wrapped second line moves down 0.7 of a row
@@ -401,7 +401,6 @@ namespace SolriTor.Droid
         /// </summary>
         private void DrawCSInvPageHeader<T>(PdfContentByte cb, HtmlTempModel<T> _model, Company comp)
         {
-            List<InvoiceItem> lstOfModel = _model.TableBody.Cast<InvoiceItem>().ToList();
             Hline++;
             writeTextCenter(cb, "!! SHREE GANESHAY NAMAH !!", 297, top_mrg, f_Bold, 8);
             Hline = Hline + 1.5;
@@ -439,14 +438,14 @@ namespace SolriTor.Droid
                 writeTextRight(cb, "PAN : " + comp.PAN.Trim(), 560, top_mrg, f_Bold, 12);
             }
             Hline++;
-            DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+            DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
             Hline++;
             if (_model.invoice.CGSTAM > 0 || _model.invoice.SGSTAM > 0 || _model.invoice.IGSTAM > 0)
                 writeTextCenter(cb, "#  TAX INVOICE  #", 297, top_mrg, f_Bold, 12);
             else
                 writeTextCenter(cb, "#  INVOICE  #", 297, top_mrg, f_Bold, 12);
             Hline = Hline + 0.5;
-            DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+            DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
 
             Hline++;
             int lbl2ndColumn = 235;
@@ -542,7 +541,7 @@ namespace SolriTor.Droid
                 DrawInvPageHeader(cb, model, comp);
                 DrawTableHeaderAuto(cb, Left_margin, temps, model);
                 Hline++;
-                int HQty = 0;
+                int itemNameLeftMargin = 0;
                 if (model.TableBody != null && model.TableBody.Count > 0)
                 {
                     foreach (var item in model.TableBody)
@@ -582,7 +581,7 @@ namespace SolriTor.Droid
                             {
                                 if (temp.PropName == "ItemName")
                                 {
-                                    HQty = lineItemLeftMargin;
+                                    itemNameLeftMargin = lineItemLeftMargin;
                                 }
                                 else
                                 {
@@ -606,8 +605,8 @@ namespace SolriTor.Droid
                             lineItemLeftMargin = lineItemLeftMargin + temp.colWidth;
                         }
                         
-                        var tmpHMarka = temps.Where(t => t.PropName == "ItemName").FirstOrDefault();
-                        if (tmpHMarka != null)
+                        var itemNameColumn = temps.Where(t => t.PropName == "ItemName").FirstOrDefault();
+                        if (itemNameColumn != null)
                         {
                             PropertyInfo pItemName = item.GetType().GetProperty("ItemName");
                             var pItemNameValue = pItemName != null ? pItemName.GetValue(item) : string.Empty;
@@ -618,7 +617,7 @@ namespace SolriTor.Droid
                             List<string> _lstValue = pItemNameValue.ToString().Trim().SplitInParts(30).ToList();
                             foreach (string itemName in _lstValue)
                             {
-                                writeText(cb, itemName.Trim() ?? "", HQty, top_mrg, f_cn, 10);
+                                writeText(cb, itemName.Trim() ?? "", itemNameLeftMargin, top_mrg, f_cn, 10);
                                 Hline++;
                             }
                         }
@@ -656,7 +655,7 @@ namespace SolriTor.Droid
 
                 // The totals always start at row detailSecLines, which is y = 260.
                 Hline = detailSecLines;
-                DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+                DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
                 Hline++;
                 var lstItem = (List<InvoiceItem>)(object)model.TableBody;
                 if (model.TableBody != null && model.TableBody.Count > 0)
@@ -690,20 +689,20 @@ namespace SolriTor.Droid
                 }
 
                 Hline++;
-                DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+                DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
 
                 // A positive difference is labelled as freight or other additions, and a negative
                 // one as a discount or other deduction. For example, taxable 980 on lines of 1000
                 // gives -20, shown as Disc./Otr.less.
-                var dAddLless = model.invoice.TaxableAmount - lstItem.Sum(t => t.ItemAmount);
-                if (dAddLless != 0)
+                var dAddLess = model.invoice.TaxableAmount - lstItem.Sum(t => t.ItemAmount);
+                if (dAddLess != 0)
                 {
                     Hline++;
-                    if(dAddLless > 0)
+                    if(dAddLess > 0)
                         writeText(cb, "Freight/Otr.Add :", 420, top_mrg, f_cn, 12);
                     else
                         writeText(cb, "Disc./Otr.less  : ", 420, top_mrg, f_cn, 12);
-                    writeTextRight(cb, string.Format("{0}", dAddLless), _pageRight - 13, top_mrg, f_cn, 12);
+                    writeTextRight(cb, string.Format("{0}", dAddLess), _pageRight - 13, top_mrg, f_cn, 12);
                 }
 
                 Hline++;
@@ -755,13 +754,13 @@ namespace SolriTor.Droid
                     writeTextRight(cb, dAdd.ToString("0.00") ?? "", _pageRight - 13, top_mrg, f_cn, 12);
                 }
                 Hline++;
-                DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+                DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
 
                 Hline++;
                 writeText(cb, "Net Amount : ", 420, top_mrg, f_Bold, 12);
                 writeTextRight(cb, model.invoice.DisplayBillAmount ?? "", _pageRight - 13, top_mrg, f_cn, 12);
                 Hline++;
-                DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+                DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
                 Hline++;
                 Hline++;
                 Hline++;
@@ -805,7 +804,7 @@ namespace SolriTor.Droid
         /// </summary>
         private void DrawRemainingVerLines<T>(PdfContentByte cb, int left_margin, List<TableTempModel> tableProp, HtmlTempModel<T> model)
         {
-            int g = left_margin;
+            int lblLeftCol = left_margin;
 
             bool isFirst = true;
             foreach (TableTempModel temp in tableProp)
@@ -821,15 +820,15 @@ namespace SolriTor.Droid
                 if (temp.IsRight)
                 {
                     if (!isFirst)
-                        DrawLine(g - temp.colWidth + 5, Convert.ToInt32(832 - (hLineCount *13)), g - temp.colWidth + 5, _pageBottom, cb);
-                    DrawLine(g - temp.colWidth + 5, Convert.ToInt32(832 - (hLineCount * 13)), g - temp.colWidth + 5, _pageBottom, cb);
+                        DrawLine(lblLeftCol - temp.colWidth + 5, 832 - (hLineCount *13), lblLeftCol - temp.colWidth + 5, _pageBottom, cb);
+                    DrawLine(lblLeftCol - temp.colWidth + 5, 832 - (hLineCount * 13), lblLeftCol - temp.colWidth + 5, _pageBottom, cb);
                 }
                 else
                 {
                     if (!isFirst)
-                        DrawLine(g - 5, Convert.ToInt32(832 - (hLineCount * 13)), g - 5, _pageBottom, cb);
+                        DrawLine(lblLeftCol - 5, 832 - (hLineCount * 13), lblLeftCol - 5, _pageBottom, cb);
                 }
-                g += temp.colWidth;
+                lblLeftCol += temp.colWidth;
                 isFirst = false;
             }
         }
@@ -841,7 +840,6 @@ namespace SolriTor.Droid
         /// </summary>
         private void DrawInvPageHeader<T>(PdfContentByte cb, HtmlTempModel<T> _model, Company comp)
         {
-            List<InvoiceItem> lstOfModel = _model.TableBody.Cast<InvoiceItem>().ToList();
             Hline++;
             writeTextCenter(cb, "!! SHREE GANESHAY NAMAH !!", 297, top_mrg, f_Bold, 8);
             Hline = Hline + 1.5;
@@ -878,17 +876,17 @@ namespace SolriTor.Droid
             }
             Hline++;
 
-            DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+            DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
             Hline++;
             if(_model.invoice.EwbNo != null && _model.invoice.EwbNo != string.Empty)
                 writeText(cb, "EwayBill No : " + _model.invoice.EwbNo, 35, top_mrg, f_Bold, 12);
             writeTextCenter(cb, "#  TAX INVOICE  #", 297, top_mrg, f_Bold, 12);
             Hline = Hline + 0.5;
-            DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+            DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
 
             // Remembers the y position at the top of the party block so the column dividers can be
             // drawn down from it at the end.
-            int temp = top_mrg;
+            int partyBlockTop = top_mrg;
             Hline++;
             int lbl2ndColumn = 235;
 
@@ -973,9 +971,9 @@ namespace SolriTor.Droid
 
             // These are the vertical dividers between the three header columns, drawn from the top
             // of the party block to the current row.
-            DrawLine(lbl2ndColumn - 5, temp, lbl2ndColumn - 5, top_mrg, cb);
-            DrawLine(lbl2ndColumn - 5, temp, lbl2ndColumn - 5, top_mrg, cb);
-            DrawLine(430, temp, 430, top_mrg, cb);
+            DrawLine(lbl2ndColumn - 5, partyBlockTop, lbl2ndColumn - 5, top_mrg, cb);
+            DrawLine(lbl2ndColumn - 5, partyBlockTop, lbl2ndColumn - 5, top_mrg, cb);
+            DrawLine(430, partyBlockTop, 430, top_mrg, cb);
         }
 
         /// <summary>
@@ -1020,13 +1018,13 @@ namespace SolriTor.Droid
                 {
                     // This takes one representative invoice for each distinct CompanyName. The
                     // bills are then filtered again for each company by name.
-                    var GrouppedData = _lstOSModel.GroupBy(p => p.CompanyName).Select(g => g.First()).ToList();
-                    foreach (var comp in GrouppedData)
+                    var GroupedData = _lstOSModel.GroupBy(p => p.CompanyName).Select(g => g.First()).ToList();
+                    foreach (var comp in GroupedData)
                     {
-                        DrawLine(_pageLeftMargine, modelTable_Top_margin - 4, _pageRight, modelTable_Top_margin - 4, cb);
+                        DrawLine(_pageLeftMargin, modelTable_Top_margin - 4, _pageRight, modelTable_Top_margin - 4, cb);
                         writeText(cb, comp.CompanyName, 35, modelTable_Top_margin, f_Bold, 10);
                         modelTable_Top_margin = modelTable_Top_margin - 5;
-                        DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
+                        DrawLine(_pageLeftMargin, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
                         modelTable_Top_margin = modelTable_Top_margin - 13;
                         int lblIntWidth = 0;
                         List<Invoice> lstOfInvBill = _lstOSModel.Where(s => s.CompanyName == comp.CompanyName).OrderBy(t => t.BillDate).ToList();
@@ -1080,7 +1078,7 @@ namespace SolriTor.Droid
                             }
                             modelTable_Top_margin = modelTable_Top_margin - 13;
                         }
-                        DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
+                        DrawLine(_pageLeftMargin, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
                         modelTable_Top_margin = modelTable_Top_margin - 12;
                         writeTextRight(cb, Formula.FormatRupee(lstOfInvBill.Sum( t => t.Interest)),
                              lblIntWidth, modelTable_Top_margin, f_Bold, 12, BaseColor.Red);
@@ -1094,7 +1092,7 @@ namespace SolriTor.Droid
                 }
                 // The grand totals come from preformatted strings on the model, not from the rows
                 // drawn here.
-                DrawLine(_pageLeftMargine, modelTable_Top_margin - 13, _pageRight, modelTable_Top_margin - 13, cb);
+                DrawLine(_pageLeftMargin, modelTable_Top_margin - 13, _pageRight, modelTable_Top_margin - 13, cb);
 
                 writeTextRight(cb, model.TotalOs ?? "", _pageRight - 10, modelTable_Top_margin - 33, f_Bold, 14);
                 if (model.IsInterest)
@@ -1149,24 +1147,24 @@ namespace SolriTor.Droid
 
                 if (_lstOSModel != null && _lstOSModel.Count > 0)
                 {
-                    var GrouppedCompany = _lstOSModel.GroupBy(p => p.CompanyName).Select(g => g.First()).ToList();
-                    foreach (var uComp in GrouppedCompany)
+                    var GroupedCompany = _lstOSModel.GroupBy(p => p.CompanyName).Select(g => g.First()).ToList();
+                    foreach (var uComp in GroupedCompany)
                     {
                         modelTable_Top_margin = modelTable_Top_margin - 10;
                         writeGroupHeader(cb, uComp.CompanyName, 35, modelTable_Top_margin, f_Bold, 12, BaseColor.Blue);
                         modelTable_Top_margin = modelTable_Top_margin - 5;
-                        DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
+                        DrawLine(_pageLeftMargin, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
                         modelTable_Top_margin = modelTable_Top_margin - 13;
                         int lblIntWidth = 0;
                         // Parties are grouped by PartyCode within the company. The header shows
                         // the first bill's PartyName for that code.
-                        var GrouppedParties = _lstOSModel.Where(s => s.CompanyName == uComp.CompanyName).GroupBy(p => p.PartyCode).Select(g => g.First()).ToList();
-                        foreach (var uParty in GrouppedParties)
+                        var GroupedParties = _lstOSModel.Where(s => s.CompanyName == uComp.CompanyName).GroupBy(p => p.PartyCode).Select(g => g.First()).ToList();
+                        foreach (var uParty in GroupedParties)
                         {
                             modelTable_Top_margin = modelTable_Top_margin - 10;
                             writeText(cb, uParty.PartyName + "(" + uParty.PartyCode + ")", 35, modelTable_Top_margin, f_Bold, 10, BaseColor.Red);
                             modelTable_Top_margin = modelTable_Top_margin - 5;
-                            DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
+                            DrawLine(_pageLeftMargin, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
                             modelTable_Top_margin = modelTable_Top_margin - 13;
                             List<Invoice> lstOfInvBill = _lstOSModel.Where(s => s.PartyCode == uParty.PartyCode && s.CompanyName == uParty.CompanyName).OrderBy(t => t.BillDate).ToList();
                             foreach (Invoice item in lstOfInvBill)
@@ -1217,7 +1215,7 @@ namespace SolriTor.Droid
                         }
                     }
                 }
-                DrawLine(_pageLeftMargine, modelTable_Top_margin - 13, _pageRight, modelTable_Top_margin - 13, cb);
+                DrawLine(_pageLeftMargin, modelTable_Top_margin - 13, _pageRight, modelTable_Top_margin - 13, cb);
                 writeTextRight(cb, model.TotalOs ?? "", _pageRight - 5, modelTable_Top_margin - 33, f_cn, 14);
                 if (model.IsInterest)
                 {
@@ -1275,7 +1273,6 @@ namespace SolriTor.Droid
         /// </summary>
         public void SalesToPdf<T>(string pdfPath, HtmlTempModel<T> model)
         {
-            Font font_b = new Font(f_cb, 10, Font.BOLD, iTextSharp.text.BaseColor.Black);
             try
             {
                 FileStream fileStream = new FileStream(pdfPath, FileMode.Create);
@@ -1308,7 +1305,7 @@ namespace SolriTor.Droid
                         modelTable_Top_margin = modelTable_Top_margin - 10;
                         writeText(cb, comp.PartyName, 35, modelTable_Top_margin, f_cb, 10);
                         modelTable_Top_margin = modelTable_Top_margin - 5;
-                        DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
+                        DrawLine(_pageLeftMargin, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
                         modelTable_Top_margin = modelTable_Top_margin - 13;
                         foreach (var item in comp.Invoices)
                         {
@@ -1364,7 +1361,7 @@ namespace SolriTor.Droid
 
                     }
                 }
-                DrawLine(_pageLeftMargine, modelTable_Top_margin - 13, _pageRight, modelTable_Top_margin - 13, cb);
+                DrawLine(_pageLeftMargin, modelTable_Top_margin - 13, _pageRight, modelTable_Top_margin - 13, cb);
                 writeText(cb, model.TotalOs ?? "", 35, modelTable_Top_margin - 33, f_cn, 14);
                 writeTextRight(cb, "Total Interest : " + model.TotalInt, _pageRight - 10, modelTable_Top_margin - 48, f_Bold, 14);
                 writeTextRight(cb, "Net Amount :  " + model.NetAmount, _pageRight - 10, modelTable_Top_margin - 63, f_Bold, 14);
@@ -1386,7 +1383,6 @@ namespace SolriTor.Droid
         /// </summary>
         public void BillsToPdf<T>(string pdfPath, HtmlTempModel<T> model, List<TableTempModel> lstColumns)
         {
-            Font font_b = new Font(f_cb, 10, Font.BOLD, iTextSharp.text.BaseColor.Black);
             try
             {
                 FileStream fileStream = new FileStream(pdfPath, FileMode.Create);
@@ -1410,7 +1406,7 @@ namespace SolriTor.Droid
                 DrawTableHeader(cb, Top_margin, Left_margin, temps, model);
 
                 Top_margin = 720;
-                int partyNameLeftMergin = 0;
+                int partyNameLeftMargin = 0;
 
                 int modelTable_Top_margin = Top_margin;
 
@@ -1434,7 +1430,7 @@ namespace SolriTor.Droid
                             // 24 characters.
                             if (temp.PropName == "PartyName")
                             {
-                                partyNameLeftMergin = modelTable_Left_margin;
+                                partyNameLeftMargin = modelTable_Left_margin;
                             }
                             else
                             {
@@ -1460,8 +1456,8 @@ namespace SolriTor.Droid
                             }
                             modelTable_Left_margin = modelTable_Left_margin + temp.colWidth;
                         }
-                        var temCompany = temps.Where(t => t.PropName == "PartyName").FirstOrDefault();
-                        if (temCompany != null)
+                        var partyNameColumn = temps.Where(t => t.PropName == "PartyName").FirstOrDefault();
+                        if (partyNameColumn != null)
                         {
                             PropertyInfo info = item.GetType().GetProperty("PartyName");
                             var xValue = info != null ? info.GetValue(item) : string.Empty;
@@ -1469,13 +1465,13 @@ namespace SolriTor.Droid
                             if (xValue == null) xValue = string.Empty;
                             List<string> _lstValue = xValue.ToString().Trim().SplitInParts(24).ToList();
                             if (_lstValue.Count > 0)
-                                writeText(cb, _lstValue[0].Trim() ?? "", partyNameLeftMergin, modelTable_Top_margin, f_cn, 10);
+                                writeText(cb, _lstValue[0].Trim() ?? "", partyNameLeftMargin, modelTable_Top_margin, f_cn, 10);
                         }
 
                         modelTable_Top_margin = modelTable_Top_margin - 13;
                     }
                 }
-                DrawLine(_pageLeftMargine, modelTable_Top_margin - 13, _pageRight, modelTable_Top_margin - 13, cb);
+                DrawLine(_pageLeftMargin, modelTable_Top_margin - 13, _pageRight, modelTable_Top_margin - 13, cb);
                 writeText(cb, model.TotalOs ?? "", 35, modelTable_Top_margin - 33, f_cn, 14);
                 writeTextRight(cb, "Net Amount :  " + model.NetAmount, _pageRight - 10, modelTable_Top_margin - 63, f_Bold, 14);
 
@@ -1610,7 +1606,7 @@ namespace SolriTor.Droid
 
                         modelTable_Top_margin = modelTable_Top_margin - 13;
                     }
-                    DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
+                    DrawLine(_pageLeftMargin, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
                     modelTable_Top_margin = modelTable_Top_margin - 10;
                 }
                 DrawHorizontalLine(cb, modelTable_Top_margin - 13);
@@ -1646,7 +1642,6 @@ namespace SolriTor.Droid
         /// </summary>
         public void OrderToPdf<T>(string pdfPath, HtmlTempModel<T> model)
         {
-            Font font_b = new Font(f_cb, 10, Font.BOLD, iTextSharp.text.BaseColor.Black);
             try
             {
                 FileStream fileStream = new FileStream(pdfPath, FileMode.Create);
@@ -1676,13 +1671,13 @@ namespace SolriTor.Droid
                 _lstModel = _lstModel.OrderBy(t => t.PartyName).ToList();
                 if (model.TableBody != null && model.TableBody.Count > 0)
                 {
-                    var GrouppedData = _lstModel.GroupBy(p => p.PartyName).Select(g => g.First()).ToList();
-                    foreach (var uParty in GrouppedData)
+                    var GroupedData = _lstModel.GroupBy(p => p.PartyName).Select(g => g.First()).ToList();
+                    foreach (var uParty in GroupedData)
                     {
                         modelTable_Top_margin = modelTable_Top_margin - 10;
                         writeText(cb, uParty.PartyName ?? "", 35, modelTable_Top_margin, f_Bold, 10, BaseColor.Red);
                         modelTable_Top_margin = modelTable_Top_margin - 5;
-                        DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
+                        DrawLine(_pageLeftMargin, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
 
                         var lstOfOrders = _lstModel.Where(s => s.PartyName == uParty.PartyName).OrderBy(t => t.ODt).ToList();
                         int modelTable_Left_margin = Left_margin;
@@ -1741,7 +1736,7 @@ namespace SolriTor.Droid
 
                         }
                         modelTable_Top_margin = modelTable_Top_margin - 5;
-                        DrawLine(_pageLeftMargine, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
+                        DrawLine(_pageLeftMargin, modelTable_Top_margin, _pageRight, modelTable_Top_margin, cb);
 
                         modelTable_Top_margin = modelTable_Top_margin - 13;
                         modelTable_Left_margin = Left_margin;
@@ -1767,11 +1762,11 @@ namespace SolriTor.Droid
 
                             modelTable_Left_margin = modelTable_Left_margin + temp.colWidth;
                         }
-                        DrawLine(_pageLeftMargine, modelTable_Top_margin - 10, _pageRight, modelTable_Top_margin - 10, cb);
+                        DrawLine(_pageLeftMargin, modelTable_Top_margin - 10, _pageRight, modelTable_Top_margin - 10, cb);
                         modelTable_Top_margin = modelTable_Top_margin - 10;
                     }
                 }
-                DrawLine(_pageLeftMargine, modelTable_Top_margin - 13, _pageRight, modelTable_Top_margin - 13, cb);
+                DrawLine(_pageLeftMargin, modelTable_Top_margin - 13, _pageRight, modelTable_Top_margin - 13, cb);
 
 
                 cb.EndText();
@@ -1824,9 +1819,9 @@ namespace SolriTor.Droid
                 DrawChnPageHeader(cb, model, comp);
                 DrawChnTableHeaderAuto(cb, Left_margin, temps, model);
 
-                // HQty holds the y position at the top of the roll rows, which is where the
+                // rollsTop holds the y position at the top of the roll rows, which is where the
                 // separators between column groups start.
-                var HQty = top_mrg;
+                var rollsTop = top_mrg;
 
                 Hline++;
                 double tKapad1 = 0, tKapad2 = 0, tKapad3 = 0, tKapad4 = 0, tKapad5 = 0;
@@ -1859,7 +1854,7 @@ namespace SolriTor.Droid
                                     // The group separator runs from the top of the rows down to y
                                     // = 832 - 663 = 169. Its bottom end leans slightly, by one
                                     // point for each group index.
-                                    DrawLine(rightMargin-2, HQty, rightMargin - 2 - rightAddWidth, 832 - Convert.ToInt32((663)), cb);
+                                    DrawLine(rightMargin-2, rollsTop, rightMargin - 2 - rightAddWidth, 832 - 663, cb);
                                     lineItemStartLM = Convert.ToInt32((KapadCol * rightAddWidth) + lineItemLeftMargin)-10;
                                 }
                             }
@@ -1871,7 +1866,7 @@ namespace SolriTor.Droid
                             {
                                 double dblValue = Convert.ToDouble(xValue);
                                 if (temp.IsRight)
-                                    cb.ShowTextAligned(Element.ALIGN_RIGHT, dblValue.ToString(temp.Mask), Convert.ToInt32((lineItemStartLM + temp.colWidth)), top_mrg, 0);
+                                    cb.ShowTextAligned(Element.ALIGN_RIGHT, dblValue.ToString(temp.Mask), lineItemStartLM + temp.colWidth, top_mrg, 0);
                                 else
                                     writeText(cb, dblValue.ToString(temp.Mask), lineItemStartLM + temp.colWidth, top_mrg, f_cn, 9);
                                 if (temp.PropName == "Meter")
@@ -1904,7 +1899,7 @@ namespace SolriTor.Droid
                             else
                             {
                                 if (temp.IsRight)
-                                    cb.ShowTextAligned(Element.ALIGN_RIGHT, xValue.ToString(), Convert.ToInt32((lineItemStartLM + temp.colWidth)), top_mrg, 0);
+                                    cb.ShowTextAligned(Element.ALIGN_RIGHT, xValue.ToString(), lineItemStartLM + temp.colWidth, top_mrg, 0);
                                 else
                                     writeText(cb, xValue.ToString(), lineItemStartLM, top_mrg, f_cn, 9);
                             }
@@ -1926,9 +1921,8 @@ namespace SolriTor.Droid
                     cb.AddTemplate(PdfFooter(cb), 30, 1);
                 }
                 Hline = 51;
-                DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+                DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
                 Hline++;
-                var LI = (List<ChnLI>)(object)model.TableBody;
                 if (model.TableBody != null && model.TableBody.Count > 0)
                 {
                     int lineItemLeftMargin = Left_margin;
@@ -1940,27 +1934,27 @@ namespace SolriTor.Droid
                             if (tKapad1 > 0)
                             {
                                 lineItemStartLM = Convert.ToInt32((KapadCol * 0) + lineItemLeftMargin)-10;
-                                writeTextRight(cb, tKapad1.ToString("0.00"), Convert.ToInt32(lineItemStartLM + temp.colWidth), top_mrg, f_cn, 10);
+                                writeTextRight(cb, tKapad1.ToString("0.00"), lineItemStartLM + temp.colWidth, top_mrg, f_cn, 10);
                             }
                             if (tKapad2 > 0)
                             {
                                 lineItemStartLM = Convert.ToInt32((KapadCol * 1) + lineItemLeftMargin) - 10;
-                                writeTextRight(cb, tKapad2.ToString("0.00"), Convert.ToInt32(lineItemStartLM + temp.colWidth), top_mrg, f_cn, 10);
+                                writeTextRight(cb, tKapad2.ToString("0.00"), lineItemStartLM + temp.colWidth, top_mrg, f_cn, 10);
                             }
                             if (tKapad3 > 0)
                             {
                                 lineItemStartLM = Convert.ToInt32((KapadCol * 2) + lineItemLeftMargin) - 10;
-                                writeTextRight(cb, tKapad3.ToString("0.00"), Convert.ToInt32(lineItemStartLM + temp.colWidth), top_mrg, f_cn, 10);
+                                writeTextRight(cb, tKapad3.ToString("0.00"), lineItemStartLM + temp.colWidth, top_mrg, f_cn, 10);
                             }
                             if (tKapad4 > 0)
                             {
                                 lineItemStartLM = Convert.ToInt32((KapadCol * 3) + lineItemLeftMargin) - 10;
-                                writeTextRight(cb, tKapad4.ToString("0.00"), Convert.ToInt32(lineItemStartLM + temp.colWidth), top_mrg, f_cn, 10);
+                                writeTextRight(cb, tKapad4.ToString("0.00"), lineItemStartLM + temp.colWidth, top_mrg, f_cn, 10);
                             }
                             if (tKapad5 > 0)
                             {
                                 lineItemStartLM = Convert.ToInt32((KapadCol * 4) + lineItemLeftMargin) - 10;
-                                writeTextRight(cb, tKapad5.ToString("0.00"), Convert.ToInt32(lineItemStartLM + temp.colWidth), top_mrg, f_cn, 10);
+                                writeTextRight(cb, tKapad5.ToString("0.00"), lineItemStartLM + temp.colWidth, top_mrg, f_cn, 10);
                             }
                         }
                         else if (temp.PropName == "Weight")
@@ -1975,7 +1969,7 @@ namespace SolriTor.Droid
                     }
                 }
                 Hline++;
-                DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+                DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
                 Hline++;
                 // The taka count is the number of rolls, and the total meters are the sum of all
                 // five group subtotals.
@@ -1996,7 +1990,7 @@ namespace SolriTor.Droid
                 Hline++;
                 // This centres text at x = (578 - 22 - 22) / 2 = 267, not at the 297 used
                 // elsewhere.
-                writeTextCenter(cb, "       ------------------------- : SUBJECT TO SURAT JURISDICTION : -------------------------", (_pageRight-_pageLeftMargine-_pageLeftMargine)/ 2, top_mrg, f_cn, 12);
+                writeTextCenter(cb, "       ------------------------- : SUBJECT TO SURAT JURISDICTION : -------------------------", (_pageRight-_pageLeftMargin-_pageLeftMargin)/ 2, top_mrg, f_cn, 12);
 
                 cb.EndText();
                 document.Close();
@@ -2046,14 +2040,14 @@ namespace SolriTor.Droid
                 writeTextRight(cb, "PAN : " + comp.PAN.Trim(), 560, top_mrg, f_Bold, 12);
             }
             Hline++;
-            DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+            DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
             Hline++;
 
             writeTextCenter(cb, "#  DELIVERY CHALLAN  #", 297, top_mrg, f_Bold, 12);
             Hline = Hline + 0.5;
-            DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+            DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
 
-            int temp = top_mrg;
+            int partyBlockTop = top_mrg;
             Hline++;
             int lbl2ndColumn = 235;
 
@@ -2128,9 +2122,9 @@ namespace SolriTor.Droid
 
             Hline++;
 
-            DrawLine(lbl2ndColumn - 5, temp, lbl2ndColumn - 5, top_mrg, cb);
-            DrawLine(lbl2ndColumn - 5, temp, lbl2ndColumn - 5, top_mrg, cb);
-            DrawLine(430, temp, 430, top_mrg, cb);
+            DrawLine(lbl2ndColumn - 5, partyBlockTop, lbl2ndColumn - 5, top_mrg, cb);
+            DrawLine(lbl2ndColumn - 5, partyBlockTop, lbl2ndColumn - 5, top_mrg, cb);
+            DrawLine(430, partyBlockTop, 430, top_mrg, cb);
         }
 
         /// <summary>
@@ -2139,16 +2133,15 @@ namespace SolriTor.Droid
         /// </summary>
         private void DrawChnTableHeaderAuto<T>(PdfContentByte cb, int left_margin, List<TableTempModel> tableProp, HtmlTempModel<T> model)
         {
-            DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+            DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
             Hline++;
             if (model.TableBody != null && model.TableBody.Count > 0)
             {
                 int lblLeftCol = left_margin;
                 foreach (TableTempModel temp in tableProp)
                 {
-                    int roof = detailSecLines;
                     if (temp.IsRight)
-                        cb.ShowTextAligned(2, temp.AliasName, lblLeftCol + temp.colWidth - 10, top_mrg, 0);
+                        cb.ShowTextAligned(Element.ALIGN_RIGHT, temp.AliasName, lblLeftCol + temp.colWidth - 10, top_mrg, 0);
                     else
                         writeText(cb, temp.AliasName, lblLeftCol, top_mrg, f_Bold, 10);
 
@@ -2156,9 +2149,8 @@ namespace SolriTor.Droid
                 }
                 foreach (TableTempModel temp in tableProp)
                 {
-                    int roof = detailSecLines;
                     if (temp.IsRight)
-                        cb.ShowTextAligned(2, temp.AliasName, lblLeftCol + temp.colWidth - 10, top_mrg, 0);
+                        cb.ShowTextAligned(Element.ALIGN_RIGHT, temp.AliasName, lblLeftCol + temp.colWidth - 10, top_mrg, 0);
                     else
                         writeText(cb, temp.AliasName, lblLeftCol, top_mrg, f_Bold, 10);
 
@@ -2166,9 +2158,8 @@ namespace SolriTor.Droid
                 }
                 foreach (TableTempModel temp in tableProp)
                 {
-                    int roof = detailSecLines;
                     if (temp.IsRight)
-                        cb.ShowTextAligned(2, temp.AliasName, lblLeftCol + temp.colWidth - 10, top_mrg, 0);
+                        cb.ShowTextAligned(Element.ALIGN_RIGHT, temp.AliasName, lblLeftCol + temp.colWidth - 10, top_mrg, 0);
                     else
                         writeText(cb, temp.AliasName, lblLeftCol, top_mrg, f_Bold, 10);
 
@@ -2176,9 +2167,8 @@ namespace SolriTor.Droid
                 }
                 foreach (TableTempModel temp in tableProp)
                 {
-                    int roof = detailSecLines;
                     if (temp.IsRight)
-                        cb.ShowTextAligned(2, temp.AliasName, lblLeftCol + temp.colWidth - 10, top_mrg, 0);
+                        cb.ShowTextAligned(Element.ALIGN_RIGHT, temp.AliasName, lblLeftCol + temp.colWidth - 10, top_mrg, 0);
                     else
                         writeText(cb, temp.AliasName, lblLeftCol, top_mrg, f_Bold, 10);
 
@@ -2186,9 +2176,8 @@ namespace SolriTor.Droid
                 }
                 foreach (TableTempModel temp in tableProp)
                 {
-                    int roof = detailSecLines;
                     if (temp.IsRight)
-                        cb.ShowTextAligned(2, temp.AliasName, lblLeftCol + temp.colWidth - 10, top_mrg, 0);
+                        cb.ShowTextAligned(Element.ALIGN_RIGHT, temp.AliasName, lblLeftCol + temp.colWidth - 10, top_mrg, 0);
                     else
                         writeText(cb, temp.AliasName, lblLeftCol, top_mrg, f_Bold, 10);
 
@@ -2196,7 +2185,7 @@ namespace SolriTor.Droid
                 }
             }
             Hline = Hline + 0.5;
-            DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+            DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
         }
         /// <summary>
         /// The top_margin parameter is ignored. The header always sits at y = 746, between rules at
@@ -2204,8 +2193,8 @@ namespace SolriTor.Droid
         /// </summary>
         private void DrawTableHeader<T>(PdfContentByte cb, int top_margin, int left_margin, List<TableTempModel> tableProp, HtmlTempModel<T> model)
         {
-            DrawLine(_pageLeftMargine, 755, _pageRight, 755, cb);
-            DrawLine(_pageLeftMargine, 755, _pageRight, 755, cb);
+            DrawLine(_pageLeftMargin, 755, _pageRight, 755, cb);
+            DrawLine(_pageLeftMargin, 755, _pageRight, 755, cb);
             top_margin = 746;
             if (model.TableBody != null && model.TableBody.Count > 0)
             {
@@ -2217,7 +2206,7 @@ namespace SolriTor.Droid
                         if (model.IsInterest)
                         {
                             if (temp.IsRight)
-                                cb.ShowTextAligned(2, temp.AliasName, lblLeftCol, top_margin, 0);
+                                cb.ShowTextAligned(Element.ALIGN_RIGHT, temp.AliasName, lblLeftCol, top_margin, 0);
                             else
                                 writeText(cb, temp.AliasName, lblLeftCol, top_margin, f_cn, 10);
                         }
@@ -2225,7 +2214,7 @@ namespace SolriTor.Droid
                     else
                     {
                         if (temp.IsRight)
-                            cb.ShowTextAligned(2, temp.AliasName, lblLeftCol, top_margin, 0);
+                            cb.ShowTextAligned(Element.ALIGN_RIGHT, temp.AliasName, lblLeftCol, top_margin, 0);
                         else
                             writeText(cb, temp.AliasName, lblLeftCol, top_margin, f_cn, 10);
                     }
@@ -2242,7 +2231,7 @@ namespace SolriTor.Droid
         /// </summary>
         private void DrawTableHeaderAuto<T>(PdfContentByte cb, int left_margin, List<TableTempModel> tableProp, HtmlTempModel<T> model)
         {
-            DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+            DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
             Hline++;
             if (model.TableBody != null && model.TableBody.Count > 0)
             {
@@ -2256,7 +2245,7 @@ namespace SolriTor.Droid
                         if (model.IsInterest)
                         {
                             if (temp.IsRight)
-                                cb.ShowTextAligned(2, temp.AliasName, lblLeftCol, top_mrg, 0);
+                                cb.ShowTextAligned(Element.ALIGN_RIGHT, temp.AliasName, lblLeftCol, top_mrg, 0);
                             else
                                 writeText(cb, temp.AliasName, lblLeftCol, top_mrg, f_Bold, 10);
                         }
@@ -2274,15 +2263,15 @@ namespace SolriTor.Droid
                             roof = ZENVALIAInvoiceLineCount;
                         if (temp.IsRight)
                         {
-                            cb.ShowTextAligned(2, temp.AliasName, lblLeftCol, top_mrg, 0);
+                            cb.ShowTextAligned(Element.ALIGN_RIGHT, temp.AliasName, lblLeftCol, top_mrg, 0);
                             if (!isFirst)
-                                DrawLine(lblLeftCol - temp.colWidth + 5, top_mrg+13, lblLeftCol - temp.colWidth + 5, Convert.ToInt32(832 - (roof * 13)), cb);
-                            DrawLine(lblLeftCol - temp.colWidth + 5, top_mrg + 13, lblLeftCol - temp.colWidth + 5, Convert.ToInt32(832 - (roof * 13)), cb);
+                                DrawLine(lblLeftCol - temp.colWidth + 5, top_mrg+13, lblLeftCol - temp.colWidth + 5, 832 - (roof * 13), cb);
+                            DrawLine(lblLeftCol - temp.colWidth + 5, top_mrg + 13, lblLeftCol - temp.colWidth + 5, 832 - (roof * 13), cb);
                         }
                         else
                         {
                             if (!isFirst)
-                                DrawLine(lblLeftCol - 5, top_mrg + 13, lblLeftCol - 5, Convert.ToInt32(832 - (roof * 13)), cb);
+                                DrawLine(lblLeftCol - 5, top_mrg + 13, lblLeftCol - 5, 832 - (roof * 13), cb);
                             writeText(cb, temp.AliasName, lblLeftCol, top_mrg, f_Bold, 10);
                         }
                     }
@@ -2292,7 +2281,7 @@ namespace SolriTor.Droid
                 }
             }
             Hline = Hline + 0.5;
-            DrawLine(_pageLeftMargine, top_mrg, _pageRight, top_mrg, cb);
+            DrawLine(_pageLeftMargin, top_mrg, _pageRight, top_mrg, cb);
         }
 
         /// <summary>
@@ -2328,13 +2317,13 @@ namespace SolriTor.Droid
         {
             PdfTemplate footer = cb.CreateTemplate(580, 70);
             Stream inputStream = Application.Context.Assets.Open("logo.png");
-            iTextSharp.text.Image jpg = iTextSharp.text.Image.GetInstance(inputStream);
-            jpg.ScaleToFit(50, 50);
-            jpg.SetAbsolutePosition(525, 25);
-            jpg.SpacingBefore = 10f;
-            jpg.SpacingAfter = 1f;
-            jpg.Alignment = Element.ALIGN_RIGHT;
-            cb.AddImage(jpg);
+            iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(inputStream);
+            image.ScaleToFit(50, 50);
+            image.SetAbsolutePosition(525, 25);
+            image.SpacingBefore = 10f;
+            image.SpacingAfter = 1f;
+            image.Alignment = Element.ALIGN_RIGHT;
+            cb.AddImage(image);
             writeTextCenter(cb, "This is computer generated document Created by JALBEVEX SOFTWARE Mobile Application.", 280, 10, f_cn, 10);
             return footer;
         }
@@ -2342,10 +2331,10 @@ namespace SolriTor.Droid
         private void DrawPageBorder(PdfContentByte cb)
         {
             // outer border
-            DrawHorizontalLine(cb, _pageTopMargine);
+            DrawHorizontalLine(cb, _pageTopMargin);
             DrawHorizontalLine(cb, _pageBottom);
-            DrawLine(_pageLeftMargine, _pageTopMargine, _pageLeftMargine, _pageBottom, cb);
-            DrawLine(_pageRight, _pageTopMargine, _pageRight, _pageBottom, cb);
+            DrawLine(_pageLeftMargin, _pageTopMargin, _pageLeftMargin, _pageBottom, cb);
+            DrawLine(_pageRight, _pageTopMargin, _pageRight, _pageBottom, cb);
         }
         /// <summary>
         /// Starts a new page without the report header or watermark. The caller draws the invoice
@@ -2369,7 +2358,7 @@ namespace SolriTor.Droid
         private void DrawHorizontalLine(PdfContentByte cb, int top_margin)
         {
             cb.SetLineWidth(0.0f);
-            cb.MoveTo(_pageLeftMargine, top_margin);
+            cb.MoveTo(_pageLeftMargin, top_margin);
             cb.LineTo(_pageRight, top_margin);
             cb.Stroke();
         }
@@ -2430,16 +2419,16 @@ namespace SolriTor.Droid
         /// The argument is ignored, and WaterMark.png is always loaded from the app assets. The
         /// image is scaled to fit 300 by 300 points and placed at (150, 300).
         /// </summary>
-        private void DrawWaterMark(iTextSharp.text.Document document, string v)
+        private void DrawWaterMark(iTextSharp.text.Document document, string imageName)
         {
             Stream inputStream = Application.Context.Assets.Open("WaterMark.png");
-            iTextSharp.text.Image jpg = iTextSharp.text.Image.GetInstance(inputStream);
-            jpg.ScaleToFit(300, 300);
-            jpg.SetAbsolutePosition(150, 300);
-            jpg.SpacingBefore = 10f;
-            jpg.SpacingAfter = 1f;
-            jpg.Alignment = Element.ALIGN_RIGHT;
-            document.Add(jpg);
+            iTextSharp.text.Image image = iTextSharp.text.Image.GetInstance(inputStream);
+            image.ScaleToFit(300, 300);
+            image.SetAbsolutePosition(150, 300);
+            image.SpacingBefore = 10f;
+            image.SpacingAfter = 1f;
+            image.Alignment = Element.ALIGN_RIGHT;
+            document.Add(image);
         }
     }
 }
